@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class CharacterInfoDlgEquipItem : MonoBehaviour
+{
+	void Start()
+	{
+
+	}
+
+	void Update()
+	{
+
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using LitJson;
+
+public class GachaManager
+{
+    public GachaManager()
+	{
+	}
+}

@@ -1,0 +1,33 @@
+namespace SRDebugger {
+	public delegate void ActionCompleteCallback(bool success);
+
+	public enum ConsoleAlignment {
+		Top = 0,
+		Bottom = 1,
+	}
+
+	public enum DefaultTabs {
+		SystemInformation = 0,
+		Options = 1,
+		Console = 2,
+		Profiler = 3,
+		BugReporter = 4,
+	}
+
+	public enum PinAlignment {
+		TopLeft = 0,
+		TopRight = 1,
+		BottomLeft = 2,
+		BottomRight = 3,
+	}
+
+	public static class VersionInfo {
+		/// <summary>
+		/// A const string is copied into calling assemblies when they compile, so changing it
+		/// requires rebuilding them.
+		/// </summary>
+		public const string Version = "1.4.4";
+	}
+
+	public delegate void VisibilityChangedDelegate(bool isVisible);
+}
