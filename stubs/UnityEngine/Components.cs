@@ -1,0 +1,243 @@
+// Stand-in for the Unity engine's built-in components and assets: renderers, materials, colliders and triggers, rigidbodies, animation, audio, particles, cameras, textures.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public class ScriptableObject : Object { }
+
+	public class TextAsset : Object
+	{
+		internal string content = "";
+		internal byte[] data = new byte[0];
+		public string text { get { return content; } }
+		public byte[] bytes { get { return data; } }
+	}
+
+	/// <summary>A blank image: no pixels are kept, only the size.</summary>
+	public class Texture : Object
+	{
+		internal int w = 2, h = 2;
+		public int width { get { return w; } }
+		public int height { get { return h; } }
+	}
+	public class Texture2D : Texture { }
+	public class Sprite : Object { }
+	public class Shader : Object
+	{
+		public static Shader Find(string name) { return new Shader { name = name }; }
+	}
+
+	public class Material : Object
+	{
+		Texture texture;
+		public Color color { get; set; } = Color.white;
+		public Shader shader { get; set; }
+		public Texture mainTexture { get { return texture; } }
+	}
+
+	public class Renderer : Component
+	{
+		Material mat;
+		public bool enabled { get; set; } = true;
+		public Material material
+		{
+			get { return mat ?? (mat = new Material { name = gameObject.name }); }
+		}
+	}
+
+	public class TrailRenderer : Renderer
+	{
+		public float time { get; set; } = 5f;
+	}
+
+	/// <summary>A box around the transform, one unit on each side before scaling.</summary>
+	public class Collider : Component
+	{
+		internal Vector3 center = Vector3.zero, size = Vector3.one;
+		public bool enabled { get; set; } = true;
+		public Bounds bounds
+		{
+			get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(transform.lossyScale, size)); }
+		}
+		public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
+	}
+	public class BoxCollider : Collider { }
+	public class Collider2D : Behaviour { }
+	public class BoxCollider2D : Collider2D { }
+
+	public class Rigidbody : Component
+	{
+		public Vector3 velocity { get; set; }
+	}
+
+	/// <summary>Moves rigidbodies by their velocity and raises OnTriggerEnter when two colliders start to overlap.</summary>
+	static class Physics
+	{
+		internal static void Step(float dt, HashSet<(Collider, Collider)> touching)
+		{
+			List<Collider> colliders = new List<Collider>();
+			foreach (GameObject go in Engine.SnapshotObjects())
+			{
+				if (!go.activeInHierarchy) continue;
+				foreach (Component c in go.components)
+				{
+					if (c is Rigidbody rb && Object.Alive(rb) && rb.velocity != Vector3.zero) rb.transform.position += rb.velocity * dt;
+					if (c is Collider col && Object.Alive(col) && col.enabled) colliders.Add(col);
+				}
+			}
+			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+			for (int i = 0; i < colliders.Count; i++)
+				for (int j = i + 1; j < colliders.Count; j++)
+				{
+					Collider a = colliders[i], b = colliders[j];
+					if (a.transform.root == b.transform.root || !a.bounds.Intersects(b.bounds)) continue;
+					now.Add((a, b));
+					if (touching.Contains((a, b))) continue;
+					if (Object.Alive(a) && Object.Alive(b) && a.enabled && b.enabled) Messages.Send(a.gameObject, "OnTriggerEnter", b);
+					if (Object.Alive(a) && Object.Alive(b) && a.enabled && b.enabled) Messages.Send(b.gameObject, "OnTriggerEnter", a);
+				}
+			touching.Clear();
+			touching.UnionWith(now);
+		}
+	}
+
+	/// <summary>Keeps the state and triggers it is given; no animation is played.</summary>
+	public class Animator : Behaviour
+	{
+		internal readonly HashSet<string> triggers = new HashSet<string>();
+		internal string state = "";
+		public float speed { get; set; } = 1f;
+		public void SetTrigger(string name) { triggers.Add(name); }
+		public void ResetTrigger(string name) { triggers.Remove(name); }
+		public void Play(string stateName) { state = stateName; }
+	}
+
+	/// <summary>No keys are authored here: every curve is the straight line from (0,0) to (1,1).</summary>
+	[System.Serializable]
+	public class AnimationCurve
+	{
+		public float Evaluate(float time) { return time; }
+	}
+
+	public class AnimationClip : Object
+	{
+		/// <summary>No clip data here: every clip lasts one second.</summary>
+		public float length { get { return 1f; } }
+	}
+
+	public class AnimationState
+	{
+		public float speed { get; set; } = 1f;
+	}
+
+	public class Animation : Behaviour
+	{
+		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
+		AnimationClip defaultClip;
+		internal string playing;
+		public AnimationClip clip { get { return defaultClip ?? (defaultClip = new AnimationClip { name = gameObject.name }); } }
+		public AnimationState this[string name]
+		{
+			get
+			{
+				if (!states.TryGetValue(name, out AnimationState s)) states[name] = s = new AnimationState();
+				return s;
+			}
+		}
+		public bool Play(string animation)
+		{
+			playing = animation;
+			return true;
+		}
+	}
+
+	public class AudioClip : Object
+	{
+		/// <summary>A blank clip lasts one second.</summary>
+		internal float length = 1f;
+	}
+
+	/// <summary>Plays nothing aloud; keeps the clip, volume and whether a clip is still running in game time.</summary>
+	public class AudioSource : Behaviour
+	{
+		bool playing;
+		float startedAt;
+		public AudioClip clip { get; set; }
+		public float volume { get; set; } = 1f;
+		public bool loop { get; set; }
+		public bool mute { get; set; }
+		public float time { get { return playing ? Time.realtimeSinceStartup - startedAt : 0f; } }
+		public bool isPlaying
+		{
+			get { return playing && clip != null && (loop || Time.realtimeSinceStartup - startedAt < clip.length); }
+		}
+		public void Play()
+		{
+			playing = true;
+			startedAt = Time.realtimeSinceStartup;
+		}
+		public void Stop() { playing = false; }
+	}
+
+	public class ParticleSystem : Component
+	{
+		internal int emitted;
+		public bool enableEmission { get; set; } = true;
+		public void Emit(int count) { emitted += count; }
+	}
+
+	public struct Particle
+	{
+		public Vector3 position { get; set; }
+		public Color color { get; set; }
+	}
+
+	/// <summary>The Unity-4 particle emitter: the particle array is copied out and back in.</summary>
+	public class ParticleEmitter : Component
+	{
+		Particle[] current = new Particle[0];
+		public Particle[] particles
+		{
+			get { return current.ToArray(); }
+			set { current = value == null ? new Particle[0] : value.ToArray(); }
+		}
+	}
+
+	/// <summary>An orthographic view one unit high from its centre, over the screen's 640x1136.</summary>
+	public class Camera : Behaviour
+	{
+		internal float orthographicSize = 1f;
+		float Aspect { get { return (float)Screen.width / Screen.height; } }
+
+		public Vector3 ViewportToWorldPoint(Vector3 v)
+		{
+			Vector3 p = transform.position;
+			return new Vector3(p.x + (v.x - 0.5f) * 2f * orthographicSize * Aspect, p.y + (v.y - 0.5f) * 2f * orthographicSize, p.z + v.z);
+		}
+
+		public Vector3 WorldToViewportPoint(Vector3 w)
+		{
+			Vector3 p = transform.position;
+			return new Vector3((w.x - p.x) / (2f * orthographicSize * Aspect) + 0.5f, (w.y - p.y) / (2f * orthographicSize) + 0.5f, w.z - p.z);
+		}
+
+		public Vector3 ScreenToWorldPoint(Vector3 s)
+		{
+			return ViewportToWorldPoint(new Vector3(s.x / Screen.width, s.y / Screen.height, s.z));
+		}
+	}
+}
+
+namespace UnityEngine.UI
+{
+	public class RawImage : Behaviour
+	{
+		public Texture texture { get; set; }
+	}
+
+	public class Image : Behaviour
+	{
+		public Sprite sprite { get; set; }
+	}
+}
