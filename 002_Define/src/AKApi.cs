@@ -433,6 +433,10 @@ public class APIPlayerInfoGetRes : APIResponse
 public class APIPlayerLoginReq : APIRequest
 {
 }
+public class APIPlayerLoginRes : APIResponse
+{
+	public string token;
+}
 public class APIRegistUserReq : APIRequest
 {
 	public string NickName;
@@ -457,6 +461,10 @@ public class APIShopUpdateRes : APIResponse
 }
 public class APIStageContinueReq : APIRequest
 {
+}
+public class APIStageContinueRes : APIResponse
+{
+	public int continueRemainMoonStone;
 }
 /// <summary>
 /// List&lt;string&gt; fields are sent as repeated form fields, one for each entry.

@@ -35,7 +35,7 @@ public class APIStageEventListResMap
     /// Defaults to the gold reward category, so a map with no category given reads as a gold
     /// reward.
     /// </summary>
-    public int rewardItemCategory = MasterDataTable.CommonRewardType.GOLD.JavaIntValue();
+    public int rewardItemCategory = (int)ZZGameDefine.ItemCategory.Gold;
     public int rewardItemId = 0;     // 初回クリア報酬アイテムのid。
     public int rewardItemNum = 0;     // 初回クリア報酬アイテムの個数。
     public string bannerUrl = null; //バナーURL

@@ -1,6 +1,12 @@
 using UnityEngine;
 using System.Collections.Generic;
 
+public class BundleInfo
+{
+	public int version_;
+	public string path_;
+}
+
 /// <summary>
 /// 一つのアセットバンドルに対して
 /// 複数ロードして、そのアセットの情報のみを格納するクラス

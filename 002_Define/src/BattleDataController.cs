@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using LitJson;
-using ZZGameDefine;
+using static ZZGameDefine;
 using System;
 using CodeStage.AntiCheat.ObscuredTypes;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using solravan.DB;
 
 public class BattleReadyPanel : TweenAnimatorBasePanel {
 
@@ -61,7 +60,7 @@ public class BattleReadyPanel : TweenAnimatorBasePanel {
             // ステージレベル情報
             ZZData_QuestStage stagedata = ZZDataContainer.Instance.questStageList.Find(x => x.StageLevel == Singleton<GlobalDataManager>.Instance.CurrentSelectStage.StageLevel && x.MapId == Singleton<GlobalDataManager>.Instance.CurrentSelectStage.MapId);
 
-            if (stagedata != null && stagedata.UserElementType != ZZCharacter.ElementType.NONE)
+            if (stagedata != null && stagedata.UserElementType != 0)
             {
                 GameObject ob = NGUITools.AddChild(elementGrid.gameObject, elementPrefab);
                 ob.GetComponent<UISprite>().spriteName = ProjectCUtil.GetElementSpriteName(stagedata.UserElementType);

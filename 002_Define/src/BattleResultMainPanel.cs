@@ -80,7 +80,7 @@ public class BattleResultMainPanel : MonoBehaviour
 
 		// 튜토리얼이 ingame result 에서 끝난다면 lobby로 강제 이동합니다
 		// 여기서 끝나는 튜토리얼은 게임 클리어가 포함되어 있다는 뜻입니다
-		if(UserinfoManager.Instance.GetTutorialStep() == (int)ZZGameDefine.TUTORIAL_STEP.LAST_QUEST_FIRST_BATTLE)
+		if(UserinfoManager.Instance.GetTutorialStep() == (int)ZZGameDefine.TUTORIAL_STEP.TUTORIAL_DECK_EDIT)
 		{
 			// A tutorial that ends on this screen includes a game clear, so confirming returns to
 			// the lobby instead of the quest scene.
@@ -254,7 +254,7 @@ public class BattleResultMainPanel : MonoBehaviour
                     Debug.Log("levelup reward uid : " + rewardItem.userInvenUniqueId);
 
                     // 로비에서 받게될 장비카드 리스트를 쌓아둔다
-                    if (rewardItem.rewardItemCategory == (int)ModelProject.ITEM_CATEGORY.EQUIP)
+                    if (rewardItem.rewardItemCategory == (int)ZZGameDefine.ItemCategory.Equip)
                     {
                         UserinfoManager.Instance.AddTutorialEquipItem(rewardItem.userInvenUniqueId);
                     }
@@ -269,7 +269,7 @@ public class BattleResultMainPanel : MonoBehaviour
 
 		// 튜토리얼은 레벨업 팝업이랑 연계되는 것도 있습니다
 		// 먼저 여기서 튜토리얼 연계 상황인지 체크하고,
-		if (UserinfoManager.Instance.GetTutorialStep() == (int)ZZGameDefine.TUTORIAL_STEP.LEVELUP_INGAME_RESULT)
+		if (UserinfoManager.Instance.GetTutorialStep() == (int)ZZGameDefine.TUTORIAL_STEP.TUTORIAL_WAIT_FOR_USER_LEVEL)
 		{
 			// 팝업을 위한 함수를 통해서 레벨업을 했는지 체크한다
 			bool levelUp = true;
@@ -279,23 +279,23 @@ public class BattleResultMainPanel : MonoBehaviour
 			// the lobby.
 			if (level == ZZDataContainer.Instance.GetCommonValueInt(ZZGameDefine.ZZDATA_COMMON_VALUE_KEY.UNLOCK_MENU_CARD_BUILD_UP))
 			{
-				UserinfoManager.Instance.SetTutorialStep((int)ZZGameDefine.TUTORIAL_STEP.MENU_CARD_BUILDUP_SCOUTING_GET);
+				UserinfoManager.Instance.SetTutorialStep((int)ZZGameDefine.TUTORIAL_STEP.TUTORIAL_CARD_BUILDUP);
 			}
 			else if (level == ZZDataContainer.Instance.GetCommonValueInt(ZZGameDefine.ZZDATA_COMMON_VALUE_KEY.UNLOCK_MENU_CARD_EQUIP))
 			{
-				UserinfoManager.Instance.SetTutorialStep((int)ZZGameDefine.TUTORIAL_STEP.MENU_CARD_EQUIP_GET);
+				UserinfoManager.Instance.SetTutorialStep((int)ZZGameDefine.TUTORIAL_STEP.TUTORIAL_CARD_EQUIP);
 			}
 			else if (level == ZZDataContainer.Instance.GetCommonValueInt(ZZGameDefine.ZZDATA_COMMON_VALUE_KEY.UNLOCK_MENU_CARD_EVOLUTION))
 			{
-				UserinfoManager.Instance.SetTutorialStep((int)ZZGameDefine.TUTORIAL_STEP.CARD_EVOLUTION);
+				UserinfoManager.Instance.SetTutorialStep((int)ZZGameDefine.TUTORIAL_STEP.TUTORIAL_CARD_EVOLUTION);
 			}
 			else if (level == ZZDataContainer.Instance.GetCommonValueInt(ZZGameDefine.ZZDATA_COMMON_VALUE_KEY.UNLOCK_MENU_EQUIP_BUILD_UP))
 			{
-				UserinfoManager.Instance.SetTutorialStep((int)ZZGameDefine.TUTORIAL_STEP.MENU_EQUIP_BUILDUP_SCOUTING_GET);
+				UserinfoManager.Instance.SetTutorialStep((int)ZZGameDefine.TUTORIAL_STEP.TUTORIAL_EQUIP_BUILDUP);
 			}
 			else if (level == ZZDataContainer.Instance.GetCommonValueInt(ZZGameDefine.ZZDATA_COMMON_VALUE_KEY.UNLOCK_MENU_MULTI_QUEST))
 			{
-				UserinfoManager.Instance.SetTutorialStep((int)ZZGameDefine.TUTORIAL_STEP.INGAME_RESULT);
+				UserinfoManager.Instance.SetTutorialStep((int)ZZGameDefine.TUTORIAL_STEP.TUTORIAL_MULTI_QUESET);
 			}
 			else
 			{
@@ -752,12 +752,12 @@ public class BattleResultMainPanel : MonoBehaviour
     /// </summary>
     bool IsCurrentQuestMapPlayed()
     {
-        if (GlobalDataManager.Instance.CurrentQuestCategory == (int)ZZGameDefine.QUEST_DATA_TYPE.VOID)
+        if (GlobalDataManager.Instance.CurrentQuestCategory == (int)ZZGameDefine.QuestMode.Void)
         {
             return true;
         }
 
-        if (GlobalDataManager.Instance.CurrentQuestCategory == (int)ZZGameDefine.QUEST_DATA_TYPE.EVENT)
+        if (GlobalDataManager.Instance.CurrentQuestCategory == (int)ZZGameDefine.QuestMode.Event)
         {
             if (GlobalDataManager.Instance.CurrentSelectStage.MapId == UserinfoManager.Instance.LastStageInfo.mapId)
             {
@@ -838,7 +838,7 @@ public class BattleResultMainPanel : MonoBehaviour
     void RequestMultiStageInfo()
     {
         APIMultiStageInfoReq req = new APIMultiStageInfoReq();
-        NetworkProcesser.SendProcess("/api/ranking/GetMultiStageInfo", req, OnResponsMultriStageInfo, showSimpleDlg : true);
+        NetworkProcesser.SendProcess("/api/ranking/GetMultiStageInfo", req, OnResponsMultriStageInfo, bShowLoading : true);
     }
 
     void OnResponsMultriStageInfo(WWW response)
@@ -848,7 +848,7 @@ public class BattleResultMainPanel : MonoBehaviour
         // On a non-zero result no scene is loaded, and the player stays on this screen.
         if (res.result == 0)
         {
-            GlobalDataManager.Instance.CurrentQuestCategory = (int)ZZGameDefine.QUEST_DATA_TYPE.MULTI;
+            GlobalDataManager.Instance.CurrentQuestCategory = (int)ZZGameDefine.QuestMode.Multi;
             GlobalDataManager.Instance.multiStageInfo = res;
 
             // With no multi stage available, the player is sent to the lobby instead of the multi

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using ZigzagCommon;
-using ZigzagInfo;
 /// <summary>
 /// Shows the boss quiz words in shuffled order, marks which one is the answer, and plays the show
 /// and hide animations.

@@ -1,6 +1,4 @@
 using UnityEngine;
-using ZigzagCommon;
-using ZigzagInfo;
 
 /// <summary>
 /// One word slot of the boss quiz; it needs child objects named "Text", "correct" and "incorrect".

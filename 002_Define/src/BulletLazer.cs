@@ -1,5 +1,5 @@
 using System.Collections;
-using ZZGameDefine;
+using static ZZGameDefine;
 using UnityEngine;
 
 /// <summary>

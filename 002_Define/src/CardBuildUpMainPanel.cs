@@ -4,8 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using JsonFx.Json;
 using ZZDefinition;
-using ZZGameDefine;
-using ZZNetworkLayer;
+using static ZZGameDefine;
 
 /// <summary>
 /// Main level-up panel: holds one target card, up to the material slot count of equipment, and
@@ -307,7 +306,7 @@ public class CardBuildUpMainPanel : TweenAnimatorBasePanel, ICardInventoryEventH
 	{
 		// NOT_ENOUGH_GOLD is passed as an expected code, and result 98 is handled below with a
 		// dialog.
-		APICharacterLevelUpRes result = NetworkProcesser.RecvProcess<APICharacterLevelUpRes>(response, new ZZGameDefine.ResponseCode[] { ResponseCode.NOT_ENOUGH_GOLD }, true, true);
+		APICharacterLevelUpRes result = NetworkProcesser.RecvProcess<APICharacterLevelUpRes>(response, new ResponseCode[] { ResponseCode.NOT_ENOUGH_GOLD }, true, true);
 		
 		ZZData_UserDeck dp = result.levelupResultCharacter;
 		

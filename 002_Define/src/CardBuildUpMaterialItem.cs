@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using ZZDefinition;
-using ZZGameDefine;
 
 /// <summary>
 /// One material slot, showing a piece of equipment or an empty tip.

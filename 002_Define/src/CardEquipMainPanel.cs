@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using ZZDefinition;
-using ZZGameDefine;
+using static ZZGameDefine;
 using TapjoyUnity;
 
 /// <summary>
@@ -550,7 +550,7 @@ public class CardEquipMainPanel : TweenAnimatorBasePanel, ICardInventoryEventHan
 		// instead of being handled generically.
 		var res = NetworkProcesser.RecvProcess<APIEquipmentOnOffRes>(response, new [] { ResponseCode.NOT_ENOUGH_MOONSTONE }, true, true);
 		
-		if (res.result == ZZDefinition.ResultCode.SUCCESS) {
+		if (res.result == (int)ResponseCode.SUCCESS) {
 			// Moonstone use is derived from the local balance before it is overwritten below, so
 			// this must run before UpdateMoonStone.
 			if (Singleton<UserinfoManager>.Instance.MoonStone != res.remainMoonstone) {
@@ -602,7 +602,7 @@ public class CardEquipMainPanel : TweenAnimatorBasePanel, ICardInventoryEventHan
 				Debug.LogError("no data");
 			}
 			
-		} else if (res.result == ResultCode.NOT_ENOUGH_MOONSTONE) {
+		} else if (res.result == (int)ResponseCode.NOT_ENOUGH_MOONSTONE) {
 			Singleton<DialogManager>.Instance.AddDialog("DefaultYesNo", "ムーンストーンが足りません\nムーントーンを購入しますか？", OnMoonStoneBuy, Dialog.Option.BLACK_MASK);
 		}
 	}

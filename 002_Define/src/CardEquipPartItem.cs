@@ -1,6 +1,6 @@
 using UnityEngine;
 using ZZDefinition;
-using ZZGameDefine;
+using static ZZGameDefine;
 
 public class CardEquipPartItem : MonoBehaviour
 {

@@ -1,8 +1,7 @@
 using UnityEngine;
 using System.Linq;
 using ZZDefinition;
-using ZZGameDefine;
-using ZZDefinition.ZZJsonClass;
+using static ZZGameDefine;
 using Holoville.HOTween;
 /// <summary>
 /// Evolution screen: the player picks a card, sees the next step's materials, gold and skill, and

@@ -2,7 +2,6 @@ using UnityEngine;
 using Holoville.HOTween;
 using System.Collections.Generic;
 using ZZDefinition;
-using ZZGameDefine;
 
 /// <summary>
 /// Result screen for a card evolution. It reads the target deck and the server result left in

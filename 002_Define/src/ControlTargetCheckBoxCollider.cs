@@ -1,6 +1,5 @@
 using UnityEngine;
 using Holoville.HOTween;
-using ZigzagCommon;
 /// <summary>
 /// Touch area that switches the target point between manual and automatic aiming while it is held.
 /// </summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Holoville.HOTween;
-using ZigzagCommon;
 
 /// <summary>
 /// The aim marker: it follows the nearest enemy automatically, or the finger's x position while the

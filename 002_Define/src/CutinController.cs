@@ -3,14 +3,7 @@ using System.Collections;
 using UnityEngine.UI;
 using System.Collections.Generic;
 
-using ZigzagInfo;
-using ZigzagCommon;
-using ZigzagGame;
-using ZigzagCharacter;
 
-using GameStats;
-using ZigzagDefine.InGame;
-using ZigzagData.Characters;
 
 
 /// <summary>

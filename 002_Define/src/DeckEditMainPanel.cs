@@ -63,18 +63,18 @@ public class DeckEditMainPanel : TweenAnimatorBasePanel
 		// Filled but never read afterwards; the loop below works from its own sort call.
 		List< ZZDP_UserDeck > sortDataList = new List< ZZDP_UserDeck >();
 
-		foreach( ZZDP_UserDeck val in ZZDP_Game.Instance.CdManager.UserCard_Sort( sort ) )
+		foreach( ZZDP_UserDeck val in ZZDP_Game.Instance.CdManager.GetUserCardList( (int)sort ).ToArray() )
 			sortDataList.Add( val );
 
 		inventoryPackageList = new List< DeckEditinventroyPackageItem >();
 
 		//		Raise by Sort.
-		var array = ZZDP_Game.Instance.CdManager.UserCard_Sort( sort );
+		var array = ZZDP_Game.Instance.CdManager.GetUserCardList( (int)sort ).ToArray();
 		if ( array != null )
 		{
 			var getarray = array;
 			List< ZZDP_UserDeck > chklist = new List< ZZDP_UserDeck >();
-			List< ZZDP_UserDeck > getacclist = ZZDP_Game.Instance.AM.UserAccount().UserDeckList;
+			List< ZZDP_UserDeck > getacclist = Singleton<UserinfoManager>.Instance.HasCards;
 
 			for ( int ii = 0 ; ii < getarray.Length ; ++ ii )
 			{

@@ -251,6 +251,11 @@ public class DialogBase : MonoBehaviour {
 
         bCloseFlag_ = true;
 
+        if ((option_ & Dialog.Option.NO_TAIL_ANIM) == Dialog.Option.NO_TAIL_ANIM)
+        {
+            bAnimation = false;
+        }
+
         // Time scale is restored under the "dialog" key only when this dialog was opened with
         // STOP_TIME_SCAIL.
         if ((option_ & Dialog.Option.STOP_TIME_SCAIL) == Dialog.Option.STOP_TIME_SCAIL)

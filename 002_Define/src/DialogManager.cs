@@ -39,14 +39,14 @@ public class DialogManager : Singleton<DialogManager>
 		return cameraTransform_.childCount;
 	}
 
-	public T AddDialog<T>(string dialogName, string comment, DialogBase.DialogCallback callback, Dialog.Option option = Dialog.Option.NONE) where T : Component
+	public T AddDialog<T>(string dialogName, string comment = "", DialogBase.DialogCallback callback = null, Dialog.Option option = Dialog.Option.NONE) where T : Component
 	{
 		GameObject obj = AddDialog(dialogName, comment, callback, option);
 		T component = obj.GetComponent<T>();
 		return component;
 	}
 
-	public GameObject AddDialog(string dialogName, string comment, DialogBase.DialogCallback callback, Dialog.Option option = Dialog.Option.NONE)
+	public GameObject AddDialog(string dialogName, string comment = "", DialogBase.DialogCallback callback = null, Dialog.Option option = Dialog.Option.NONE)
 	{
 		if (cameraTransform_.childCount == 0)
 		{
@@ -88,10 +88,14 @@ public class DialogManager : Singleton<DialogManager>
 			// Each newer dialog is raised by 10 panel depths. For example, the third open dialog
 			// (increaseDepth_ 2) adds 20 to its prefab's depth.
 			int depth = increaseDepth_ * 10;
+			if ((option & Dialog.Option.TOPMOST) == Dialog.Option.TOPMOST)
+			{
+				depth += 1000;
+			}
 			UIPanel up = ob.GetComponent<UIPanel>();
 			up.depth = up.depth + depth;
 
-			if ((option & Dialog.Option.OUT_SIDE_TOUCH_NOT_CLOSE) == Dialog.Option.OUT_SIDE_TOUCH_NOT_CLOSE)
+			if ((option & (Dialog.Option.OUT_SIDE_TOUCH_NOT_CLOSE | Dialog.Option.NECESSARY | Dialog.Option.NOT_AUTO_CLOSE | Dialog.Option.SYSTEM)) != 0)
 			{
 				ob.GetComponent<DialogBase>().SetOutSideClose(false);
 			}

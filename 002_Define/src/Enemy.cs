@@ -411,7 +411,7 @@ public class Enemy : MonoBehaviour {
 
                 int grade = 0;
 
-                if (ZZGameDefine.ITEM_CATEGORY.EQUIPMENT == itemInfo.itemCategory) {
+                if ((int)ZZGameDefine.ItemCategory.Equip == itemInfo.itemCategory) {
                     var dpEquip = ZZDataContainer.Instance.equipList.Find(x => x.EquipmentId == (int)itemInfo.itemId);
 
                     if (dpEquip == null) {
@@ -422,7 +422,7 @@ public class Enemy : MonoBehaviour {
                     }
                     grade = dpEquip.Grade;
                 }
-                else if (ZZGameDefine.ITEM_CATEGORY.SKILL == itemInfo.itemCategory) {
+                else if ((int)ZZGameDefine.ItemCategory.Item == itemInfo.itemCategory) {
                     var dpItem = ZZDataContainer.Instance.itemList.Find(x => x.ItemId == (int)itemInfo.itemId);
                     if (dpItem == null) {
                         Debug.LogError("item id notfound :" + itemInfo.itemId);

@@ -125,7 +125,7 @@ public class EntranceMainPanel : MonoBehaviour {
 						"DefaultOk",
 						string.Format("メンテナンス中\n\n日時\n {0} から {1}", fromstring, tostring ) + "\n\n" + maintenanace.Description,
 						OnMaintenanaceDlg,
-						Dialog.Option.BG_BLACK_MASK );
+						Dialog.Option.BLACK_MASK );
 
 					break;
 				}
@@ -171,7 +171,7 @@ public class EntranceMainPanel : MonoBehaviour {
 				"DefaultOk",
 				"クライアントのバージョンが違います。アプリのアップデートが必要です。",
 				OnUpdateApp,
-				Dialog.Option.BG_BLACK_MASK );
+				Dialog.Option.BLACK_MASK );
 			} else {
 				// These values must be set before login so later requests and the notice page use
 				// this version's servers.

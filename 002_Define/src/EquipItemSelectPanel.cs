@@ -377,7 +377,6 @@ public class EquipItemSelectPanel : TweenAnimatorBasePanel
             ClearChildItem();
         }
         // 자신이 가지고 있는 장비만 출력.
-        info_equip equipInfo = null;
         List<ZZDP_UserEquip> loadOrderByList = new List<ZZDP_UserEquip>();
         // Only the list is copied. The items are shared with HasEquips, so the IgnoreView,
         // IgnoreCheck and HaveSkill values set below stay on the user's equips.
@@ -480,15 +479,15 @@ public class EquipItemSelectPanel : TweenAnimatorBasePanel
         }
         else 
         {
-            if (statusSort == ZZGameDefine.ViewOrderBy.HP)
+            if (statusSort == ZZGameDefine.ViewOrderBy.HP_UP)
             {
                 orderByList = loadOrderByList.OrderByDescending(x => x.Hp).ThenByDescending(x => x.DpPlusValue).ToList();
             }
-            else if (statusSort == ZZGameDefine.ViewOrderBy.ATK)
+            else if (statusSort == ZZGameDefine.ViewOrderBy.AP_UP)
             {
                 orderByList = loadOrderByList.OrderByDescending(x => x.Ap).ThenByDescending(x => x.DpPlusValue).ToList();
             }
-            else if (statusSort == ZZGameDefine.ViewOrderBy.CRITICAL)
+            else if (statusSort == ZZGameDefine.ViewOrderBy.CRT_UP)
             {
                 orderByList = loadOrderByList.OrderByDescending(x => x.Crt).ThenByDescending(x => x.DpPlusValue).ToList();
             }

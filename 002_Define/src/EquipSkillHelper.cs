@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ZigzagInfo;
 
 /// <summary>
 /// (주의) 방어구, 장비 스킬이 2개라서, 1가지 스킬의 최대 수치를 가져오는게 아니라

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using ZZGameDefine;
 using LitJson;
 
 public class EventQuestButton : ClickToNextSceneForTweenBasePanel {

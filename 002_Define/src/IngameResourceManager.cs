@@ -809,9 +809,4 @@ public class IngameResourceManager : Singleton<IngameResourceManager> {
 		IngameResourceManager.Instance.Despawn(ob);
 	}
 
-	class BundleInfo
-	{
-		public int version_;
-		public string path_;
-	}
 }

@@ -168,14 +168,14 @@ public class LobbyMainPanel : TweenAnimatorBasePanel
     {
         APISupporterListRes res = NetworkProcesser.RecvProcess<APISupporterListRes>(response);
 
-        // Only SUCCESS continues to the news check; FAILED and any other code stop the lobby
+        // Only SUCCESS continues to the news check; SYSTEM_ERROR and any other code stop the lobby
         // refresh chain here.
         if (res.result == (int)ResponseCode.SUCCESS)
         {
             Singleton<UserinfoManager>.Instance.SetSupporterList(res.supporterList);
 			CheckNewInfoCount();
         }
-        else if (res.result == (int)ResponseCode.FAILED)
+        else if (res.result == (int)ResponseCode.SYSTEM_ERROR)
         {
             //エラー
         }
@@ -206,7 +206,7 @@ public class LobbyMainPanel : TweenAnimatorBasePanel
     {
         // Skipped during the login tutorial step; the stored response is kept and can show on a
         // later lobby visit.
-        if (Singleton<UserinfoManager>.Instance.GetTutorialStep() != (int)ZZGameDefine.TUTORIAL_STEP.TUTORIAL_LOGIN)
+        if (Singleton<UserinfoManager>.Instance.GetTutorialStep() != (int)ZZGameDefine.TUTORIAL_STEP.TUTORIAL_START)
         {
             if (Singleton<GlobalDataManager>.Instance.playerInfoGetResForLogin != null)
             {
@@ -252,7 +252,7 @@ public class LobbyMainPanel : TweenAnimatorBasePanel
                 CheckLoginBonus();
             }   
         }
-        else if (res.result == (int)ResponseCode.FAILED)
+        else if (res.result == (int)ResponseCode.SYSTEM_ERROR)
         {
             //エラー            
         }
@@ -311,7 +311,7 @@ public class LobbyMainPanel : TweenAnimatorBasePanel
             Singleton<GlobalDataManager>.Instance.playerInfoGetResForLogin = res;
             CheckLoginBonus();
         }
-        else if (res.result == (int)ResponseCode.FAILED)
+        else if (res.result == (int)ResponseCode.SYSTEM_ERROR)
         {
             //エラー
         }

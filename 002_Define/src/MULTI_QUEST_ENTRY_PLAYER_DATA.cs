@@ -1,9 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Ghost.Encryption;
-using Ghost.Encryption.AES;
-using ZigzagInfo;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>

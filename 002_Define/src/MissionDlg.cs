@@ -100,7 +100,7 @@ public class MissionDlg : DialogBase
 	{
 		APIMissionListRes res = NetworkProcesser.RecvProcess<APIMissionListRes>( response, null, true , true );
 		
-		if( res.result == (int)NetworkDefine.NET_RESULT_CODE.SUCCESS )
+		if( res.result == (int)ResponseCode.SUCCESS )
 		{
 			int itemCount = res.userMissionInfoList.Length;
 			// An empty result skips the rebuild, so the previous tab's rows stay on screen.
@@ -135,7 +135,7 @@ public class MissionDlg : DialogBase
 	{
 		APIMissionGetRewardRes res = NetworkProcesser.RecvProcess<APIMissionGetRewardRes>( response, null, true, true );
 		
-		if( res.result == (int)NetworkDefine.NET_RESULT_CODE.SUCCESS )
+		if( res.result == (int)ResponseCode.SUCCESS )
 		{
 			// Rows are marked rewarded only when their id is in the server's success list; other
 			// rows keep their state.

@@ -129,7 +129,7 @@ public class MoonStoneShopPanel : TweenAnimatorBasePanel
 		APIShopUpdateRes res = NetworkProcesser.RecvProcess<APIShopUpdateRes>(response);
 		networkLoading.SetActive(false);
 
-        if (res.result == (int)ZZGameDefine.ZZERROR_CODE.SUCCESS)
+        if (res.result == (int)ResponseCode.SUCCESS)
 		{
             // Earned amount is the new server balance minus the local balance, so this must run
             // before UpdateMoonStone.

@@ -52,7 +52,7 @@ public class MultiQuestButton : ClickToNextSceneForTweenBasePanel
         if (res.result == (int)ResponseCode.SUCCESS)
         {
             Singleton<UserinfoManager>.Instance.SetLatestSelectQuestMode(ZZGameDefine.QuestMode.Multi);
-            Singleton<GlobalDataManager>.Instance.CurrentQuestCategory = (int)ZZGameDefine.QUEST_CATEGORY.MULTI_FIGURE_QUEST;
+            Singleton<GlobalDataManager>.Instance.CurrentQuestCategory = (int)ZZGameDefine.QuestMode.Multi;
             Singleton<GlobalDataManager>.Instance.multiStageInfo = res;
             // Quest mode and category are already saved before this check, even when no stage is
             // open.

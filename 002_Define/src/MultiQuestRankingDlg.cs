@@ -20,7 +20,7 @@ public class MultiQuestRankingDlg : DialogBase
         APIMultiStageRankingListReq req = new APIMultiStageRankingListReq();
         req.TopCount = 50;
 
-        NetworkProcesser.SendProcess<WWW>("/api/ranking/GetMultiStageTopRanking", req, OnTopRankingList, true);
+        NetworkProcesser.SendProcess("/api/ranking/GetMultiStageTopRanking", req, OnTopRankingList, true);
     }
 
     void OnTopRankingList(WWW response)

@@ -32,7 +32,7 @@ public class MultiQuestRewardDlg : DialogBase
     {
         APIMultiStageRewardListReq req = new APIMultiStageRewardListReq();
 
-        NetworkProcesser.SendProcess<WWW>("/api/ranking/GetMultiStageRankingRewardList", req, OnResponsRewardListRanking, true);
+        NetworkProcesser.SendProcess("/api/ranking/GetMultiStageRankingRewardList", req, OnResponsRewardListRanking, true);
     }
 
     void OnResponsRewardListRanking(WWW response)
@@ -60,7 +60,7 @@ public class MultiQuestRewardDlg : DialogBase
     private void RequestRewardListScore()
     {
         APIMultiStageRewardListReq req = new APIMultiStageRewardListReq();
-        NetworkProcesser.SendProcess<WWW>("/api/ranking/GetMultiStageScoreRewardList", req, OnResponsRewardListScore, true);
+        NetworkProcesser.SendProcess("/api/ranking/GetMultiStageScoreRewardList", req, OnResponsRewardListScore, true);
     }
 
     void OnResponsRewardListScore(WWW response)

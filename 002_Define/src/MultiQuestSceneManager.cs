@@ -50,7 +50,7 @@ public class MultiQuestSceneManager : Singleton<MultiQuestSceneManager>, IQuestS
         req.AvgLevel = avg / 3;
 
         bRequest = true;
-        NetworkProcesser.SendProcess<WWW>("/api/quest/StartMultiStage", req, OnResponsMultiStageStart, true);
+        NetworkProcesser.SendProcess("/api/quest/StartMultiStage", req, OnResponsMultiStageStart, true);
     }
 
     void OnResponsMultiStageStart(WWW response)
@@ -58,7 +58,7 @@ public class MultiQuestSceneManager : Singleton<MultiQuestSceneManager>, IQuestS
         // These two codes are passed so they come back as results handled here.
         APIStageMultiStartRes res = NetworkProcesser.RecvProcess<APIStageMultiStartRes>(response, new ResponseCode[] { ResponseCode.NOT_ENOUGH_SUNSTONE, ResponseCode.INVALID_STAGE_INDEX });
 
-        if (res.result == (int)ResponseCode.OK)
+        if (res.result == (int)ResponseCode.SUCCESS)
         {
             Singleton<SoundManager>.Instance.PlayEffect("UI/stage_start");
             Singleton<BattleDataController>.Instance.SetBattleReward(res);
@@ -143,14 +143,14 @@ public class MultiQuestSceneManager : Singleton<MultiQuestSceneManager>, IQuestS
     private void RequestSunstoneFull()
     {
         APIShopUpdateReq req = new APIShopUpdateReq();
-        NetworkProcesser.SendProcess<WWW>("/api/shop/BuySunstone", req, OnResponsShopUpdateForSunstone, true);
+        NetworkProcesser.SendProcess("/api/shop/BuySunstone", req, OnResponsShopUpdateForSunstone, true);
     }
 
     private void OnResponsShopUpdateForSunstone(WWW respons)
     {
         APIShopUpdateRes res = NetworkProcesser.RecvProcess<APIShopUpdateRes>(respons);
 
-        if (res.result == (int)ResponseCode.OK)
+        if (res.result == (int)ResponseCode.SUCCESS)
         {
             //現在のムーンストーン数カウント
             if (Singleton<UserinfoManager>.Instance.MoonStone != res.remainMoonStone)

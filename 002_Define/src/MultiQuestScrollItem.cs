@@ -204,14 +204,14 @@ public class MultiQuestScrollItem : MonoBehaviour
     private void RequestSunstoneFull()
     {
         APIShopUpdateReq req = new APIShopUpdateReq();
-        NetworkProcesser.SendProcess<WWW>("/api/shop/BuySunstone", req, OnResponsShopUpdateForSunstone, true);
+        NetworkProcesser.SendProcess("/api/shop/BuySunstone", req, OnResponsShopUpdateForSunstone, true);
     }
 
     private void OnResponsShopUpdateForSunstone(WWW respons)
     {
         APIShopUpdateRes res = NetworkProcesser.RecvProcess<APIShopUpdateRes>(respons);
 
-        if (res.result == (int)ResponseCode.OK)
+        if (res.result == (int)ResponseCode.SUCCESS)
         {
             //現在のムーンストーン数カウント
             if (Singleton<UserinfoManager>.Instance.MoonStone != res.remainMoonStone)

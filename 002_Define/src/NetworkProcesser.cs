@@ -117,7 +117,7 @@ public class NetworkProcesser
 
 		Singleton<UserinfoManager>.Instance.SessionTimeStamp();
         //----------------結果ごと処理
-		if( res.result == (int)ResponseCode.CONNECT_ERROR )
+		if( res.result == (int)ResponseCode.NOT_CONNECTION )
 		{
             // With a limit of 2, the first two consecutive connection errors resend silently; the
             // third shows the dialog. The counter resets on any non-connection-error result.
@@ -185,7 +185,7 @@ public class NetworkProcesser
         }
 
         res = (T)Activator.CreateInstance(typeof(T));
-        res.result = (int)ResponseCode.NETWORK_ERROR;
+        res.result = (int)ResponseCode.NOT_CONNECTION;
         return res;
 	}
 

@@ -23,7 +23,7 @@ public class QuestButton : ClickToNextSceneForTweenBasePanel
         }
 
         Singleton<UserinfoManager>.Instance.SetLatestSelectQuestMode(ZZGameDefine.QuestMode.Single);
-        Singleton<GlobalDataManager>.Instance.CurrentQuestCategory = (int)ZZGameDefine.QUEST_CATEGORY.SINGLE_FIGURE_QUEST;
+        Singleton<GlobalDataManager>.Instance.CurrentQuestCategory = (int)ZZGameDefine.QuestMode.Single;
         base.OnClick();
     }
 }

@@ -27,7 +27,7 @@ public class QuestMainSceneManager : Singleton<QuestMainSceneManager>, IQuestSce
 		if (Singleton<UserinfoManager>.Instance.TeamDeckHelper.GetCurrentTeamDeck() == null)
 			return;
 
-		for (int i = 0; i < Singleton<UserinfoManager>.Instance.TeamDeckHelper.GetCurrentTeamDeck().Length; ++i)
+		for (int i = 0; i < Singleton<UserinfoManager>.Instance.TeamDeckHelper.GetCurrentTeamDeck().Count; ++i)
 		{
 			if (Singleton<UserinfoManager>.Instance.TeamDeckHelper.GetCurrentTeamDeck()[i] == null)
 			{

@@ -34,7 +34,7 @@ public class QuestSubStagePanel : TweenAnimatorBasePanel
 		eventButton.SetActive(false);
 		// Special and PVP maps use the event item prefab, while every other quest type keeps the
 		// normal stage prefab.
-		if (map.QuestType == (int)ZZGameDefine.QUEST_TYPE.SPECIAL || map.QuestType == (int)ZZGameDefine.QUEST_TYPE.PVP)
+		if (map.QuestType == (int)ZZGameDefine.QuestMode.Event || map.QuestType == (int)ZZGameDefine.QuestMode.EventLimited)
 		{
 			targetPrefab = eventPrefab;
 		}
@@ -43,7 +43,7 @@ public class QuestSubStagePanel : TweenAnimatorBasePanel
 		LastStageInfo lastStageInfo = null;
 		// Only PVP maps look up per-event progress; lastStageInfo stays null when the list is
 		// null, empty or has no entry for this map.
-		if (map.QuestType == (int)ZZGameDefine.QUEST_TYPE.PVP && 
+		if (map.QuestType == (int)ZZGameDefine.QuestMode.EventLimited && 
 			Singleton<GlobalDataManager>.Instance.eventStageList.lastLimitedEventStageUserInfo != null &&
 			Singleton<GlobalDataManager>.Instance.eventStageList.lastLimitedEventStageUserInfo.Count > 0)
 		{
@@ -62,7 +62,7 @@ public class QuestSubStagePanel : TweenAnimatorBasePanel
 		// per-event progress, and every other type lists all stages.
 		foreach (ZZData_QuestStage stageData in stageDataList)
 		{
-			if (map.QuestType == (int)ZZGameDefine.QUEST_TYPE.NORMAL)
+			if (map.QuestType == (int)ZZGameDefine.QuestMode.Story)
 			{
 				// Maps before the user's current map are fully open, so every stage in them is
 				// listed.
@@ -91,7 +91,7 @@ public class QuestSubStagePanel : TweenAnimatorBasePanel
 					continue;
 				}
 			}
-			else if (map.QuestType == (int)ZZGameDefine.QUEST_TYPE.PVP)
+			else if (map.QuestType == (int)ZZGameDefine.QuestMode.EventLimited)
 			{
 				// The banner search repeats for every stage, but it only ever shows the button and
 				// keeps the first banner whose eventId equals this MapId.

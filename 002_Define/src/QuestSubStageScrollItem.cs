@@ -47,8 +47,8 @@ public class QuestSubStageScrollItem : MonoBehaviour
 
 		// Event stages have no clear mark and lock only by user level, which can also lock an
 		// entry built with bLock false.
-		if (stage.QuestType == (int)ZZGameDefine.QUEST_TYPE.SPECIAL ||
-		    stage.QuestType == (int)ZZGameDefine.QUEST_TYPE.PVP) {
+		if (stage.QuestType == (int)ZZGameDefine.QuestMode.Event ||
+		    stage.QuestType == (int)ZZGameDefine.QuestMode.EventLimited) {
 			if (stage.NeedUserLevel > Singleton<UserinfoManager>.Instance.Level)
 					lockObject.SetActive (true);
 			clearMark.SetActive (false);

@@ -68,7 +68,7 @@ public class RegistAccountDlg : DialogBase
 	void OnPlayerRegistRespons( WWW respons )
 	{
 		APIRegistUserRes res = NetworkProcesser.RecvProcess<APIRegistUserRes>(respons,null,true,true);
-		if( res.result == (int)NetworkDefine.NET_RESULT_CODE.SUCCESS )
+		if( res.result == (int)ResponseCode.SUCCESS )
 		{
 			Singleton<UserinfoManager>.Instance.ClearCDS();
 			// On success the local data is cleared and the tutorial starts at step 1; the nickname

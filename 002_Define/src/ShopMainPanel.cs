@@ -33,7 +33,7 @@ public class ShopMainPanel : TweenAnimatorBasePanel
 
         // On failure moonstoneList stays null, which keeps the store button from opening the
         // panel.
-        if (res.result == (int)ZZGameDefine.ZZERROR_CODE.SUCCESS)
+        if (res.result == (int)ResponseCode.SUCCESS)
         {
             moonstoneList = res;
 
@@ -122,7 +122,7 @@ public class ShopMainPanel : TweenAnimatorBasePanel
 	{
 		APIShopUpdateRes res = NetworkProcesser.RecvProcess<APIShopUpdateRes>(respons);
 		
-		if(res.result == (int)ZZGameDefine.ZZERROR_CODE.SUCCESS)
+		if(res.result == (int)ResponseCode.SUCCESS)
 		{
             // Tracks spending only when the balance changed; minus is old local balance minus
             // server balance, so it is read before UpdateMoonStone.

@@ -395,7 +395,7 @@ public class UserinfoManager : Singleton<UserinfoManager>
         SunstoneTimeStamp = DateTime.UtcNow.ToLocalTime();
         virtualSunStone = 0;
 
-        SunstoneHealTimeSec = player.remainTimeRecoverySunstone + 2f;
+        SunstoneHealTimeSec = (float)player.remainTimeRecoverySunstone + 2f;
         Characters = new List<ZZData_UserDeck>(player.characters);
         Equipments = new List<ZZData_UserEquip>(player.equipments);
         Items = new List<ZZData_UserItem>(player.itemList);

@@ -26,6 +26,10 @@ public class ZZDP_Equip
     public int DpBaseExp { get { return dataEquip.BaseExp; } }
     public int DpPrice { get { return dataEquip.Price; } }
     public int DpEquipLevel { get; set; }
+    public ZZGameDefine.EquipItemType DpType
+    {
+        get { return DpIsMaterial ? ZZGameDefine.EquipItemType.Material : (ZZGameDefine.EquipItemType)DpEquipCategory; }
+    }
     public int Ap { get; private set; }
     public int Hp { get; private set; }
     public float Crt { get; private set; }

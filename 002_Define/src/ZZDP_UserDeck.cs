@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using ZZData;
 
 /// <summary>
 /// Runtime view of one owned character: its card stats, experience and up to four attached equips.
@@ -250,16 +249,16 @@ public class ZZDP_UserDeck
 
         // Only the first equip of each category is sent; "0" marks an empty slot for that
         // category.
-        var weaponEquip = list.FirstOrDefault(x => x.Equip.DpEquipCategory == (int)ZZData.EquipCategory.weapon);
+        var weaponEquip = list.FirstOrDefault(x => x.Equip.DpEquipCategory == (int)ZZGameDefine.EquipCategory.Weapon);
         form.AddField("EquipWeaponUniqueId", weaponEquip == null ? "0" :weaponEquip.UserEquipIndex.ToString());
         
-        var capEquip = list.FirstOrDefault(x => x.Equip.DpEquipCategory == (int)ZZData.EquipCategory.cap);
+        var capEquip = list.FirstOrDefault(x => x.Equip.DpEquipCategory == (int)ZZGameDefine.EquipCategory.Hat);
         form.AddField("EquipCapUniqueId", capEquip == null ? "0" : capEquip.UserEquipIndex.ToString());
 
-        var armorEquip = list.FirstOrDefault(x => x.Equip.DpEquipCategory == (int)ZZData.EquipCategory.armor);
+        var armorEquip = list.FirstOrDefault(x => x.Equip.DpEquipCategory == (int)ZZGameDefine.EquipCategory.Shield);
         form.AddField("EquipArmorUniqueId", armorEquip == null ? "0" : armorEquip.UserEquipIndex.ToString());
 
-        var accEquip = list.FirstOrDefault(x => x.Equip.DpEquipCategory == (int)ZZData.EquipCategory.accessory);
+        var accEquip = list.FirstOrDefault(x => x.Equip.DpEquipCategory == (int)ZZGameDefine.EquipCategory.Accessory);
         form.AddField("EquipAccUniqueId", accEquip == null ? "0" : accEquip.UserEquipIndex.ToString());
 
         string response = conn.SendPost(conn.EquipOnOffUrl, form);

@@ -59,6 +59,25 @@ public class ZZDP_UserEquip
         set;
     }
 
+    /// <summary>
+    /// View state of the equipment list: hidden, not selectable, and whether the item's skill counts.
+    /// </summary>
+    public bool IgnoreView { get; set; }
+    public bool IgnoreCheck { get; set; }
+    public bool HaveSkill { get; set; }
+
+    /// <summary>The enhancement level, shown as +N.</summary>
+    public int DpPlusValue { get { return Equip.DpEquipLevel; } }
+    public int Hp { get { return Equip.Hp; } }
+    public int Ap { get { return Equip.Ap; } }
+    public float Crt { get { return Equip.Crt; } }
+
+    /// <summary>A real piece of equipment, which materials can be fed into; materials are not.</summary>
+    public bool IsAttachFunctionItem()
+    {
+        return !Equip.DpIsMaterial;
+    }
+
     public void UpdateData(ZZData_UserEquip data)
     {
         UserEquipIndex = data.userEquipIndex;

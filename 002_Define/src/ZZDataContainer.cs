@@ -127,7 +127,7 @@ public class ZZDataContainer : MonoBehaviour
             // maps to 1230.
             int bulletId = bullet.SkillId - (bullet.SkillId % 10);
             // Any owner other than MONSTER is indexed as a character skill.
-            if (bullet.SkillOwner == (int)ZZGameDefine.CombatUnitType.MONSTER)
+            if (bullet.SkillOwner == (int)ZZGameDefine.SkillOwner.MONSTER)
             {
                 if (dicMonsterBulletSkillList.ContainsKey(bulletId) == false)
                 {

@@ -1,5 +1,4 @@
 using System;
-using ZZData;
 
 /// <summary>
 /// Master row for a character; the stat fields are given as min and max pairs.

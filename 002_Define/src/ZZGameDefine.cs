@@ -212,6 +212,16 @@ public class ZZGameDefine {
 	/// <summary>
 	/// Same ordering rule as CharacterGrade, from C = 1 up to SS = 5.
 	/// </summary>
+	/// <summary>The equipment slots of EquipCategory, plus the materials.</summary>
+	public enum EquipItemType {
+		none			= 0,
+		Weapon 			= EquipCategory.Weapon,
+		Hat 			= EquipCategory.Hat,
+		Shield 			= EquipCategory.Shield,
+		Accessory 		= EquipCategory.Accessory,
+		Material		= 5,
+	}
+
 	public enum EquipGrade {
 		SS 		= 5,
 		S 		= 4,
@@ -379,10 +389,13 @@ public class ZZGameDefine {
 	} 
 	
 	public enum QuestMode {
+		Void = 0,
 		Single = 1, 		  
 		Multi = 2,		  
 		Event = 3,		  
 		EventLimited = 4, 
+		Story = Single,
+		Skill = Multi,
 	} 
 	
 	public enum QUIZ_CATEGORY					{							 
@@ -397,6 +410,14 @@ public class ZZGameDefine {
 		MAX_CATEGORY_NUM = 9,
 	} 
 	
+	/// <summary>
+	/// Quiz categories that single quests leave out; their ids lie above the regular categories.
+	/// </summary>
+	public enum QUIZ_CATEGORY_TYPE {
+		ITEM_QUIZ_01 = 101,
+		COOKING_QUIZ_01 = 102,
+	}
+
 	public enum ItemCategory 					{							 
 		Gold					= 1, 						 
 		MoonStone				= 2, 						 

@@ -252,9 +252,9 @@ public class ZZScene_Stage : ZZScene
 				Invoke("InvokeWaitForStoryTalk", 1.0f);
 				
 			}
-			else if (Singleton<UserinfoManager>.Instance.GetTutorialStep() == (int)ZZGameDefine.TUTORIAL_STEP.IngameTutorial)
+			else if (Singleton<UserinfoManager>.Instance.GetTutorialStep() == (int)ZZGameDefine.TUTORIAL_STEP.INGAME_TUTORIAL_1)
 			{
-				Singleton<TutorialManager>.Instance.TutorialStart((int)ZZGameDefine.TUTORIAL_STEP.IngameTutorial);
+				Singleton<TutorialManager>.Instance.TutorialStart((int)ZZGameDefine.TUTORIAL_STEP.INGAME_TUTORIAL_1);
 				bTutorialStage = true;
 				IngameReady();
 			}
@@ -269,7 +269,7 @@ public class ZZScene_Stage : ZZScene
 		}
 
 		///////////////////////////////////////////////////////////////////////////////////////
-		if (Singleton<UserinfoManager>.Instance.GetTutorialStep() == (int)ZZGameDefine.TUTORIAL_STEP.IngameTutorial)
+		if (Singleton<UserinfoManager>.Instance.GetTutorialStep() == (int)ZZGameDefine.TUTORIAL_STEP.INGAME_TUTORIAL_1)
 		{
 			Singleton<GameManager>.Instance.optionButton.color = Color.gray;
 			Singleton<GameManager>.Instance.optionButton.collider.enabled = false;
@@ -323,9 +323,9 @@ public class ZZScene_Stage : ZZScene
 	/// </summary>
 	void OnCompleteStoryTalk()
 	{
-		if (Singleton<UserinfoManager>.Instance.GetTutorialStep() == (int)ZZGameDefine.TUTORIAL_STEP.IngameTutorial)
+		if (Singleton<UserinfoManager>.Instance.GetTutorialStep() == (int)ZZGameDefine.TUTORIAL_STEP.INGAME_TUTORIAL_1)
 		{
-			Singleton<TutorialManager>.Instance.TutorialStart((int)ZZGameDefine.TUTORIAL_STEP.IngameTutorial);
+			Singleton<TutorialManager>.Instance.TutorialStart((int)ZZGameDefine.TUTORIAL_STEP.INGAME_TUTORIAL_1);
 			bTutorialStage = true;
 		}
 		IngameReady();

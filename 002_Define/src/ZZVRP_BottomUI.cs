@@ -2,7 +2,7 @@ using Holoville.HOTween;
 using System;
 using System.Collections;
 using System.Text;
-using ZZGameDefine;
+using static ZZGameDefine;
 
 public class ZZVRP_BottomUI : ZZViewPanel
 {

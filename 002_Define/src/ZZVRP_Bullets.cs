@@ -3,7 +3,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using ZZGameDefine;
+using static ZZGameDefine;
 
 /// <summary>
 /// View panel that spawns and tracks player and enemy bullets, keyed by GameObject hash code, so

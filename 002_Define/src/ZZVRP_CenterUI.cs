@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using ZZGameDefine;
 
 /// <summary>
 /// View panel for center-screen popups; it currently handles only the wave-clear panel.

@@ -6,6 +6,14 @@ namespace UnityEngine
 {
 	public class ScriptableObject : Object { }
 
+	/// <summary>A downloaded bundle: its file carries no assets here, so each asset asked of it is a blank placeholder of the asked type.</summary>
+	public class AssetBundle : Object
+	{
+		public Object Load(string name) { return Load(name, typeof(GameObject)); }
+		public Object Load(string name, System.Type type) { return Resources.Placeholder(name, type); }
+		public void Unload(bool unloadAllLoadedObjects) { }
+	}
+
 	public class TextAsset : Object
 	{
 		internal string content = "";

@@ -176,6 +176,7 @@ namespace UnityEngine
 	public static class Caching
 	{
 		internal static readonly Dictionary<string, int> versions = new Dictionary<string, int>();
+		public static bool IsVersionCached(string url, int version) { return versions.TryGetValue(url, out int v) && v == version; }
 		public static bool CleanCache()
 		{
 			versions.Clear();

@@ -23,6 +23,8 @@ namespace UnityEngine
 		/// <summary>Where Resources.Load looks for the game's resource files.</summary>
 		public static string ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
 		public static bool QuitRequested { get; internal set; }
+		/// <summary>Raised after each frame, for the player's own bookkeeping.</summary>
+		public static event Action FrameEnded;
 		public static int FrameCount { get; private set; }
 
 		static string dataFolder;
@@ -174,6 +176,7 @@ namespace UnityEngine
 			if (pendingLoad != null) pendingLoad.progress = pendingLoad.allowSceneActivation ? 1f : 0.9f;
 			ProcessPendingLoad();
 			Input.EndFrame();
+			FrameEnded?.Invoke();
 		}
 
 		static void WaitForHttp()
@@ -196,6 +199,20 @@ namespace UnityEngine
 		internal static void Register(GameObject go) { objects.Add(go); }
 
 		internal static GameObject[] SnapshotObjects() { return objects.Where(Object.Alive).ToArray(); }
+
+		/// <summary>The live components of a type on active objects, in the order their objects were made.</summary>
+		public static List<Component> LiveComponents(Type type, bool activeOnly = true)
+		{
+			List<Component> found = new List<Component>();
+			foreach (GameObject go in SnapshotObjects())
+				if (!activeOnly || go.activeInHierarchy)
+					foreach (Component c in go.components)
+						if (Object.Alive(c) && type.IsInstanceOfType(c)) found.Add(c);
+			return found;
+		}
+
+		/// <summary>The class of that simple or full name among the loaded assemblies, or null.</summary>
+		public static Type FindType(string name) { return TypeNames.Find(name, typeof(object)); }
 
 		internal static void ComponentAdded(Component c)
 		{

@@ -95,6 +95,27 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>A bundle download: kept in Caching under its URL and version once it arrives.</summary>
+		public static WWW LoadFromCacheOrDownload(string url, int version)
+		{
+			WWW www = new WWW(url);
+			www.bundleVersion = version;
+			return www;
+		}
+
+		int bundleVersion = -1;
+
+		/// <summary>The downloaded bundle, or null while in flight or after an error.</summary>
+		public AssetBundle assetBundle
+		{
+			get
+			{
+				if (!delivered || failure != null) return null;
+				if (bundleVersion >= 0) Caching.versions[url] = bundleVersion;
+				return new AssetBundle { name = System.IO.Path.GetFileNameWithoutExtension(new Uri(url).AbsolutePath) };
+			}
+		}
+
 		public void Dispose() { }
 	}
 

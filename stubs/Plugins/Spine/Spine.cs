@@ -110,6 +110,8 @@ namespace Spine
 		public List<Bone> Bones { get; } = new List<Bone>();
 		public List<Slot> Slots { get; } = new List<Slot>();
 
+		public SkeletonData Data { get; } = new SkeletonData();
+
 		/// <summary>The bone of that name, or null.</summary>
 		public Bone FindBone(string boneName)
 		{
@@ -117,6 +119,21 @@ namespace Spine
 				if (bone.name == boneName) return bone;
 			return null;
 		}
+	}
+
+	/// <summary>No skeleton file is loaded here: like a placeholder, the data holds every animation asked of it.</summary>
+	public class SkeletonData
+	{
+		public Animation FindAnimation(string animationName)
+		{
+			return string.IsNullOrEmpty(animationName) ? null : new Animation(animationName);
+		}
+	}
+
+	public class Animation
+	{
+		public Animation(string name) { Name = name; }
+		public string Name { get; private set; }
 	}
 
 	public class Bone
