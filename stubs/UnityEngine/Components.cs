@@ -38,10 +38,9 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		Texture texture;
 		public Color color { get; set; } = Color.white;
 		public Shader shader { get; set; }
-		public Texture mainTexture { get { return texture; } }
+		public Texture mainTexture { get; set; }
 	}
 
 	public class Renderer : Component

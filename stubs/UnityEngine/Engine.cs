@@ -336,6 +336,7 @@ namespace UnityEngine
 			QuitRequested = false;
 			Errors.Clear();
 			Resources.ClearCache();
+			Caching.CleanCache();
 		}
 
 		// ---- coroutines and Invoke ---------------------------------------------------------------

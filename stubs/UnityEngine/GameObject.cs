@@ -16,6 +16,8 @@ namespace UnityEngine
 		/// <summary>Built for a scene or a resource without a file: see Placeholders.</summary>
 		internal bool isPlaceholder;
 		internal int placeholderDepth;
+		/// <summary>Made by the placeholder rule (a field or a missing child): never taken as "the one live object" of its type.</summary>
+		internal bool isFieldChild;
 		internal bool keptOnLoad;
 		Transform transformComponent;
 

@@ -155,12 +155,20 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>A placeholder under the parent; without a parent (a ScriptableObject's field), a placeholder asset.</summary>
 		internal static GameObject NewChild(GameObject parent, string name)
 		{
-			GameObject go = new GameObject(name, parent.isAsset) { isPlaceholder = true, placeholderDepth = parent.placeholderDepth + 1 };
+			if (parent == null) return new GameObject(name, true) { isPlaceholder = true, placeholderDepth = 1 };
+			GameObject go = new GameObject(name, parent.isAsset) { isPlaceholder = true, placeholderDepth = parent.placeholderDepth + 1, isFieldChild = true };
 			go.transform.parent = parent.transform;
 			go.layer = parent.layer;
 			return go;
+		}
+
+		/// <summary>A settings asset's null fields, filled as a prefab's would be.</summary>
+		internal static void FillScriptable(ScriptableObject so)
+		{
+			FillFields(so, null, new HashSet<Type> { so.GetType() });
 		}
 
 		static HashSet<Type> Chain(GameObject go)
@@ -181,7 +189,7 @@ namespace UnityEngine
 			List<FieldInfo> list = new List<FieldInfo>();
 			for (Type t = type; t != null && t != typeof(object) && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && !f.IsInitOnly
+					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly
 						&& !typeof(Delegate).IsAssignableFrom(f.FieldType))
 						list.Add(f);
 			return fieldCache[type] = list.ToArray();
@@ -205,7 +213,7 @@ namespace UnityEngine
 				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
 				else if (ft == typeof(GameObject))
 				{
-					if (owner.placeholderDepth < MaxDepth) value = NewChild(owner, f.Name);
+					if (owner == null || owner.placeholderDepth < MaxDepth) value = NewChild(owner, f.Name);
 				}
 				else if (typeof(Component).IsAssignableFrom(ft)) value = ComponentFor(ft, f.Name, owner, chain);
 				else if (IsSerializableClass(ft) && !chain.Contains(ft))
@@ -219,16 +227,17 @@ namespace UnityEngine
 
 		static Component ComponentFor(Type type, string fieldName, GameObject owner, HashSet<Type> chain)
 		{
-			if (!owner.isAsset)
+			if (owner != null && !owner.isAsset)
 			{
 				Component only = null;
 				int count = 0;
 				foreach (GameObject go in Engine.SnapshotObjects())
+					if (!go.isFieldChild)
 					foreach (Component c in go.components)
 						if (Object.Alive(c) && type.IsInstanceOfType(c) && count++ == 0) only = c;
 				if (count == 1) return only;
 			}
-			if (owner.placeholderDepth >= MaxDepth || type.IsAbstract || chain.Contains(type)) return null;
+			if ((owner != null && owner.placeholderDepth >= MaxDepth) || type.IsAbstract || chain.Contains(type)) return null;
 			GameObject child = NewChild(owner, fieldName);
 			if (type == typeof(Transform)) return child.transform;
 			chains[child] = new HashSet<Type>(chain) { type };
