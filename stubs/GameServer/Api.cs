@@ -29,6 +29,10 @@ namespace GameServer
 			routes["/api/quest/ContinueStage"] = ContinueStage;
 			withoutLogin.Add("/api/user/CheckRegistedDevice");
 			withoutLogin.Add("/api/user/AddNewUser");
+			AddCardRoutes();
+			AddShopRoutes();
+			AddQuestRoutes();
+			AddSocialRoutes();
 		}
 
 		static Dictionary<string, object> Ok()

@@ -23,6 +23,22 @@ namespace GameServer
 		public Dictionary<string, int> BestRank = new Dictionary<string, int>();
 		public int MonsterKills, LoginCount;
 		public DateTime LastLoginDay;
+		// State of the later endpoints (ApiCards, ApiShop, ApiQuests, ApiSocial).
+		/// <summary>The 12-character transfer code of PublishUserCode, or null.</summary>
+		public string UniqueCode;
+		/// <summary>Friend uids (null until first read, then seeded with the supporters marked isFriend); requests sent and received.</summary>
+		public HashSet<int> Friends;
+		public List<int> FriendRequestsSent = new List<int>(), FriendRequestsReceived = new List<int>();
+		/// <summary>Mission progress by "recordCategory|period" and the missions rewarded by "missionId|period".</summary>
+		public Dictionary<string, int> MissionCounts = new Dictionary<string, int>();
+		public HashSet<string> MissionsRewarded = new HashSet<string>();
+		/// <summary>Highest cleared stage per event map; exchanged counts by "eventId|category|itemId"; service gifts delivered.</summary>
+		public Dictionary<int, int> EventProgress = new Dictionary<int, int>();
+		public Dictionary<string, int> Exchanged = new Dictionary<string, int>();
+		public HashSet<int> ServiceGifts = new HashSet<int>();
+		/// <summary>The multi stage started last, and the records per multi stage id.</summary>
+		public MultiRun MultiRun;
+		public Dictionary<int, MultiRecord> Multi = new Dictionary<int, MultiRecord>();
 		long nextId = 1;
 
 		/// <summary>A new id for a card, a piece of equipment or a gift (unique within the user, within int range).</summary>
@@ -35,6 +51,23 @@ namespace GameServer
 		public int MapId, StageLevel, Gold, SupporterUid, Continues;
 		public List<RewardItem> Drops = new List<RewardItem>();
 		public bool Used;
+	}
+
+	public class MultiRun
+	{
+		public string Token;
+		public int StageId, Gold;
+		/// <summary>The final scores of the rivals handed out at the start.</summary>
+		public List<int> RivalScores = new List<int>();
+		public bool Used;
+	}
+
+	public class MultiRecord
+	{
+		public int BestScore, BestWave, Total, Plays;
+		/// <summary>The "score|remainHp/..." of the best run, handed to later players as a rival.</summary>
+		public string ScorePerWave = "";
+		public bool RankRewarded;
 	}
 
 	public class QuizStat

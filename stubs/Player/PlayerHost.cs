@@ -99,7 +99,8 @@ namespace Player
 					Show(words.Count > 1 ? words[1] : null);
 					break;
 				case "scene":
-					Engine.Output("[scene] " + Application.loadedLevel + " " + Application.loadedLevelName);
+					Engine.Output("[scene] " + Application.loadedLevel + " " + Application.loadedLevelName
+						+ string.Format(CultureInfo.InvariantCulture, " (game time {0:F2} s, time scale {1})", Time.time, Time.timeScale));
 					break;
 				case "quit":
 					Application.Quit();
@@ -137,21 +138,30 @@ namespace Player
 			return words;
 		}
 
-		/// <summary>TYPE or TYPE#N: the N-th (from 1) live, active component of that class.</summary>
+		/// <summary>
+		/// TYPE, TYPE#N or TYPE@OBJECT: the N-th (from 1) live, active component of that class, or the one on the
+		/// object of that name.
+		/// </summary>
 		public static Component Target(string spec)
 		{
-			string typeName = spec;
+			string typeName = spec, objectName = null;
 			int n = 1;
-			int hash = spec.IndexOf('#');
+			int hash = spec.IndexOf('#'), at = spec.IndexOf('@');
 			if (hash >= 0)
 			{
 				typeName = spec.Substring(0, hash);
 				n = int.Parse(spec.Substring(hash + 1), CultureInfo.InvariantCulture);
 			}
+			else if (at >= 0)
+			{
+				typeName = spec.Substring(0, at);
+				objectName = spec.Substring(at + 1);
+			}
 			Type type = Engine.FindType(typeName);
 			if (type == null) throw new ArgumentException("no class named " + typeName);
 			List<Component> found = Engine.LiveComponents(type);
-			if (found.Count < n) throw new ArgumentException("no live, active " + typeName + (n > 1 ? " #" + n : ""));
+			if (objectName != null) found = found.Where(c => c.name == objectName).ToList();
+			if (found.Count < n) throw new ArgumentException("no live, active " + spec);
 			return found[n - 1];
 		}
 
@@ -185,9 +195,8 @@ namespace Player
 		/// <summary>TYPE[#N].MEMBER[.MEMBER]: sets the last member, writing changed structs back along the path.</summary>
 		void Set(string spec, string text)
 		{
-			string[] parts = spec.Split('.');
-			object owner = Target(parts[0]);
-			SetPath(owner, parts, 1, text);
+			int dot = spec.IndexOf('.', Math.Max(0, spec.IndexOf('@')));
+			SetPath(Target(spec.Substring(0, dot)), spec.Substring(dot + 1).Split('.'), 0, text);
 		}
 
 		static void SetPath(object owner, string[] parts, int index, string text)
@@ -304,7 +313,7 @@ namespace Player
 			foreach (Component c in Engine.LiveComponents(typeof(DialogBase)))
 			{
 				DialogBase dlg = (DialogBase)c;
-				if (!reportedDialogs.Add(dlg)) continue;
+				if (string.IsNullOrEmpty(dlg.DlgName) || !reportedDialogs.Add(dlg)) continue;
 				string comment = (string)typeof(DialogBase).GetField("comment_", Any).GetValue(dlg);
 				Engine.Output("[dialog] " + dlg.DlgName + (string.IsNullOrEmpty(comment) ? "" : ": " + comment.Replace("\n", "\\n")));
 			}

@@ -25,17 +25,101 @@ namespace Player
 			{ 23, () => { Root("OpeningMainPanel", typeof(OpeningMainPanel)); Root("OpeningSpeedControlTouch", typeof(OpeningSpeedControlTouch)); } },
 			{ 1, () => Root("EntranceMainPanel", typeof(EntranceMainPanel)) },
 			{ 12, () => { Root("DataLoadingMainPanel", typeof(DataLoadingMainPanel)); Root("MiniGameQuiz", typeof(MiniGameQuiz)); Root("TipManager", typeof(TipManager)); } },
-			{ 2, () => { Root("MainLobbySceneManager", typeof(MainLobbySceneManager)); Root("LobbyMainPanel", typeof(LobbyMainPanel)); CommonWidget(); } },
+			{ 2, () =>
+				{
+					Root("MainLobbySceneManager", typeof(MainLobbySceneManager));
+					GameObject lobby = Root("LobbyMainPanel", typeof(LobbyMainPanel));
+					Child(lobby, "QuestButton", typeof(QuestButton)).GetComponent<QuestButton>().nextScene = Define.SceneIndex.QUEST_MAIN_SCENE;
+					CommonWidget();
+				} },
+			{ 3, () =>
+				{
+					Root("QuestMainSceneManager", typeof(QuestMainSceneManager));
+					Root("QuestMainPanel", typeof(QuestMainPanel));
+					Root("QuestSubStagePanel", typeof(QuestSubStagePanel)).SetActive(false);
+					Root("SupporterSelectPanel", typeof(SupporterSelectPanel)).SetActive(false);
+					GameObject ready = Root("BattleReadyPanel", typeof(BattleReadyPanel));
+					GameObject teams = Child(ready, "grid", typeof(UIGrid));
+					for (int i = 1; i <= 3; i++) Child(teams, "team" + i, typeof(BattleReadyTeamItem));
+					ready.GetComponent<BattleReadyPanel>().grid = teams.GetComponent<UIGrid>();
+					ready.SetActive(false);
+				} },
+			{ 13, () => Root("BattleLoadingMainPanel", typeof(BattleLoadingMainPanel)) },
+			{ 4, BuildBattle },
+			{ 14, () => Root("BattleResultMainPanel", typeof(BattleResultMainPanel)) },
+			{ 22, () => Root("BattleEndLoadingMainPanel", typeof(BattleEndLoadingMainPanel)) },
 		};
 
 		public static void Register()
 		{
+			Engine.SceneScriptAssemblies.Add(typeof(ZZScene).Assembly);
 			foreach (KeyValuePair<int, string> scene in Names)
 			{
 				Action build;
 				builders.TryGetValue(scene.Key, out build);
 				Engine.RegisterScene(scene.Key, scene.Value, build ?? (() => { }));
 			}
+		}
+
+		/// <summary>The battle: the stage controller, its managers and the view panels with the children they look up by name.</summary>
+		static void BuildBattle()
+		{
+			Root("ZZScene_Stage", typeof(ZZScene_Stage));
+			GameObject manager = Root("GameManager", typeof(GameManager));
+			// The line the enemies advance to and shoot at: the player's side of the screen.
+			GameObject guide = Root("GuideLine", typeof(BoxCollider));
+			guide.tag = "GuideLine";
+			guide.transform.position = new Vector3(0f, -400f, 0f);
+			guide.transform.localScale = new Vector3(20f, 0.2f, 1f);
+			manager.GetComponent<GameManager>().playerGuidlineTrasform = guide.transform;
+			GameObject player = Root("PlayerController", typeof(PlayerController));
+			ZZVRP_CharacterPortrait[] portraits = new ZZVRP_CharacterPortrait[5];
+			for (int i = 0; i < portraits.Length; i++)
+				portraits[i] = Child(player, "Portrait" + (i + 1), typeof(ZZVRP_CharacterPortrait), typeof(TweenPosition)).GetComponent<ZZVRP_CharacterPortrait>();
+			player.GetComponent<PlayerController>().uiCharacterList = portraits;
+			Root("StageEventManager", typeof(StageEventManager));
+			Root("ZZVRP_Root", typeof(ZZVRP_Root));
+			// The party's shots start from the portraits along the bottom of the screen.
+			GameObject bullets = Root("ZZVRP_Bullets", typeof(ZZVRP_Bullets));
+			GameObject bulletRoot = Child(bullets, "BulletRoot");
+			for (int i = 0; i < 5; i++)
+				Child(bulletRoot, "Spawn - Portrait_0" + (i + 1)).transform.position = new Vector3(-240f + 120f * i, -350f, 0f);
+			bullets.GetComponent<ZZVRP_Bullets>().bulletRootTrm = bulletRoot.transform;
+			Root("ZZVRP_Enemies", typeof(ZZVRP_Enemies));
+			Root("DRATETEC_EffectController", typeof(DRATETEC_EffectController));
+			GameObject bossQuiz = Root("BossQuizController", typeof(BossQuizController));
+			BossQuizWordItem[] words = new BossQuizWordItem[5];
+			for (int i = 0; i < words.Length; i++)
+				words[i] = Child(bossQuiz, "Word" + (i + 1), typeof(BossQuizWordItem)).GetComponent<BossQuizWordItem>();
+			bossQuiz.GetComponent<BossQuizController>().itemList = words;
+			Root("QuizNumberAnimationController", typeof(QuizNumberAnimationController));
+			GameObject comboPanel = Root("QuizComboPanel", typeof(QuizComboPanel), typeof(TweenPosition));
+			GameObject gauge = Child(comboPanel, "gaugeRoot");
+			for (int i = 0; i < 9; i++) Child(gauge, "gauge" + i);
+			comboPanel.GetComponent<QuizComboPanel>().gaugeRoot = gauge.transform;
+			Root("ControlTargetPoint", typeof(ControlTargetPoint));
+
+			GameObject bg = Root("ZZVRP_BG", typeof(ZZVRP_BG));
+			for (int i = 0; i < 3; i++) Child(bg, "Sprite - BG-" + i, typeof(tk2dSprite));
+
+			GameObject bottom = Root("ZZVRP_BottomUI", typeof(ZZVRP_BottomUI));
+			GameObject combo = Child(bottom, "Panel - Combo");
+			foreach (string name in new[] { "Sprite - Number", "Sprite - Number2", "Sprite - Number3", "Sprite - Rush" })
+				Child(combo, name, typeof(tk2dSprite));
+			Child(Child(bottom, "Button - Correct"), "Sprite", typeof(tk2dSprite));
+			Child(Child(bottom, "Button - Incorrect"), "Sprite", typeof(tk2dSprite));
+			Child(bottom, "Panel - QuizSelect");
+			for (int i = 1; i <= 4; i++)
+			{
+				Child(bottom, "Label - Category" + i, typeof(tk2dSprite));
+				Child(Child(bottom, "Button - Category0" + i, typeof(BoxCollider), typeof(tk2dSpriteAnimator)), "Sprite - BG", typeof(tk2dSprite));
+			}
+			GameObject wave = Child(bottom, "Panel - Wave");
+			Child(wave, "Sprite - Number1", typeof(tk2dSprite));
+			Child(wave, "Sprite - Number2", typeof(tk2dSprite));
+
+			GameObject center = Root("ZZVRP_CenterUI", typeof(ZZVRP_CenterUI));
+			Child(center, "Panel - GameClear", typeof(ZZVRP_GameClear)).SetActive(false);
 		}
 
 		/// <summary>The top bar and bottom menu, kept across scenes once made; a scene that shows them adds them if they are not there.</summary>
@@ -50,6 +134,11 @@ namespace Player
 		static GameObject Root(string name, params Type[] components)
 		{
 			return Engine.CreateSceneObject(name, null, components);
+		}
+
+		static GameObject Child(GameObject parent, string name, params Type[] components)
+		{
+			return Engine.CreateSceneObject(name, parent.transform, components);
 		}
 	}
 }

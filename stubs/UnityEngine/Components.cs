@@ -6,11 +6,26 @@ namespace UnityEngine
 {
 	public class ScriptableObject : Object { }
 
-	/// <summary>A downloaded bundle: its file carries no assets here, so each asset asked of it is a blank placeholder of the asked type.</summary>
+	/// <summary>
+	/// A downloaded bundle. No real assets are in it: a bundle file may hold the JSON of a resource file (a class and its
+	/// field values), or {"assets": {name: that JSON, ...}} for several assets; each asset it describes is built from
+	/// that, and any other asset asked of it is a blank placeholder of the asked type.
+	/// </summary>
 	public class AssetBundle : Object
 	{
+		internal string content = "";
 		public Object Load(string name) { return Load(name, typeof(GameObject)); }
-		public Object Load(string name, System.Type type) { return Resources.Placeholder(name, type); }
+		public Object Load(string name, System.Type type)
+		{
+			if (!content.TrimStart().StartsWith("{")) return Resources.Placeholder(name, type);
+			using (System.Text.Json.JsonDocument doc = System.Text.Json.JsonDocument.Parse(content))
+			{
+				if (!doc.RootElement.TryGetProperty("assets", out System.Text.Json.JsonElement assets))
+					return Resources.FromJson(name, content, type);
+				return assets.TryGetProperty(name, out System.Text.Json.JsonElement asset)
+					? Resources.FromJson(name, asset.GetRawText(), type) : Resources.Placeholder(name, type);
+			}
+		}
 		public void Unload(bool unloadAllLoadedObjects) { }
 	}
 
@@ -58,9 +73,13 @@ namespace UnityEngine
 		public float time { get; set; } = 5f;
 	}
 
-	/// <summary>A box around the transform, one unit on each side before scaling.</summary>
+	/// <summary>
+	/// A box around the transform, one unit on each side before scaling; on a placeholder, which stands in for a prefab
+	/// whose sprite the box would fit, PlaceholderSize units (this game's sprites are sized in screen pixels).
+	/// </summary>
 	public class Collider : Component
 	{
+		internal const float PlaceholderSize = 100f;
 		internal Vector3 center = Vector3.zero, size = Vector3.one;
 		public bool enabled { get; set; } = true;
 		public Bounds bounds
@@ -211,10 +230,10 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>An orthographic view one unit high from its centre, over the screen's 640x1136.</summary>
+	/// <summary>An orthographic view over the screen's 640x1136, one world unit to a pixel.</summary>
 	public class Camera : Behaviour
 	{
-		internal float orthographicSize = 1f;
+		internal float orthographicSize = Screen.height / 2f;
 		float Aspect { get { return (float)Screen.width / Screen.height; } }
 
 		public Vector3 ViewportToWorldPoint(Vector3 v)

@@ -22,6 +22,11 @@ namespace UnityEngine
 		public static readonly List<Exception> Errors = new List<Exception>();
 		/// <summary>Where Resources.Load looks for the game's resource files.</summary>
 		public static string ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
+		/// <summary>
+		/// The assemblies of the game's own scripts. A placeholder's field of one of their component classes takes the
+		/// one live object of that class in the scene, as a scene's wiring would; widgets and engine classes never do.
+		/// </summary>
+		public static readonly HashSet<System.Reflection.Assembly> SceneScriptAssemblies = new HashSet<System.Reflection.Assembly>();
 		public static bool QuitRequested { get; internal set; }
 		/// <summary>Raised after each frame, for the player's own bookkeeping.</summary>
 		public static event Action FrameEnded;

@@ -73,12 +73,13 @@ namespace UnityEngine
 			return null;
 		}
 
-		/// <summary>By class name, among the classes the loaded assemblies hold.</summary>
+		/// <summary>By class name, among the classes the loaded assemblies hold; a placeholder gains a missing one.</summary>
 		public Component GetComponent(string type)
 		{
 			foreach (Component c in components)
 				if (Alive(c) && TypeNames.IsNamed(c.GetType(), type)) return c;
-			return null;
+			Type named = isPlaceholder ? TypeNames.Find(type, typeof(Component)) : null;
+			return named != null ? AddComponent(named) : null;
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -98,6 +99,7 @@ namespace UnityEngine
 			c.gameObjectRef = this;
 			components.Add(c);
 			if (isPlaceholder) Placeholders.Fill(c);
+			if (isPlaceholder && c is Collider box) box.size = Vector3.one * Collider.PlaceholderSize;
 			if (!isAsset) Engine.ComponentAdded(c);
 			return c;
 		}

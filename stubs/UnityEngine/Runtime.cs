@@ -87,7 +87,9 @@ namespace UnityEngine
 		{
 			while (ex is TargetInvocationException && ex.InnerException != null) ex = ex.InnerException;
 			Engine.Errors.Add(ex);
-			string where = (ex.StackTrace ?? "").Split('\n').FirstOrDefault(l => l.Trim().Length > 0)?.Trim() ?? "";
+			string[] frames = (ex.StackTrace ?? "").Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0).ToArray();
+			string where = frames.FirstOrDefault(l => l.Contains("/002_Define/") || l.Contains("/001_part/"))
+				?? frames.FirstOrDefault(l => l.Contains(" in ")) ?? frames.FirstOrDefault() ?? "";
 			Engine.Output("[exception] " + ex.GetType().Name + ": " + ex.Message + " " + where);
 		}
 	}
@@ -227,7 +229,7 @@ namespace UnityEngine
 
 		static Component ComponentFor(Type type, string fieldName, GameObject owner, HashSet<Type> chain)
 		{
-			if (owner != null && !owner.isAsset)
+			if (owner != null && !owner.isAsset && Engine.SceneScriptAssemblies.Contains(type.Assembly))
 			{
 				Component only = null;
 				int count = 0;

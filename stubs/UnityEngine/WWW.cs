@@ -112,7 +112,7 @@ namespace UnityEngine
 			{
 				if (!delivered || failure != null) return null;
 				if (bundleVersion >= 0) Caching.versions[url] = bundleVersion;
-				return new AssetBundle { name = System.IO.Path.GetFileNameWithoutExtension(new Uri(url).AbsolutePath) };
+				return new AssetBundle { name = System.IO.Path.GetFileNameWithoutExtension(new Uri(url).AbsolutePath), content = text };
 			}
 		}
 

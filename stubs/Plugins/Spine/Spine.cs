@@ -9,7 +9,8 @@ namespace Spine
 	public delegate void CompleteDelegate(AnimationState state, int trackIndex, int loopCount);
 
 	/// <summary>The animations playing on each track. There is no skeleton data here, so every animation
-	/// lasts AnimationLength seconds of game time (times TimeScale); Complete is raised at its end, and at the end of every loop.</summary>
+	/// lasts AnimationLength seconds of game time (times TimeScale); it raises an event named after itself halfway,
+	/// and Complete at its end (and at the end of every loop).</summary>
 	public class AnimationState
 	{
 		internal const float AnimationLength = 1f;
@@ -68,6 +69,13 @@ namespace Spine
 				if (entry == null) continue;
 				float before = entry.time;
 				entry.time += dt;
+				// No event keys are loaded: each animation raises one event, named after itself, halfway through
+				// (every loop for a looping one), as a placeholder skeleton's only key.
+				float half = AnimationLength * 0.5f;
+				int halvesBefore = (int)Math.Floor((before + half) / AnimationLength), halvesNow = (int)Math.Floor((entry.time + half) / AnimationLength);
+				if (halvesNow > halvesBefore && (entry.loop || halvesBefore == 0))
+					RaiseEvent(i, new Spine.Event(new EventData(entry.name)));
+				if (tracks[i] != entry) continue;
 				if (entry.loop)
 				{
 					int loopsBefore = (int)Math.Floor(before / AnimationLength), loopsNow = (int)Math.Floor(entry.time / AnimationLength);
