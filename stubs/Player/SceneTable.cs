@@ -40,13 +40,21 @@ namespace Player
 					Root("SupporterSelectPanel", typeof(SupporterSelectPanel)).SetActive(false);
 					GameObject ready = Root("BattleReadyPanel", typeof(BattleReadyPanel));
 					GameObject teams = Child(ready, "grid", typeof(UIGrid));
-					for (int i = 1; i <= 3; i++) Child(teams, "team" + i, typeof(BattleReadyTeamItem));
+					for (int i = 1; i <= 3; i++)
+					{
+						GameObject team = Child(teams, "team" + i, typeof(BattleReadyTeamItem));
+						team.GetComponent<BattleReadyTeamItem>().characters = Items<CardIconDetail>(team, "card", 4);
+					}
 					ready.GetComponent<BattleReadyPanel>().grid = teams.GetComponent<UIGrid>();
 					ready.SetActive(false);
 				} },
 			{ 13, () => Root("BattleLoadingMainPanel", typeof(BattleLoadingMainPanel)) },
 			{ 4, BuildBattle },
-			{ 14, () => Root("BattleResultMainPanel", typeof(BattleResultMainPanel)) },
+			{ 14, () =>
+				{
+					GameObject result = Root("BattleResultMainPanel", typeof(BattleResultMainPanel));
+					result.GetComponent<BattleResultMainPanel>().dropItemList = Items<BattleResultDropItem>(result, "dropItem", 8);
+				} },
 			{ 22, () => Root("BattleEndLoadingMainPanel", typeof(BattleEndLoadingMainPanel)) },
 		};
 
@@ -73,9 +81,8 @@ namespace Player
 			guide.transform.localScale = new Vector3(20f, 0.2f, 1f);
 			manager.GetComponent<GameManager>().playerGuidlineTrasform = guide.transform;
 			GameObject player = Root("PlayerController", typeof(PlayerController));
-			ZZVRP_CharacterPortrait[] portraits = new ZZVRP_CharacterPortrait[5];
-			for (int i = 0; i < portraits.Length; i++)
-				portraits[i] = Child(player, "Portrait" + (i + 1), typeof(ZZVRP_CharacterPortrait), typeof(TweenPosition)).GetComponent<ZZVRP_CharacterPortrait>();
+			ZZVRP_CharacterPortrait[] portraits = Items<ZZVRP_CharacterPortrait>(player, "Portrait", 5);
+			foreach (ZZVRP_CharacterPortrait portrait in portraits) portrait.gameObject.AddComponent<TweenPosition>();
 			player.GetComponent<PlayerController>().uiCharacterList = portraits;
 			Root("StageEventManager", typeof(StageEventManager));
 			Root("ZZVRP_Root", typeof(ZZVRP_Root));
@@ -88,10 +95,7 @@ namespace Player
 			Root("ZZVRP_Enemies", typeof(ZZVRP_Enemies));
 			Root("DRATETEC_EffectController", typeof(DRATETEC_EffectController));
 			GameObject bossQuiz = Root("BossQuizController", typeof(BossQuizController));
-			BossQuizWordItem[] words = new BossQuizWordItem[5];
-			for (int i = 0; i < words.Length; i++)
-				words[i] = Child(bossQuiz, "Word" + (i + 1), typeof(BossQuizWordItem)).GetComponent<BossQuizWordItem>();
-			bossQuiz.GetComponent<BossQuizController>().itemList = words;
+			bossQuiz.GetComponent<BossQuizController>().itemList = Items<BossQuizWordItem>(bossQuiz, "Word", 5);
 			Root("QuizNumberAnimationController", typeof(QuizNumberAnimationController));
 			GameObject comboPanel = Root("QuizComboPanel", typeof(QuizComboPanel), typeof(TweenPosition));
 			GameObject gauge = Child(comboPanel, "gaugeRoot");
@@ -139,6 +143,14 @@ namespace Player
 		static GameObject Child(GameObject parent, string name, params Type[] components)
 		{
 			return Engine.CreateSceneObject(name, parent.transform, components);
+		}
+
+		/// <summary>A row of children named prefix1..prefixN carrying T, as an Inspector array of them.</summary>
+		static T[] Items<T>(GameObject parent, string prefix, int count) where T : Component
+		{
+			T[] items = new T[count];
+			for (int i = 0; i < count; i++) items[i] = Child(parent, prefix + (i + 1), typeof(T)).GetComponent<T>();
+			return items;
 		}
 	}
 }

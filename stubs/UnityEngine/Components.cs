@@ -79,7 +79,7 @@ namespace UnityEngine
 	/// </summary>
 	public class Collider : Component
 	{
-		internal const float PlaceholderSize = 100f;
+		internal const float PlaceholderSize = 200f;
 		internal Vector3 center = Vector3.zero, size = Vector3.one;
 		public bool enabled { get; set; } = true;
 		public Bounds bounds

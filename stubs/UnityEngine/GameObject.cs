@@ -100,6 +100,9 @@ namespace UnityEngine
 			components.Add(c);
 			if (isPlaceholder) Placeholders.Fill(c);
 			if (isPlaceholder && c is Collider box) box.size = Vector3.one * Collider.PlaceholderSize;
+			// Trigger messages need a collider: a placeholder whose script handles them stands in for a prefab that had one.
+			if (isPlaceholder && c is MonoBehaviour && Messages.Declares(type, "OnTriggerEnter") && GetComponent(typeof(Collider)) == null)
+				AddComponent(typeof(Collider));
 			if (!isAsset) Engine.ComponentAdded(c);
 			return c;
 		}

@@ -41,6 +41,8 @@ namespace UnityEngine
 			return value != null ? one ?? none : none ?? one;
 		}
 
+		internal static bool Declares(Type type, string name) { return Methods(type, name).Length > 0; }
+
 		/// <summary>Calls the method if the behaviour declares it; the result, or null.</summary>
 		internal static object CallDeclared(MonoBehaviour mb, string name, object value)
 		{
@@ -258,6 +260,11 @@ namespace UnityEngine
 			root.name = original.name + "(Clone)";
 			foreach ((Component from, Component to) in pairs)
 			{
+				// The engine's own components keep their state in plain fields (a collider's box, a renderer's
+				// material): copied as the serializer would copy their properties.
+				for (Type t = from.GetType(); t != typeof(Component) && t.Assembly == typeof(Object).Assembly; t = t.BaseType)
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if (!f.IsInitOnly) f.SetValue(to, f.GetValue(from));
 				foreach (FieldInfo f in Placeholders.SerializedFields(from.GetType()))
 					if (IsCopied(f.FieldType)) f.SetValue(to, Copy(f.GetValue(from), map, 0));
 				if (from is Behaviour bf && to is Behaviour bt && !bf.enabled) bt.enabledSilently = false;

@@ -1,0 +1,130 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>J11a, J14-J19, J24-J31, J35, J36, J38-J40: single quests and the battle.</summary>
+	public class BattleTests
+	{
+		[Fact]
+		public void J11a_J14_J15_TheQuestButtonListsTheMapsAndAMapItsOpenStages()
+		{
+			using (GameSession game = new GameSession().ToQuestMain())
+			{
+				game.Do("show");
+				game.AssertSaw("[scene] 3 QuestMainScene", "world_map_1/titleLabel: Green Meadow", "world_map_2/worldNumberLabel: 入場レベル.2");
+				Assert.Equal((int)ZZGameDefine.QuestMode.Single, Singleton<GlobalDataManager>.Instance.CurrentQuestCategory);
+				game.Do("call QuestMainWorldItem@world_map_1.OnClick", "wait 1", "show");
+				game.AssertSaw("sub_stage_1/stageNameLabel: Meadow Gate");
+				Assert.False(game.Saw("sub_stage_2/"));
+			}
+		}
+
+		[Fact]
+		public void J17_J18_J19_J24_ASupporterAndATeamStartTheStageAndLoadTheBattle()
+		{
+			using (GameSession game = new GameSession().ToQuestMain())
+			{
+				int sunstones = game.ServerUser.Sunstone;
+				game.EnterStage();
+				game.AssertSaw("/api/quest/startStage -> 200", "[scene] 13 BattleLoadingScene", "[scene] 4 IngameScene");
+				Assert.NotNull(Singleton<GlobalDataManager>.Instance.SupporterForBattle);
+				Assert.Equal(sunstones - 3, game.ServerUser.Sunstone);
+				Assert.Equal(sunstones - 3, Singleton<UserinfoManager>.Instance.SunStone);
+				Assert.Empty(Engine.Errors);
+			}
+		}
+
+		[Fact]
+		public void J16_J19_TooFewSunstonesOfferTheRefillWithMoonstones()
+		{
+			using (GameSession game = new GameSession().ToQuestMain())
+			{
+				// A user who has played the sunstones down to one.
+				game.ServerUser.Sunstone = 1;
+				Singleton<UserinfoManager>.Instance.UpdateSunStoneWithTimestamp(1, 300);
+				game.EnterStage();
+				Assert.Equal(3, Application.loadedLevel);
+				int moonstones = game.ServerUser.Moonstone;
+				game.AssertSaw("[dialog] DefaultYesNo: サンストーンが足りません");
+				game.Answer("DefaultYesNo", "yes").Do("wait 0.5").Answer("MoonstoneYesNoDlg", "yes").Do("wait 1");
+				game.AssertSaw("/api/shop/BuySunstone -> 200");
+				Assert.True(game.ServerUser.Moonstone < moonstones);
+				Assert.Equal(game.ServerUser.Sunstone, Singleton<UserinfoManager>.Instance.SunStone);
+				Assert.True(Singleton<UserinfoManager>.Instance.SunStone > 1);
+			}
+		}
+
+		[Fact]
+		public void J25_J26_J27_J28_J35_J38_J39_RightAnswersShootTheWavesDownAndClearTheStage()
+		{
+			using (GameSession game = new GameSession().ToQuestMain())
+			{
+				game.EnterStage();
+				game.AssertSaw("[dialog] StoryTalkBoxLeft");
+				int gold = game.ServerUser.Gold;
+				game.Fight(q => true);
+				game.AssertSaw("[scene] 14 BattleResultScene", "/api/quest/endStage -> 200");
+				Assert.True(game.ServerUser.Gold > gold);
+				Assert.Equal(2, game.ServerUser.LastStage.stageId);
+				Assert.Equal(game.ServerUser.Gold, Singleton<UserinfoManager>.Instance.Gold);
+				game.Do("wait 3", "show");
+				game.AssertSaw("clearGoldabel: " + (game.ServerUser.Gold - gold) + "G");
+				game.Do("call BattleResultMainPanel.OnClickConfirmButton", "wait 2");
+				game.AssertSaw("[scene] 3 QuestMainScene");
+				Assert.Empty(Engine.Errors);
+			}
+		}
+
+		[Fact]
+		public void J27_J28_J36_WrongAnswersAndTimeOutsLetTheEnemiesWinThenAContinueRevives()
+		{
+			using (GameSession game = new GameSession().ToQuestMain())
+			{
+				game.EnterStage();
+				int hp = Singleton<BattleDataController>.Instance.MaxHP;
+				game.Fight(q => false, 40f);
+				Assert.True(Singleton<BattleDataController>.Instance.CurrentHP < hp);
+				game.Fight(q => null);
+				game.Do("wait 4");
+				game.AssertSaw("[dialog] ContinueYesNoDlg");
+				int moonstones = game.ServerUser.Moonstone;
+				game.Answer("ContinueYesNoDlg", "yes").Do("wait 1");
+				game.AssertSaw("/api/quest/ContinueStage -> 200");
+				Assert.Equal(moonstones - 1, game.ServerUser.Moonstone);
+				Assert.Equal(Singleton<BattleDataController>.Instance.MaxHP, Singleton<BattleDataController>.Instance.CurrentHP);
+				Assert.False(game.Find<ZZScene_Stage>().IsGameOver());
+			}
+		}
+
+		[Fact]
+		public void J36_J40_GivingUpSendsALostStageAndGoesBackToTheLobby()
+		{
+			using (GameSession game = new GameSession().ToQuestMain())
+			{
+				game.EnterStage();
+				game.Fight(q => false);
+				game.Do("wait 4");
+				game.Answer("ContinueYesNoDlg", "no").Answer("DefaultYesNo", "yes").Do("wait 3");
+				game.AssertSaw("/api/quest/endStage -> 200", "[scene] 22 BattleEndLoadingScene", "[scene] 2 MainScene");
+				Assert.Equal(1, game.ServerUser.LastStage.stageId);
+			}
+		}
+
+		[Fact]
+		public void J31_J40_RetiringFromThePauseMenuLeavesWithoutAResult()
+		{
+			using (GameSession game = new GameSession().ToQuestMain())
+			{
+				game.EnterStage().Fight(q => true, 8f);
+				game.Do("call ZZScene_Stage.OnOptionButtonClick", "wait 0.5");
+				game.AssertSaw("[dialog] IngameOptionDlg");
+				game.Do("call IngameOptionDlg.OnRetireClick").Answer("DefaultYesNo", "yes").Do("wait 3");
+				game.AssertSaw("[scene] 22 BattleEndLoadingScene", "[scene] 2 MainScene");
+				Assert.False(game.Saw("/api/quest/endStage"));
+				Assert.Equal(1f, Time.timeScale);
+			}
+		}
+	}
+}
