@@ -96,7 +96,9 @@ namespace Player
 			Root("DRATETEC_EffectController", typeof(DRATETEC_EffectController));
 			GameObject bossQuiz = Root("BossQuizController", typeof(BossQuizController));
 			bossQuiz.GetComponent<BossQuizController>().itemList = Items<BossQuizWordItem>(bossQuiz, "Word", 5);
-			Root("QuizNumberAnimationController", typeof(QuizNumberAnimationController));
+			GameObject number = Root("QuizNumberAnimationController", typeof(QuizNumberAnimationController), typeof(Animation));
+			number.GetComponent<QuizNumberAnimationController>().numberAnimation = number.GetComponent<Animation>();
+			Engine.AddAnimationEvent(number.GetComponent<Animation>(), "quizNumberAni", 1f, "OnCompleteAnimation");
 			GameObject comboPanel = Root("QuizComboPanel", typeof(QuizComboPanel), typeof(TweenPosition));
 			GameObject gauge = Child(comboPanel, "gaugeRoot");
 			for (int i = 0; i < 9; i++) Child(gauge, "gauge" + i);

@@ -150,6 +150,8 @@ namespace UnityEngine
 	{
 		/// <summary>No clip data here: every clip lasts one second.</summary>
 		public float length { get { return 1f; } }
+		/// <summary>The clip's animation events, which a scene sets: at each time, the function sent to the animated object.</summary>
+		internal readonly List<(float time, string function)> events = new List<(float, string)>();
 	}
 
 	public class AnimationState
@@ -162,6 +164,8 @@ namespace UnityEngine
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		AnimationClip defaultClip;
 		internal string playing;
+		/// <summary>The clips a scene gives this animation by name; a clip not named here plays without events.</summary>
+		internal readonly Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
 		public AnimationClip clip { get { return defaultClip ?? (defaultClip = new AnimationClip { name = gameObject.name }); } }
 		public AnimationState this[string name]
 		{
@@ -174,6 +178,10 @@ namespace UnityEngine
 		public bool Play(string animation)
 		{
 			playing = animation;
+			Engine.CancelInvokes(this);
+			if (clips.TryGetValue(animation, out AnimationClip played))
+				foreach ((float time, string function) e in played.events)
+					Engine.AddInvoke(this, e.function, e.time / this[animation].speed, -1f);
 			return true;
 		}
 	}

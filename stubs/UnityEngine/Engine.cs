@@ -55,7 +55,7 @@ namespace UnityEngine
 		static readonly List<GameObject> objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		class InvokeEntry { public MonoBehaviour target; public string method; public float due, repeat; public int frameAdded; }
+		class InvokeEntry { public Behaviour target; public string method; public float due, repeat; public int frameAdded; }
 		static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
 		class DestroyEntry { public Object target; public float due; }
 		static readonly List<DestroyEntry> destroyQueue = new List<DestroyEntry>();
@@ -84,6 +84,13 @@ namespace UnityEngine
 			if (parent != null) go.transform.parent = parent;
 			foreach (Type t in components) go.AddComponent(t);
 			return go;
+		}
+
+		/// <summary>A scene's animation event: when the named clip plays, the function is sent to the animated object at that time.</summary>
+		public static void AddAnimationEvent(Animation animation, string clip, float time, string function)
+		{
+			if (!animation.clips.TryGetValue(clip, out AnimationClip c)) animation.clips[clip] = c = new AnimationClip { name = clip };
+			c.events.Add((time, function));
 		}
 
 		public static IEnumerable<string> SceneNames { get { return scenes.OrderBy(s => s.Key).Select(s => s.Key + " " + s.Value.name); } }
@@ -420,12 +427,12 @@ namespace UnityEngine
 				}
 		}
 
-		internal static void AddInvoke(MonoBehaviour target, string method, float delay, float repeat)
+		internal static void AddInvoke(Behaviour target, string method, float delay, float repeat)
 		{
 			invokes.Add(new InvokeEntry { target = target, method = method, due = time + delay, repeat = repeat, frameAdded = FrameCount });
 		}
 
-		internal static void CancelInvokes(MonoBehaviour target) { invokes.RemoveAll(i => i.target == (object)target); }
+		internal static void CancelInvokes(Behaviour target) { invokes.RemoveAll(i => i.target == (object)target); }
 
 		static void RunInvokes()
 		{
@@ -435,7 +442,8 @@ namespace UnityEngine
 				if (!Object.Alive(inv.target)) { invokes.Remove(inv); continue; }
 				if (inv.repeat > 0f) inv.due += inv.repeat;
 				else invokes.Remove(inv);
-				Messages.Invoke(inv.target, inv.method, null, false);
+				if (inv.target is MonoBehaviour mb) Messages.Invoke(mb, inv.method, null, false);
+				else inv.target.gameObject.SendMessage(inv.method, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 

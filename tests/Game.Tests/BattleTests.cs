@@ -37,6 +37,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void J18_SwipingToAnotherTeamSavesItBeforeTheStageStarts()
+		{
+			using (GameSession game = new GameSession().ToQuestMain())
+			{
+				game.Do("call QuestMainWorldItem@world_map_1.OnClick", "wait 1", "call QuestSubStageScrollItem@sub_stage_1.OnClick", "wait 1",
+					"call SupporterScrollItem#1.OnClick", "wait 1");
+				BattleReadyPanel ready = game.Find<BattleReadyPanel>();
+				ready.grid.GetComponent<UICenterOnChild>().CenterOn(ready.grid.transform.GetChild(1));
+				game.Do("wait 0.5", "call BattleReadyPanel.OnBattleStartClick", "wait 15");
+				Assert.Equal(2, Singleton<UserinfoManager>.Instance.TeamDeckHelper.CurrentDeckIndex);
+				game.AssertSaw("/api/character/SetPosition", "/api/quest/startStage", "[scene] 4 ");
+			}
+		}
+
+		[Fact]
 		public void J16_J19_TooFewSunstonesOfferTheRefillWithMoonstones()
 		{
 			using (GameSession game = new GameSession().ToQuestMain())
@@ -73,6 +88,43 @@ namespace Game.Tests
 				game.AssertSaw("clearGoldabel: " + (game.ServerUser.Gold - gold) + "G");
 				game.Do("call BattleResultMainPanel.OnClickConfirmButton", "wait 2");
 				game.AssertSaw("[scene] 3 QuestMainScene");
+				Assert.Empty(Engine.Errors);
+			}
+		}
+
+		[Fact]
+		public void J29_TheBossAsksAWordQuizAndItsDeathClearsTheStage()
+		{
+			using (GameSession game = new GameSession().ToQuestMain())
+			{
+				game.EnterStage();
+				GameManager manager = Singleton<GameManager>.Instance;
+				game.Fight(q => true, 200f, () => manager.enemiesManager.GetCurrentBoss() != null);
+				Assert.NotNull(manager.enemiesManager.GetCurrentBoss());
+				// Wrong answers give the boss its turns, and one before its second skill it asks its word quiz.
+				game.Fight(q => false, 200f, () => manager.bossQuizController.IsBossQuizING());
+				Assert.True(manager.bossQuizController.IsBossQuizING());
+				Assert.IsType<ZZData_QuizBoss>(GameSession.CurrentQuiz(game.Find<ZZScene_Stage>()));
+				game.Fight(q => true);
+				game.AssertSaw("[log] boss die", "[scene] 14 BattleResultScene");
+			}
+		}
+
+		[Fact]
+		public void J30_AReadyActiveSkillFiresAndCoinsArePickedUp()
+		{
+			using (GameSession game = new GameSession().ToQuestMain())
+			{
+				game.EnterStage();
+				BattleDataController battle = Singleton<BattleDataController>.Instance;
+				game.Fight(q => true, 200f, () => battle.EquipCharacters.Any(c => c.IsUseActiveSkill()) && Singleton<GameManager>.Instance.enemiesManager.IsExistEnemy());
+				int index = battle.EquipCharacters.FindIndex(c => c.IsUseActiveSkill());
+				Assert.True(index >= 0);
+				game.Do("call ZZVRP_CharacterPortrait@Portrait" + (index + 1) + ".OnActiveSkillButtonClick", "wait 3");
+				Assert.Equal(0, battle.EquipCharacters[index].Cha_CurrentActSkillReq);
+				// Enemies killed drop coins, which fall to the guide line and are counted.
+				game.Fight(q => true, 100f, () => battle.Coin > 0);
+				Assert.True(battle.Coin > 0);
 				Assert.Empty(Engine.Errors);
 			}
 		}
