@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Player
 {
-	public static class SceneTable
+	public static partial class SceneTable
 	{
 		/// <summary>Build index (Define.SceneIndex) to the name the code compares and loads.</summary>
 		public static readonly Dictionary<int, string> Names = new Dictionary<int, string>
@@ -58,9 +58,21 @@ namespace Player
 			{ 22, () => Root("BattleEndLoadingMainPanel", typeof(BattleEndLoadingMainPanel)) },
 		};
 
+		// Each area's scenes, in its own file: it adds its builders, or wraps one already here to add objects.
+		static partial void AddQuestScenes();
+		static partial void AddCardScenes();
+		static partial void AddShopScenes();
+		static partial void AddLobbyScenes();
+		static partial void AddDemoScenes();
+
 		public static void Register()
 		{
 			Engine.SceneScriptAssemblies.Add(typeof(ZZScene).Assembly);
+			AddQuestScenes();
+			AddCardScenes();
+			AddShopScenes();
+			AddLobbyScenes();
+			AddDemoScenes();
 			foreach (KeyValuePair<int, string> scene in Names)
 			{
 				Action build;
