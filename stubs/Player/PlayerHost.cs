@@ -271,6 +271,7 @@ namespace Player
 			}
 			Component target = Target(spec);
 			Engine.Output("[show] " + PathOf(target.transform) + " " + target.GetType().Name);
+			Engine.Output("  position = " + target.transform.position + ", rotation = " + target.transform.eulerAngles);
 			for (Type t = target.GetType(); t != null && t.Assembly != typeof(Component).Assembly; t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(Any | BindingFlags.DeclaredOnly))
