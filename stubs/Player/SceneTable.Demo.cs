@@ -42,7 +42,7 @@ namespace Player
 			player.firing_ammo = new Ammo[8];
 			player.firing_ammo_secondary = new Ammo[10];
 
-			// The point the ship aims at while firing (_Player.Update).
+			// The enemy stands at the point the ship aims at while firing (_Player.Update).
 			GameObject enemyObject = Root("Enemy", typeof(_Enemy), typeof(BoxCollider));
 			enemyObject.tag = "enemy";
 			enemyObject.transform.position = new Vector3(-4.666619f, 1.199543f, 0f);
