@@ -9,8 +9,8 @@ namespace GameServer
 		// GACHA_CURRENCY_TYPE, GIFT_REASON.FROM_GACHA_GIFT, ResponseCode.FAIL_PURCHASE_ON_ANDROID / NOT_ENOGHT_PRICE_GACHA.
 		const int PAY_MOONSTONE = 1, PAY_GOLD = 2, PAY_TICKET = 3, FROM_GACHA_GIFT = 31, FAIL_PURCHASE = 501, NOT_ENOUGH_PRICE_GACHA = 601;
 
-		/// <summary>Order ids of the purchases credited so far, with the uid credited.</summary>
-		readonly Dictionary<string, int> creditedOrders = new Dictionary<string, int>();
+		/// <summary>Order ids of the purchases credited so far.</summary>
+		readonly HashSet<string> creditedOrders = new HashSet<string>();
 
 		void AddShopRoutes()
 		{
@@ -160,10 +160,8 @@ namespace GameServer
 		/// <summary>
 		/// Credits a product's itemCount moonstones (paid ones) only for a receipt the billing stand-in
 		/// signed (AndroidBillingClient.VerifyReceipt) for a product of MoonStoneShop.csv, once per order
-		/// id. The client resends a receipt after a failure (server-api.md §4.3, §11), so the same order
-		/// sent again by the same user answers 0 with the balance and credits nothing; by another user it
-		/// is refused. An empty, forged or unknown receipt, or an OrderInfo other than the receipt's order,
-		/// is refused with 501.
+		/// id: the same order sent again is refused, as is an empty, forged or unknown receipt, or an
+		/// OrderInfo other than the receipt's order (501).
 		/// </summary>
 		Dictionary<string, object> BuyMoonstone(Request req)
 		{
@@ -172,17 +170,9 @@ namespace GameServer
 			if (!AndroidBillingClient.VerifyReceipt(req.Str("Receipt"), out productId, out orderId)) return Fail(FAIL_PURCHASE, "the receipt is not valid");
 			Row product = Data.MoonStoneShop.Find(x => x.Str("storeKey") == productId);
 			if (product == null || (info.Length > 0 && info != orderId)) return Fail(FAIL_PURCHASE, "the receipt is not for a product of this shop");
-			int owner;
-			if (creditedOrders.TryGetValue(orderId, out owner))
-			{
-				if (owner != u.Uid) return Fail(FAIL_PURCHASE, "the order was credited to another user");
-			}
-			else
-			{
-				creditedOrders[orderId] = u.Uid;
-				u.Moonstone += product.Int("itemCount");
-				u.CashMoonstone += product.Int("itemCount");
-			}
+			if (!creditedOrders.Add(orderId)) return Fail(FAIL_PURCHASE, "the order was credited already");
+			u.Moonstone += product.Int("itemCount");
+			u.CashMoonstone += product.Int("itemCount");
 			return ShopBalances(u);
 		}
 

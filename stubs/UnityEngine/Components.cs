@@ -128,15 +128,34 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Keeps the state and triggers it is given; no animation is played.</summary>
+	/// <summary>
+	/// Keeps the state and triggers it is given; no animation is drawn. A trigger enters the state of its name: the
+	/// events a scene gave that state (Engine.AddAnimatorEvent) are sent to the object at their times over speed.
+	/// </summary>
 	public class Animator : Behaviour
 	{
 		internal readonly HashSet<string> triggers = new HashSet<string>();
 		internal string state = "";
-		public float speed { get; set; } = 1f;
-		public void SetTrigger(string name) { triggers.Add(name); }
+		internal readonly Dictionary<string, List<(float time, string function)>> stateEvents = new Dictionary<string, List<(float, string)>>();
+		float playSpeed = 1f;
+		public float speed
+		{
+			get { return playSpeed; }
+			set
+			{
+				if (value > 0f && playSpeed > 0f) Engine.RescaleInvokes(this, playSpeed / value);
+				playSpeed = value;
+			}
+		}
+		public void SetTrigger(string name) { triggers.Add(name); Play(name); }
 		public void ResetTrigger(string name) { triggers.Remove(name); }
-		public void Play(string stateName) { state = stateName; }
+		public void Play(string stateName)
+		{
+			state = stateName;
+			Engine.CancelInvokes(this);
+			if (stateEvents.TryGetValue(stateName, out List<(float time, string function)> events) && playSpeed > 0f)
+				foreach ((float time, string function) e in events) Engine.AddInvoke(this, e.function, e.time / playSpeed, -1f);
+		}
 	}
 
 	/// <summary>No keys are authored here: every curve is the straight line from (0,0) to (1,1).</summary>

@@ -93,6 +93,13 @@ namespace UnityEngine
 			c.events.Add((time, function));
 		}
 
+		/// <summary>A scene's animator event: when the state of that name is entered, the function is sent to the animated object at that time.</summary>
+		public static void AddAnimatorEvent(Animator animator, string state, float time, string function)
+		{
+			if (!animator.stateEvents.TryGetValue(state, out List<(float, string)> events)) animator.stateEvents[state] = events = new List<(float, string)>();
+			events.Add((time, function));
+		}
+
 		public static IEnumerable<string> SceneNames { get { return scenes.OrderBy(s => s.Key).Select(s => s.Key + " " + s.Value.name); } }
 
 		internal static int SceneIndexOf(string name)
@@ -433,6 +440,13 @@ namespace UnityEngine
 		}
 
 		internal static void CancelInvokes(Behaviour target) { invokes.RemoveAll(i => i.target == (object)target); }
+
+		/// <summary>The target's pending invokes come factor times as late from now (an animator's speed changed).</summary>
+		internal static void RescaleInvokes(Behaviour target, float factor)
+		{
+			foreach (InvokeEntry i in invokes)
+				if (i.target == (object)target && i.due > time) i.due = time + (i.due - time) * factor;
+		}
 
 		static void RunInvokes()
 		{
