@@ -35,6 +35,15 @@ namespace Game.Tests
 			game.Do("call GachaItem#" + item + (ten ? ".OnClickGacha11Item" : ".OnClickGacha1Item"), "wait 0.5").Answer(confirm, "yes").Do("wait 2");
 		}
 
+		/// <summary>A one-draw of the moonstone gacha, the server rolling that value.</summary>
+		static void MoonDraw(GameSession game, int roll)
+		{
+			System.Random shared = GameSession.Server.Random;
+			GameSession.Server.Random = new Rolls(roll);
+			try { Draw(game, 1, false, "MoonstoneYesNoDlg"); }
+			finally { GameSession.Server.Random = shared; }
+		}
+
 		static string Label(string name) { return Engine.LiveComponents(typeof(UILabel)).Cast<UILabel>().Last(l => l.name == name).text; }
 
 		[Fact]
@@ -57,29 +66,23 @@ namespace Game.Tests
 		{
 			using (GameSession game = ToGacha())
 			{
-				System.Random shared = GameSession.Server.Random;
-				GameSession.Server.Random = new Rolls(25);
-				try
-				{
-					int equips = Singleton<UserinfoManager>.Instance.HasEquips.Count;
-					Draw(game, 1, false, "MoonstoneYesNoDlg");
-					game.AssertSaw("/api/gacha/ExecuteGacha -> 200", "[scene] 21 GachaResultScene");
-					Assert.Equal(5, game.ServerUser.Moonstone);
-					Assert.Equal(5, Singleton<UserinfoManager>.Instance.MoonStone);
-					Assert.Equal(equips + 1, Singleton<UserinfoManager>.Instance.HasEquips.Count);
-					Assert.Contains(Singleton<UserinfoManager>.Instance.HasCards, c => c.Card.Cha_Index == 106);
+				int equips = Singleton<UserinfoManager>.Instance.HasEquips.Count;
+				MoonDraw(game, 25);
+				game.AssertSaw("/api/gacha/ExecuteGacha -> 200", "[scene] 21 GachaResultScene");
+				Assert.Equal(5, game.ServerUser.Moonstone);
+				Assert.Equal(5, Singleton<UserinfoManager>.Instance.MoonStone);
+				Assert.Equal(equips + 1, Singleton<UserinfoManager>.Instance.HasEquips.Count);
+				Assert.Contains(Singleton<UserinfoManager>.Instance.HasCards, c => c.Card.Cha_Index == 106);
 
-					game.Do("wait 4");
-					Assert.EndsWith("獲得!", Label("equipItemNameLabel"));
-					game.Do("call GachaResultRoot.OnClickGachaEquipConfirm", "wait 2");
-					Assert.EndsWith("召喚!", Label("cardNameLabel"));
-					game.Do("call GachaResultRoot.OnClickGachaCharacterConfirm", "wait 0.5");
-					game.AssertSaw("[dialog] EquipItemInfoDlgShort");
-					game.Answer("EquipItemInfoDlgShort", "ok").Do("wait 2");
-					Assert.Equal(15, Application.loadedLevel);
-					Assert.Empty(Engine.Errors);
-				}
-				finally { GameSession.Server.Random = shared; }
+				game.Do("wait 4");
+				Assert.EndsWith("獲得!", Label("equipItemNameLabel"));
+				game.Do("call GachaResultRoot.OnClickGachaEquipConfirm", "wait 2");
+				Assert.EndsWith("召喚!", Label("cardNameLabel"));
+				game.Do("call GachaResultRoot.OnClickGachaCharacterConfirm", "wait 0.5");
+				game.AssertSaw("[dialog] EquipItemInfoDlgShort");
+				game.Answer("EquipItemInfoDlgShort", "ok").Do("wait 2");
+				Assert.Equal(15, Application.loadedLevel);
+				Assert.Empty(Engine.Errors);
 			}
 		}
 
@@ -88,20 +91,14 @@ namespace Game.Tests
 		{
 			using (GameSession game = ToGacha())
 			{
-				System.Random shared = GameSession.Server.Random;
-				GameSession.Server.Random = new Rolls(0);
-				try
-				{
-					int gifts = game.ServerUser.Gifts.Count;
-					Draw(game, 1, false, "MoonstoneYesNoDlg");
-					Assert.Equal(gifts + 1, game.ServerUser.Gifts.Count);
-					Assert.Equal(1102, game.ServerUser.Gifts.Last().itemId);
-					game.Do("wait 4", "call GachaResultRoot.OnClickGachaEquipConfirm", "wait 0.5");
-					game.AssertSaw("[dialog] CommonRewardDlg");
-					game.Answer("CommonRewardDlg", "ok").Do("wait 0.5");
-					game.AssertSaw("[dialog] EquipItemInfoDlgShort");
-				}
-				finally { GameSession.Server.Random = shared; }
+				int gifts = game.ServerUser.Gifts.Count;
+				MoonDraw(game, 0);
+				Assert.Equal(gifts + 1, game.ServerUser.Gifts.Count);
+				Assert.Equal(1102, game.ServerUser.Gifts.Last().itemId);
+				game.Do("wait 4", "call GachaResultRoot.OnClickGachaEquipConfirm", "wait 0.5");
+				game.AssertSaw("[dialog] CommonRewardDlg");
+				game.Answer("CommonRewardDlg", "ok").Do("wait 0.5");
+				game.AssertSaw("[dialog] EquipItemInfoDlgShort");
 			}
 		}
 
