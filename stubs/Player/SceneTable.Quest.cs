@@ -1,0 +1,44 @@
+// Stand-in for the game's scene files, event and multi quests: the lobby's event and multi quest buttons and the multi quest scene.
+using System;
+using UnityEngine;
+
+namespace Player
+{
+	public static partial class SceneTable
+	{
+		static partial void AddQuestScenes()
+		{
+			Action lobby = builders[2];
+			builders[2] = () =>
+			{
+				lobby();
+				GameObject panel = GameObject.Find("LobbyMainPanel");
+				Child(panel, "EventQuestButton", typeof(EventQuestButton)).GetComponent<EventQuestButton>().nextScene = Define.SceneIndex.QUEST_MAIN_SCENE;
+				Child(panel, "MultiQuestButton", typeof(MultiQuestButton), typeof(UISprite)).GetComponent<MultiQuestButton>().nextScene = Define.SceneIndex.MULTI_QUEST_SCENE;
+			};
+			builders[20] = () =>
+			{
+				Root("MultiQuestSceneManager", typeof(MultiQuestSceneManager));
+				GameObject main = Root("MultiQuestMainPanel", typeof(MultiQuestMainPanel));
+				Child(main, "BackButton", typeof(ClickToNextSceneForTweenBasePanel)).GetComponent<ClickToNextSceneForTweenBasePanel>().nextScene = Define.SceneIndex.MAIN_LOBBY_SCENE;
+				Root("MultiQuestSupporterSelectPanel", typeof(MultiQuestSupporterSelectPanel)).SetActive(false);
+				BattleReady();
+				CommonWidget();
+			};
+		}
+
+		/// <summary>The battle-ready panel with its three team items of four card icons each, hidden until a supporter is picked.</summary>
+		static void BattleReady()
+		{
+			GameObject ready = Root("BattleReadyPanel", typeof(BattleReadyPanel));
+			GameObject teams = Child(ready, "grid", typeof(UIGrid));
+			for (int i = 1; i <= 3; i++)
+			{
+				GameObject team = Child(teams, "team" + i, typeof(BattleReadyTeamItem));
+				team.GetComponent<BattleReadyTeamItem>().characters = Items<CardIconDetail>(team, "card", 4);
+			}
+			ready.GetComponent<BattleReadyPanel>().grid = teams.GetComponent<UIGrid>();
+			ready.SetActive(false);
+		}
+	}
+}
