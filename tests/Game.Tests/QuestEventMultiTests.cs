@@ -10,9 +10,9 @@ namespace Game.Tests
 	public class QuestEventMultiTests
 	{
 		/// <summary>From the lobby, past the tutorial, as a user of the level that opens multi quests (6), to the multi quest hub.</summary>
-		static GameSession ToMultiQuest(string name = "Alice")
+		static GameSession ToMultiQuest()
 		{
-			GameSession game = new GameSession().ToLobby(name);
+			GameSession game = new GameSession().ToLobby();
 			// Level 6 is 1150 exp: UserLevelMaster's NeedExp adds up level by level.
 			game.ServerUser.Level = 6;
 			game.ServerUser.Exp = 1150;
@@ -153,6 +153,19 @@ namespace Game.Tests
 				Assert.Equal(game.ServerUser.Sunstone, Singleton<UserinfoManager>.Instance.SunStone);
 				Assert.True(Singleton<UserinfoManager>.Instance.SunStone >= 6);
 			}
+			// The server counts fewer than the client thinks: the start is refused with 96, which offers the refill too.
+			using (GameSession game = ToMultiQuest())
+			{
+				game.ServerUser.Sunstone = 2;
+				Singleton<UserinfoManager>.Instance.UpdateSunStoneWithTimestamp(6, 300);
+				EnterMulti(game);
+				game.AssertSaw("/api/quest/StartMultiStage -> 200", "[dialog] DefaultYesNo: サンストーンが足りません");
+				Assert.Equal(20, Application.loadedLevel);
+				game.Answer("DefaultYesNo", "yes").Do("wait 0.5").Answer("MoonstoneYesNoDlg", "yes").Do("wait 1");
+				game.AssertSaw("/api/shop/BuySunstone -> 200");
+				game.Do("call BattleReadyPanel.OnBattleStartClick", "wait 15");
+				Assert.Equal(4, Application.loadedLevel);
+			}
 		}
 
 		[Fact]
@@ -196,6 +209,9 @@ namespace Game.Tests
 				game.Do("call BattleResultMainPanel.OnClickConfirmButton", "wait 3", "show");
 				game.AssertSaw(string.Format("bestScoreLabel: {0:N0}点", score), "waveLabel: 3 WAVE");
 				Assert.Equal(20, Application.loadedLevel);
+				// The ranking now holds the player's own run, on the row kept for the player.
+				game.Do("call MultiQuestScrollItem.OnClickRankInfo", "wait 1", "show");
+				game.AssertSaw("grid/itemMePrefab(Clone)/nickLabel: Alice");
 				Assert.Empty(Engine.Errors);
 			}
 		}
