@@ -26,19 +26,5 @@ namespace Player
 				CommonWidget();
 			};
 		}
-
-		/// <summary>The battle-ready panel with its three team items of four card icons each, hidden until a supporter is picked.</summary>
-		static void BattleReady()
-		{
-			GameObject ready = Root("BattleReadyPanel", typeof(BattleReadyPanel));
-			GameObject teams = Child(ready, "grid", typeof(UIGrid));
-			for (int i = 1; i <= 3; i++)
-			{
-				GameObject team = Child(teams, "team" + i, typeof(BattleReadyTeamItem));
-				team.GetComponent<BattleReadyTeamItem>().characters = Items<CardIconDetail>(team, "card", 4);
-			}
-			ready.GetComponent<BattleReadyPanel>().grid = teams.GetComponent<UIGrid>();
-			ready.SetActive(false);
-		}
 	}
 }

@@ -38,15 +38,7 @@ namespace Player
 					Root("QuestMainPanel", typeof(QuestMainPanel));
 					Root("QuestSubStagePanel", typeof(QuestSubStagePanel)).SetActive(false);
 					Root("SupporterSelectPanel", typeof(SupporterSelectPanel)).SetActive(false);
-					GameObject ready = Root("BattleReadyPanel", typeof(BattleReadyPanel));
-					GameObject teams = Child(ready, "grid", typeof(UIGrid));
-					for (int i = 1; i <= 3; i++)
-					{
-						GameObject team = Child(teams, "team" + i, typeof(BattleReadyTeamItem));
-						team.GetComponent<BattleReadyTeamItem>().characters = Items<CardIconDetail>(team, "card", 4);
-					}
-					ready.GetComponent<BattleReadyPanel>().grid = teams.GetComponent<UIGrid>();
-					ready.SetActive(false);
+					BattleReady();
 				} },
 			{ 13, () => Root("BattleLoadingMainPanel", typeof(BattleLoadingMainPanel)) },
 			{ 4, BuildBattle },
@@ -138,6 +130,20 @@ namespace Player
 
 			GameObject center = Root("ZZVRP_CenterUI", typeof(ZZVRP_CenterUI));
 			Child(center, "Panel - GameClear", typeof(ZZVRP_GameClear)).SetActive(false);
+		}
+
+		/// <summary>The battle-ready panel with its three team items of four card icons each, hidden until a supporter is picked.</summary>
+		static void BattleReady()
+		{
+			GameObject ready = Root("BattleReadyPanel", typeof(BattleReadyPanel));
+			GameObject teams = Child(ready, "grid", typeof(UIGrid));
+			for (int i = 1; i <= 3; i++)
+			{
+				GameObject team = Child(teams, "team" + i, typeof(BattleReadyTeamItem));
+				team.GetComponent<BattleReadyTeamItem>().characters = Items<CardIconDetail>(team, "card", 4);
+			}
+			ready.GetComponent<BattleReadyPanel>().grid = teams.GetComponent<UIGrid>();
+			ready.SetActive(false);
 		}
 
 		/// <summary>The top bar and bottom menu, kept across scenes once made; a scene that shows them adds them if they are not there.</summary>
