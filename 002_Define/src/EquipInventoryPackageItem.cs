@@ -21,13 +21,13 @@ public class EquipInventoryPackageItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Fills one cell per frame; a list longer than itemList throws. Cells left over after the list
-    /// are emptied at once.
+    /// Fills one cell per frame from the list's items at startIndex on, as many as there are cells.
+    /// Cells left over after the list are emptied at once.
     /// </summary>
     IEnumerator LoadInventoryItem(int startIndex, List<ZZDP_UserEquip> list)
     {
         int i = 0;
-        foreach (ZZDP_UserEquip item in list)
+        foreach (ZZDP_UserEquip item in list.GetRange(startIndex, System.Math.Min(itemList.Length, list.Count - startIndex)))
         {
             itemList[i].InitEquipInventoryItem(startIndex + i, parentPanel, item);
 

@@ -134,7 +134,15 @@ namespace UnityEngine
 		internal readonly HashSet<string> triggers = new HashSet<string>();
 		internal string state = "";
 		public float speed { get; set; } = 1f;
-		public void SetTrigger(string name) { triggers.Add(name); }
+		/// <summary>The clips a scene gives the states, by the trigger that starts each ("" when switched on): their events.</summary>
+		internal Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
+		public void SetTrigger(string name) { triggers.Add(name); Enter(name); }
+		internal void Enter(string trigger)
+		{
+			if (!clips.TryGetValue(trigger, out AnimationClip c)) return;
+			Engine.CancelInvokes(this);
+			foreach ((float time, string function) e in c.events) Engine.AddInvoke(this, e.function, e.time / speed, -1f);
+		}
 		public void ResetTrigger(string name) { triggers.Remove(name); }
 		public void Play(string stateName) { state = stateName; }
 	}

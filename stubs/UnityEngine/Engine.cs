@@ -86,6 +86,24 @@ namespace UnityEngine
 			return go;
 		}
 
+		/// <summary>A prefab that no file describes, for a scene's prefab fields: a placeholder asset carrying the given components.</summary>
+		public static GameObject CreatePrefab(string name, params Type[] components)
+		{
+			GameObject go = new GameObject(name, true) { isPlaceholder = true };
+			foreach (Type t in components) go.AddComponent(t);
+			return go;
+		}
+
+		/// <summary>
+		/// A scene's animation event of an Animator: when the trigger starts its state ("" the state entered when the object
+		/// is switched on), the function is sent to the animated object at that time.
+		/// </summary>
+		public static void AddAnimationEvent(Animator animator, string trigger, float time, string function)
+		{
+			if (!animator.clips.TryGetValue(trigger, out AnimationClip c)) animator.clips[trigger] = c = new AnimationClip { name = trigger };
+			c.events.Add((time, function));
+		}
+
 		/// <summary>A scene's animation event: when the named clip plays, the function is sent to the animated object at that time.</summary>
 		public static void AddAnimationEvent(Animation animation, string clip, float time, string function)
 		{
@@ -245,6 +263,7 @@ namespace UnityEngine
 		{
 			foreach (Component c in go.components.ToArray())
 			{
+				if (active && c is Animator animator) animator.Enter("");
 				if (!(c is MonoBehaviour mb) || !Object.Alive(mb)) continue;
 				if (active)
 				{
