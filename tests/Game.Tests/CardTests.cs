@@ -11,7 +11,7 @@ namespace Game.Tests
 	public class CardTests
 	{
 		/// <summary>A new user in the lobby, past the tutorial, whose starting set also holds these "kind,id,num" rows.</summary>
-		static GameSession NewUser(params string[] extra)
+		internal static GameSession NewUser(params string[] extra)
 		{
 			// The game's data managers live for the process, and the card list's holds the user of the run before: a new
 			// player process starts without them.
@@ -26,14 +26,14 @@ namespace Game.Tests
 		}
 
 		/// <summary>The user has reached this level, as playing quests would have brought them.</summary>
-		static void Level(GameSession game, int level)
+		internal static void Level(GameSession game, int level)
 		{
 			game.ServerUser.Level = level;
 			game.Do("call UserinfoManager.UpdateUserLevel " + level + " 0");
 		}
 
 		/// <summary>From the lobby's bottom menu through the deck menu to one of its screens.</summary>
-		static GameSession Open(GameSession game, Define.SceneIndex scene)
+		internal static GameSession Open(GameSession game, Define.SceneIndex scene)
 		{
 			return game.Do("call CommonBottomSceneMoveItem@DeckButton.OnClick", "wait 2", "call ClickToNextSceneForTweenBasePanel@" + scene + ".OnClick", "wait 3");
 		}
@@ -51,7 +51,7 @@ namespace Game.Tests
 				.Where(c => c.GetData() != null && c.GetData().Equip.DpEquipIndex == equipId).Skip(skip).First().name;
 		}
 
-		static UserinfoManager Client { get { return Singleton<UserinfoManager>.Instance; } }
+		internal static UserinfoManager Client { get { return Singleton<UserinfoManager>.Instance; } }
 
 		[Fact]
 		public void J42_TheBottomMenuOpensTheDeckMenuWithItsLevelLocksAndItsButtonsLeadOn()
@@ -276,6 +276,101 @@ namespace Game.Tests
 				game.AssertSaw("[scene] 9 CardEquipScene", "CardEquipMainPanel/cardNameLabel: Blue");
 				game.Do("call " + CardCell(103) + ".OnLongTouch", "call CharacterInfoDlg.OnClickCardEvolution", "wait 3", "show");
 				game.AssertSaw("[scene] 11 CardEvolutionScene", "evolutionCharacterNameLabel: Cyan");
+			}
+		}
+	}
+
+	/// <summary>The rules the card screens rest on: the gold and exp tables, the sort orders, an equipped card's stats.</summary>
+	public class CardRuleTests
+	{
+		[Fact]
+		public void EachCardAndEquipmentActionCostsWhatTheGoldTableSays()
+		{
+			using (GameSession game = CardTests.NewUser())
+			{
+				CashManager cash = ZZDP_Game.Instance.CManager;
+				// Level-up: base + level x 100 + items x base, nothing without items; base 200 for grade 2.
+				Assert.Equal(1100, cash.GetGoldForCharacterLvUp(ZZGameDefine.CharacterGrade.A, 5, 2));
+				Assert.Equal(0, cash.GetGoldForCharacterLvUp(ZZGameDefine.CharacterGrade.A, 5, 0));
+				// Evolution: base x the evolution reached.
+				Assert.Equal(2000, cash.GetGoldForCharacterEvolution(ZZGameDefine.CharacterGrade.A, 1));
+				// Enhance: 500 (level x sqrt(base))^1.5 + 500 base, down to a multiple of 500.
+				Assert.Equal(500, cash.GetGoldForEquipBuildUp(ZZGameDefine.EquipGrade.C, 0));
+				Assert.Equal(3000, cash.GetGoldForEquipBuildUp(ZZGameDefine.EquipGrade.C, 3));
+				Assert.Equal(6000, cash.GetGoldForEquipBuildUp(ZZGameDefine.EquipGrade.S, 2));
+				Assert.Equal(500, cash.GetGoldForEquipCombine());
+			}
+		}
+
+		[Fact]
+		public void TheLevelTableIsCumulativeOnBothSidesAndTheBarStopsAtTheCardsMaximum()
+		{
+			using (GameSession game = CardTests.NewUser())
+			{
+				ZZDP_Character aria = CardTests.Client.HasCards.Single(c => c.Card.Cha_Index == 101).Card;
+				Assert.Equal(540, aria.GetTotalExpByLv(7));
+				Assert.Equal(540, GameSession.Server.Data.CardExpAt(7));
+				GameObject go = new GameObject("bar");
+				go.AddComponent<UISlider>();
+				ExperienceProgressBar bar = go.AddComponent<ExperienceProgressBar>();
+				bar.SetTableByNeedExpTable(ZZDataContainer.Instance.CharacterBuildUpList.Select(r => r.NeedExp).ToList());
+				bar.SetMaxLevel(aria.MaxLevel);
+				bar.SetExp(600);
+				Assert.Equal(7, bar.GetLevel());
+				Assert.Equal(6, aria.GetNextLvByBuildup(400, out int rest));
+				Assert.Equal(0, rest);
+				bar.SetExp(1000000);
+				Assert.Equal(30, bar.GetLevel());
+			}
+		}
+
+		static int[] Shown<T>(System.Func<T, int> id) where T : Component
+		{
+			return Engine.LiveComponents(typeof(T)).Cast<T>().Select(c => new { c, i = id(c) }).Where(x => x.i != 0)
+				.OrderBy(x => int.Parse(new string(x.c.name.Where(char.IsDigit).ToArray()))).Select(x => x.i).ToArray();
+		}
+
+		[Fact]
+		public void TheCardAndEquipmentListsSortByTheOrderChosenInTheSortDialog()
+		{
+			using (GameSession game = CardTests.Open(CardTests.NewUser(), Define.SceneIndex.CARD_BUILDUP_SCENE))
+			{
+				System.Func<CardInventoryScrollItem, int> card = c => c.GetData() == null ? 0 : c.GetData().Card.Cha_Index;
+				Assert.Equal(105, Shown(card)[0]);
+				game.Do("call CardBuildUpMainPanel.OnClickCharacterInventorySort", "call StatusSortDlg.OnClickSortButton HP_UP", "wait 1");
+				Assert.Equal(new[] { 105, 102, 104, 101, 103 }, Shown(card));
+				game.Do("call CardBuildUpMainPanel.OnClickCharacterInventorySort", "call StatusSortDlg.OnClickSortButton UID_DOWN", "wait 1");
+				Assert.Equal(new[] { 101, 102, 103, 104, 105 }, Shown(card));
+
+				game.Do("call CardInventoryScrollItem#1.OnClick", "call CardBuildUpMainPanel.OnShowEquipItemSelectPanel", "wait 2");
+				System.Func<EquipInventoryItem, int> equip = c => c.GetData() == null ? 0 : c.GetData().Equip.DpEquipIndex;
+				game.Do("call EquipItemSelectPanel.OnClickSortItem", "call StatusSortDlg.OnClickSortButton HP_UP", "wait 1");
+				Assert.Equal(new[] { 2003, 2002, 2004, 2001 }, Shown(equip));
+				game.Do("call EquipItemSelectPanel.OnClickSortItem", "call StatusSortDlg.OnClickSortButton AP_UP", "wait 1");
+				Assert.Equal(new[] { 2001, 2004, 2002, 2003 }, Shown(equip));
+			}
+		}
+
+		[Fact]
+		public void AnEquippedCardHasItsOwnStatsPlusTheSumOfItsEquipments()
+		{
+			using (GameSession game = CardTests.NewUser())
+			{
+				UserinfoManager user = CardTests.Client;
+				ZZDP_Character bare = user.HasCards.Single(c => c.Card.Cha_Index == 101).Card;
+				ZZDP_Equip sword = user.HasEquips.Single(e => e.Equip.DpEquipIndex == 2001).Equip, ring = user.HasEquips.Single(e => e.Equip.DpEquipIndex == 2004).Equip;
+				ZZDP_Character equipped = new ZZDP_Character(new List<ZZDP_Equip> { sword, ring }, 101, bare.Cha_Level, 0);
+				Assert.Equal(sword.Ap + ring.Ap, equipped.Cha_EquipAttack);
+				Assert.Equal(ring.Hp, equipped.Cha_EquipHp);
+				Assert.Equal(bare.Cha_Attack + sword.Ap + ring.Ap, equipped.Cha_Attack);
+				Assert.Equal(bare.Cha_Hp + ring.Hp, equipped.Cha_Hp);
+				Assert.Equal(bare.Cha_Critical + sword.Crt + ring.Crt, equipped.Cha_Critical, 3);
+				// An enhanced item adds its enhanced stats.
+				int before = equipped.Cha_Attack;
+				sword.ChangeLevel(10);
+				equipped.UpdateEquipItem(new List<ZZDP_Equip> { sword, ring });
+				Assert.Equal(before + sword.EnhanceAp, equipped.Cha_Attack);
+				Assert.True(sword.EnhanceAp >= 30);
 			}
 		}
 	}
