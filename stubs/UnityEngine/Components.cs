@@ -136,7 +136,7 @@ namespace UnityEngine
 	{
 		internal readonly HashSet<string> triggers = new HashSet<string>();
 		internal string state = "";
-		internal readonly Dictionary<string, List<(float time, string function)>> stateEvents = new Dictionary<string, List<(float, string)>>();
+		internal Dictionary<string, List<(float time, string function)>> stateEvents = new Dictionary<string, List<(float, string)>>();
 		float playSpeed = 1f;
 		public float speed
 		{
@@ -184,7 +184,7 @@ namespace UnityEngine
 		AnimationClip defaultClip;
 		internal string playing;
 		/// <summary>The clips a scene gives this animation by name; a clip not named here plays without events.</summary>
-		internal readonly Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
+		internal Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
 		public AnimationClip clip { get { return defaultClip ?? (defaultClip = new AnimationClip { name = gameObject.name }); } }
 		public AnimationState this[string name]
 		{

@@ -86,6 +86,14 @@ namespace UnityEngine
 			return go;
 		}
 
+		/// <summary>A prefab that no file describes, for a scene's prefab fields: a placeholder asset carrying the given components.</summary>
+		public static GameObject CreatePrefab(string name, params Type[] components)
+		{
+			GameObject go = new GameObject(name, true) { isPlaceholder = true };
+			foreach (Type t in components) go.AddComponent(t);
+			return go;
+		}
+
 		/// <summary>A scene's animation event: when the named clip plays, the function is sent to the animated object at that time.</summary>
 		public static void AddAnimationEvent(Animation animation, string clip, float time, string function)
 		{
@@ -93,7 +101,10 @@ namespace UnityEngine
 			c.events.Add((time, function));
 		}
 
-		/// <summary>A scene's animator event: when the state of that name is entered, the function is sent to the animated object at that time.</summary>
+		/// <summary>
+		/// A scene's animator event: when the state of that name is entered (by its trigger, or "" when the object is
+		/// switched on), the function is sent to the animated object at that time.
+		/// </summary>
 		public static void AddAnimatorEvent(Animator animator, string state, float time, string function)
 		{
 			if (!animator.stateEvents.TryGetValue(state, out List<(float, string)> events)) animator.stateEvents[state] = events = new List<(float, string)>();
@@ -252,6 +263,7 @@ namespace UnityEngine
 		{
 			foreach (Component c in go.components.ToArray())
 			{
+				if (active && c is Animator animator && animator.stateEvents.ContainsKey("")) animator.Play("");
 				if (!(c is MonoBehaviour mb) || !Object.Alive(mb)) continue;
 				if (active)
 				{
