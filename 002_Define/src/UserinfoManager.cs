@@ -812,11 +812,11 @@ public class UserinfoManager : Singleton<UserinfoManager>
     }
 
     #region 세션 시간 재기
-    public DateTime sessionTimeStamp { get; private set; }
+    public float sessionTimeStamp { get; private set; }
 
     public void SessionTimeStamp()
     {
-        sessionTimeStamp = DateTime.UtcNow;
+        sessionTimeStamp = Time.realtimeSinceStartup;
     }
     
     /// <summary>
@@ -824,7 +824,7 @@ public class UserinfoManager : Singleton<UserinfoManager>
     /// </summary>
     public bool IsSessionTimeOver()
     {
-        var elaspedtime = (DateTime.UtcNow - sessionTimeStamp);
+        var elaspedtime = TimeSpan.FromSeconds(Time.realtimeSinceStartup - sessionTimeStamp);
         Debug.Log(elaspedtime);
         if (elaspedtime.TotalMinutes > 300.0f)
         {

@@ -1,6 +1,7 @@
 // Stand-in for the game's server: the lobby and social endpoints (transfer codes, badges, friends, gifts, missions, event exchange shop, quiz statistics).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Security.Cryptography;
 
 namespace GameServer
@@ -42,6 +43,8 @@ namespace GameServer
 
 			// GetUserNewInfo (Api.cs) gives the gift count and banners; this delivers what is due first
 			// and puts in the real friend and mission counts.
+			Func<Request, Dictionary<string, object>> supporters = routes["/api/friend/GetSupporterList"];
+			routes["/api/friend/GetSupporterList"] = req => SupporterList(req, supporters);
 			Func<Request, Dictionary<string, object>> newInfo = routes["/api/user/GetUserNewInfo"];
 			routes["/api/user/GetUserNewInfo"] = req =>
 			{
@@ -52,6 +55,33 @@ namespace GameServer
 				res["newMissionRewardCount"] = MissionsToClaim(req.User, 1) + "|" + MissionsToClaim(req.User, 2) + "|" + MissionsToClaim(req.User, 3);
 				return res;
 			};
+		}
+
+		/// <summary>How many other users, newest first, GetSupporterList offers besides the friends.</summary>
+		const int OTHER_SUPPORTERS = 5;
+
+		/// <summary>
+		/// GetSupporterList (Api.cs) lists the supporters of Supporter.csv; this marks the user's friends among them
+		/// and adds the friends who are users, then the newest other users, whom a battle's friend invite can reach.
+		/// </summary>
+		Dictionary<string, object> SupporterList(Request req, Func<Request, Dictionary<string, object>> supporters)
+		{
+			Dictionary<string, object> res = supporters(req);
+			List<Dictionary<string, object>> list = (List<Dictionary<string, object>>)res["supporterList"];
+			HashSet<int> friends = FriendSet(req.User);
+			foreach (Dictionary<string, object> s in list) s["isFriend"] = friends.Contains((int)s["supporterId"]);
+			IEnumerable<User> users = AllUsers().Where(u => u != req.User);
+			foreach (User u in users.Where(u => friends.Contains(u.Uid)).Concat(users.Where(u => !friends.Contains(u.Uid)).OrderByDescending(u => u.Uid).Take(OTHER_SUPPORTERS)))
+			{
+				bool friend = friends.Contains(u.Uid);
+				Dictionary<string, object> f = Friend(u.Uid);
+				list.Add(new Dictionary<string, object>
+				{
+					{ "supporterId", u.Uid }, { "supporterNickName", u.NickName }, { "supporterLevel", u.Level }, { "characterId", f["characterId"] },
+					{ "chaLevel", f["chaLevel"] }, { "chaEvolutionLevel", f["chaEvolutionLevel"] }, { "isFriend", friend }, { "attachedEquips", f["attachedEquips"] },
+				});
+			}
+			return res;
 		}
 
 		IEnumerable<User> AllUsers() { return byDevice.Values; }

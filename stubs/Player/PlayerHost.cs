@@ -75,7 +75,7 @@ namespace Player
 			server?.Stop();
 		}
 
-		/// <summary>One typed command: wait, call, set, show, scene or quit. Blank lines and # comments do nothing.</summary>
+		/// <summary>One typed command: wait, pause, call, set, show, scene or quit. Blank lines and # comments do nothing.</summary>
 		public void Execute(string line)
 		{
 			line = line.Trim();
@@ -88,6 +88,9 @@ namespace Player
 				{
 				case "wait":
 					Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+					break;
+				case "pause":
+					Engine.Pause(float.Parse(words[1], CultureInfo.InvariantCulture));
 					break;
 				case "call":
 					Call(words[1], words.Skip(2).ToList());

@@ -153,6 +153,23 @@ namespace UnityEngine
 			for (int i = 0; i < frames && !QuitRequested; i++) Step();
 		}
 
+		/// <summary>
+		/// The application goes to the background for that much time and comes back: OnApplicationPause(true), the
+		/// real-time clock moves on while no frame runs, then OnApplicationPause(false).
+		/// </summary>
+		public static void Pause(float seconds)
+		{
+			SendPause(true);
+			unscaledTime += seconds;
+			SendPause(false);
+		}
+
+		static void SendPause(bool paused)
+		{
+			foreach (MonoBehaviour mb in behaviours.ToArray())
+				if (Object.Alive(mb) && mb.awoken && mb.gameObject.activeInHierarchy) Messages.CallDeclared(mb, "OnApplicationPause", paused);
+		}
+
 		/// <summary>One frame; it waits first for HTTP requests in flight, so runs repeat.</summary>
 		public static void Step()
 		{
