@@ -718,12 +718,12 @@ public class UserinfoManager : Singleton<UserinfoManager>
     }
 
     /// <summary>
-    /// Writes "0" as the master and quiz data versions in the separate "master" store, which forces
-    /// a data reload on next check.
+    /// Writes "0" as the master and quiz data versions in the data loading's master store, which
+    /// forces a data reload on next check.
     /// </summary>
     public void ClearCache()
     {
-        var cds = new CDS("master");
+        var cds = new CDS("MASTER_INFO_0.6.5");
         cds.AddData<string>("quiz_data_ver", "0");
         cds.AddData<string>("master_data_ver", "0");
         cds.Save();

@@ -15,6 +15,7 @@ namespace Player
 				lobby();
 				// The tutorial lights the quest button by its NGUI button.
 				GameObject.Find("QuestButton").AddComponent<UIButton>();
+				BottomMenuItem("HomeButton", Define.SceneIndex.MAIN_LOBBY_SCENE);
 				BottomMenuItem("EtcButton", Define.SceneIndex.ETC_SCENE);
 			};
 			builders[18] = BuildEtc;
@@ -36,6 +37,7 @@ namespace Player
 			foreach (TweenAnimatorBasePanel sub in new TweenAnimatorBasePanel[] { panel, main.etcOptionPanel, main.dataContinuePanel })
 				sub.gameObject.SetActive(false);
 			CommonWidget();
+			BottomMenuItem("HomeButton", Define.SceneIndex.MAIN_LOBBY_SCENE);
 			BottomMenuItem("EtcButton", Define.SceneIndex.ETC_SCENE);
 		}
 

@@ -113,6 +113,217 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void J33_OpeningGiftsOneOrAllCreditsThemOnBothSides()
+		{
+			using (GameSession game = Lobby("Ivy"))
+			{
+				GameServer.User user = game.ServerUser;
+				int gold = user.Gold, moonstones = user.Moonstone;
+				Singleton<DialogManager>.Instance.CloseAll(false);
+				game.Do("call LobbyMainPanel.OnGfitButtonClick", "wait 1", "call GiftDlgItem#1.OnClickReward", "wait 1");
+				Assert.False(game.Find<LobbyMainPanel>().giftNew.activeSelf);
+				game.AssertSaw("/api/gift/GetGiftList -> 200", "[dialog] DefaultOk: [ゴールド] 1000を受け取りました");
+				Assert.Equal(gold + 1000, user.Gold);
+				Assert.Equal(user.Gold, Singleton<UserinfoManager>.Instance.Gold);
+				Assert.Equal("2個", Dialog<GiftDlg>().giftCount.text);
+
+				game.Do("call GiftDlg.OnClickAllReciveButton", "wait 1");
+				game.AssertSaw("[dialog] DefaultOk: ギフト2個を受け取りました");
+				Assert.Equal(moonstones + 5, user.Moonstone);
+				Assert.Equal(user.Moonstone, Singleton<UserinfoManager>.Instance.MoonStone);
+				Assert.Equal(1, user.Tickets[9001]);
+				Assert.Empty(user.Gifts);
+				Assert.False(Dialog<GiftDlg>().getAllButton.isEnabled);
+			}
+		}
+
+		/// <summary>From the map list, clears the first stage with the answers of the policy and comes back to the lobby.</summary>
+		static GameSession PlayAStage(string name, Func<ZZData_Quiz, bool?> policy)
+		{
+			GameSession game = new GameSession().ToQuestMain(name).EnterStage().Fight(policy);
+			game.AssertSaw("[scene] 14 BattleResultScene");
+			return game.Do("wait 3", "call BattleResultMainPanel.OnClickConfirmButton", "wait 2", "call SceneManager.LoadScene MAIN_LOBBY_SCENE", "wait 2");
+		}
+
+		[Fact]
+		public void J34_AClearedMissionsRewardIsClaimedOnceAndArrivesAsAGift()
+		{
+			using (GameSession game = PlayAStage("Jack", q => true))
+			{
+				LobbyMainPanel lobby = game.Find<LobbyMainPanel>();
+				Assert.True(lobby.missionNew.activeSelf);
+				game.Do("call LobbyMainPanel.OnMissionButtonClick", "wait 1");
+				MissionDlgItem daily = Engine.LiveComponents(typeof(MissionDlgItem)).Cast<MissionDlgItem>().First(m => m.GetData().DpMissionId == 1);
+				Assert.True(daily.rewardButton.collider2D.enabled);
+				int gifts = game.ServerUser.Gifts.Count;
+				daily.OnClickReward();
+				game.Do("wait 1");
+				game.AssertSaw("/api/mission/GetMissionReward -> 200");
+				Assert.False(daily.rewardButton.collider2D.enabled);
+				Assert.True(daily.clearMark.activeSelf);
+				Assert.True(lobby.giftNew.activeSelf);
+				Assert.Equal(gifts + 1, game.ServerUser.Gifts.Count);
+				Assert.Equal("Daily Quest", game.ServerUser.Gifts.Last().giftMsg);
+
+				daily.OnClickReward();
+				game.Do("wait 1", "call MissionDlg.OnWeeklyTapClick", "wait 1", "call MissionDlg.OnDailyTapClick", "wait 1");
+				Assert.Equal(gifts + 1, game.ServerUser.Gifts.Count);
+				Assert.False(Engine.LiveComponents(typeof(MissionDlgItem)).Cast<MissionDlgItem>().First(m => m.GetData().DpMissionId == 1).rewardButton.collider2D.enabled);
+			}
+		}
+
+		[Fact]
+		public void J41_AnExchangeSpendsEventPointsForTheItemUnlessShortOrOver()
+		{
+			using (GameSession game = Lobby("Kate"))
+			{
+				// Points dropped in the event's stages.
+				GameServer.User user = game.ServerUser;
+				user.Items.Add(new GameServer.UserItem { itemId = 5001, itemCategory = 99, itemCnt = 12 });
+				int potions = Singleton<UserinfoManager>.Instance.HasItems.Where(i => i.ItemId == 1101).Sum(i => i.ItemCnt);
+				Singleton<DialogManager>.Instance.CloseAll(false);
+				Engine.LiveComponents(typeof(MainLobbyBannerItem))[1].SendMessage("OnClick");
+				game.Do("wait 1");
+				EventExchangeShopDlg shop = Dialog<EventExchangeShopDlg>();
+				Assert.Equal("12個", shop.exchangeMoneyLabel.text);
+				EventExchangeShopItem[] rows = Engine.LiveComponents(typeof(EventExchangeShopItem)).Cast<EventExchangeShopItem>().ToArray();
+				Assert.Equal(4, rows.Length);
+				Assert.False(rows[2].exchangeButton.isEnabled);
+
+				rows[1].OnClickExchange();
+				game.Answer("DefaultYesNo", "yes").Do("wait 1");
+				game.AssertSaw("/api/event/ExchangeEventItem -> 200", "[dialog] DefaultOk: 交換に成功しました");
+				Assert.Equal("9個", shop.exchangeMoneyLabel.text);
+				Assert.Equal(9, user.Items.Find(i => i.itemId == 5001).itemCnt);
+				Assert.Equal(potions + 1, Singleton<UserinfoManager>.Instance.HasItems.Where(i => i.ItemId == 1101).Sum(i => i.ItemCnt));
+				Assert.Equal("在庫 : 4個", rows[1].salesCountLabel.text);
+
+				// The points spent on another device meanwhile; then the event ends.
+				user.Items.Find(i => i.itemId == 5001).itemCnt = 0;
+				rows[1].OnClickExchange();
+				game.Answer("DefaultYesNo", "yes").Do("wait 1");
+				game.AssertSaw("[dialog] DefaultOk: 必要なアイテム数が足りません");
+				user.Items.Find(i => i.itemId == 5001).itemCnt = 12;
+				GameServer.Row map = GameSession.Server.Data.Map(101);
+				int index = GameSession.Server.Data.Maps.IndexOf(map);
+				GameSession.Server.Data.Maps[index] = new GameServer.Row(new System.Collections.Generic.Dictionary<string, string>
+					{ { "MapId", "101" }, { "QuestType", "3" }, { "FromDate", "2015-01-01 00:00:00" }, { "ToDate", "2016-01-01 00:00:00" } });
+				try
+				{
+					rows[1].OnClickExchange();
+					game.Answer("DefaultYesNo", "yes").Do("wait 1");
+					game.AssertSaw("[dialog] DefaultOk: イベントの期間ではありません");
+					Singleton<DialogManager>.Instance.CloseAll(false);
+					Engine.LiveComponents(typeof(MainLobbyBannerItem))[1].SendMessage("OnClick");
+					game.Do("wait 1");
+					Assert.Equal(2, game.Lines.Count(l => l == "[dialog] DefaultOk: イベントの期間ではありません"));
+				}
+				finally { GameSession.Server.Data.Maps[index] = map; }
+				Assert.Equal(12, user.Items.Find(i => i.itemId == 5001).itemCnt);
+			}
+		}
+
+		[Fact]
+		public void J46_J65_TheOptionsMuteTheSoundAndClearingTheCacheLoadsTheDataAgain()
+		{
+			using (GameSession game = Lobby("Liam"))
+			{
+				AudioSource bgm = (AudioSource)typeof(SoundManager).GetField("bgmAudioSource_", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Singleton<SoundManager>.Instance);
+				Assert.True(bgm.isPlaying);
+				Assert.Equal("bgm_home", bgm.clip.name);
+				Singleton<DialogManager>.Instance.CloseAll(false);
+				game.Do("call CommonBottomSceneMoveItem@EtcButton.OnClick", "wait 1", "call EtcMainPanel.OnOptionClick", "wait 1");
+				EtcOptionPanel options = game.Find<EtcOptionPanel>();
+				Assert.True(options.bgmToggle.value && options.seToggle.value);
+				game.Do("set EtcOptionPanel.bgmToggle.value false", "call EtcOptionPanel.OnBgmClick", "set EtcOptionPanel.seToggle.value false", "call EtcOptionPanel.OnSEClick");
+				Assert.True(bgm.mute);
+				Assert.Equal(0f, NGUITools.soundVolume);
+
+				int masters = game.Lines.Count(l => l.StartsWith("[http] GET") && l.Contains("/master/"));
+				game.Do("call EtcOptionPanel.OnCacheClearClick").Answer("DefaultYesNo", "yes").Do("wait 3");
+				game.AssertSaw("[scene] 1 Entrance");
+				game.Do("call EntranceMainPanel.OnClickOption");
+				OptionDlg title = Dialog<OptionDlg>();
+				game.Do("wait 0.5");
+				Assert.False(title.bgmToggle.value || title.seToggle.value);
+				game.Do("set OptionDlg.bgmToggle.value true", "call OptionDlg.OnBgmClick");
+				Assert.False(bgm.mute);
+				Singleton<DialogManager>.Instance.CloseAll(false);
+				game.Do("call EntranceMainPanel.OnClickStartButton", "wait 0.5", "call WebViewUI.OnClose", "wait 10");
+				game.AssertSaw("[scene] 2 MainScene");
+				Assert.Equal(masters + 25, game.Lines.Count(l => l.StartsWith("[http] GET") && l.Contains("/master/")));
+				Assert.False(Singleton<UserinfoManager>.Instance.BGM_MUTE);
+				Assert.True(Singleton<UserinfoManager>.Instance.SE_MUTE);
+			}
+		}
+
+		[Fact]
+		public void J60_J61_TheEtcScreenShowsTheProfileAndTheQuizStatisticsOfTheBattlesPlayed()
+		{
+			System.Collections.Generic.HashSet<int> asked = new System.Collections.Generic.HashSet<int>();
+			// The first two quizzes wrong, the others right.
+			using (GameSession game = PlayAStage("Mona", q => asked.Add(q.QuizId) ? asked.Count > 2 : (bool?)null))
+			{
+				game.Do("call CommonBottomSceneMoveItem@EtcButton.OnClick", "wait 1", "call EtcMainPanel.OnShowUserInfo", "wait 1");
+				game.AssertSaw("[scene] 18 EtcScene", "/api/user/GetUserQuizInfo -> 200");
+				EtcUserInfoPanel info = game.Find<EtcUserInfoPanel>();
+				GameServer.User user = game.ServerUser;
+				Assert.Equal("Mona", info.nickNameLabel.text);
+				Assert.Equal("Lv." + user.Level, info.userLevelLabel.text);
+				Assert.Equal(string.Join(" ", user.Uid.ToString().Chunk(3).Select(c => new string(c))) + " ", info.userPublicKeyLabel.text);
+				Assert.Equal(user.Moonstone.ToString(), info.moonstoneFreeLabel.text);
+				Assert.Equal("Nature", info.categoryArray[0].text);
+				Assert.NotEmpty(user.Quiz);
+				for (int c = 1; c <= 6; c++)
+				{
+					GameServer.QuizStat stat;
+					string expected = user.Quiz.TryGetValue(c, out stat) ? string.Format("{0:N1}%", Math.Round(stat.Correct * 100.0 / stat.Total, 2)) : "0%";
+					Assert.Equal(expected, info.userAvgArray[c - 1].text);
+					Assert.Equal(expected, info.userAvgMonthlyArray[c - 1].text);
+				}
+				Assert.Contains(user.Quiz.Values, q => q.Correct < q.Total);
+
+				game.Do("call EtcUserInfoPanel.BackButtonClick", "wait 1", "call EtcMainPanel.OnNoticeClick");
+				game.AssertSaw("[webview] load " + Singleton<GlobalDataManager>.Instance.noticeUrl);
+			}
+		}
+
+		[Fact]
+		public void J62_ComingBackAfterMoreThan300MinutesAwayReturnsToTheTitle()
+		{
+			using (GameSession game = Lobby("Nora"))
+			{
+				game.Do("pause 3600");
+				game.AssertSaw("[igaworks] endSession");
+				Assert.False(game.Saw("[dialog] DefaultOk: 長時間プレイしてなかったため"));
+				game.Do("pause 18001");
+				game.AssertSaw("[dialog] DefaultOk: 長時間プレイしてなかったため、\\nホームに戻ります。");
+				game.Answer("DefaultOk", "ok").Do("wait 2");
+				game.AssertSaw("[scene] 1 Entrance");
+			}
+		}
+
+		[Fact]
+		public void J63_TheTopBarCountsDownToTheNextSunstoneAndAddsItWhenDue()
+		{
+			using (GameSession game = Lobby("Omar"))
+			{
+				UserinfoManager user = Singleton<UserinfoManager>.Instance;
+				CommonTopUserInfo top = game.Find<CommonTopUserInfo>();
+				user.UpdateSunStoneWithTimestamp(18, 98);
+				game.Do("wait 1");
+				Assert.Equal("18/20", top.sunStoneLabel.text);
+				Assert.StartsWith("01:", top.sunStoneTimeLabel.text);
+				// The device's clock moves on by 101 seconds: the first point is due, the next in 299 s.
+				typeof(UserinfoManager).GetProperty("SunstoneTimeStamp").SetValue(user, user.SunstoneTimeStamp.AddSeconds(-101));
+				game.Do("wait 1");
+				Assert.Equal(19, user.SunStone);
+				Assert.Equal("19/20", top.sunStoneLabel.text);
+				Assert.StartsWith("04:5", top.sunStoneTimeLabel.text);
+			}
+		}
+
+		[Fact]
 		public void J9_TheLobbyShowsTheLoginBonusOfTheFirstDayAndOfANewDay()
 		{
 			using (GameSession game = Lobby("Erin"))
@@ -165,7 +376,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J64_ANewUsersFirstLobbyTalksThenMasksAllButTheQuestButton()
+		public void J64_ANewUsersTutorialTalksAndMasksTheLobbyThenFollowsTheFirstBattleToStepFour()
 		{
 			using (GameSession game = new GameSession().Register("Dave"))
 			{
@@ -194,6 +405,15 @@ namespace Game.Tests
 				game.Do("call UIButton@QuestButton.OnClick", "call QuestButton.OnClick", "wait 2");
 				Assert.False(Singleton<TutorialManager>.Instance.IsTutorialMode());
 				game.AssertSaw("[log] tutorial end", "[scene] 3 QuestMainScene");
+
+				// The first battle talks once more, and its result leads back to the lobby, which talks a last time.
+				game.EnterStage().Fight(q => true);
+				Assert.Equal(2, game.Lines.Count(l => l == "[dialog] NpcMessageDlg"));
+				Assert.Equal(3, Singleton<UserinfoManager>.Instance.GetTutorialStep());
+				game.Do("wait 3", "call BattleResultMainPanel.OnClickConfirmButton", "wait 8");
+				game.AssertSaw("[scene] 2 MainScene");
+				Assert.Equal(3, game.Lines.Count(l => l == "[dialog] NpcMessageDlg"));
+				Assert.Equal(4, Singleton<UserinfoManager>.Instance.GetTutorialStep());
 			}
 		}
 
