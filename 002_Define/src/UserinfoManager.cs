@@ -718,12 +718,12 @@ public class UserinfoManager : Singleton<UserinfoManager>
     }
 
     /// <summary>
-    /// Writes "0" as the master and quiz data versions in the separate "master" store, which forces
-    /// a data reload on next check.
+    /// Writes "0" as the master and quiz data versions in the data loading's master store, which
+    /// forces a data reload on next check.
     /// </summary>
     public void ClearCache()
     {
-        var cds = new CDS("master");
+        var cds = new CDS("MASTER_INFO_0.6.5");
         cds.AddData<string>("quiz_data_ver", "0");
         cds.AddData<string>("master_data_ver", "0");
         cds.Save();
@@ -812,11 +812,11 @@ public class UserinfoManager : Singleton<UserinfoManager>
     }
 
     #region 세션 시간 재기
-    public DateTime sessionTimeStamp { get; private set; }
+    public float sessionTimeStamp { get; private set; }
 
     public void SessionTimeStamp()
     {
-        sessionTimeStamp = DateTime.UtcNow;
+        sessionTimeStamp = Time.realtimeSinceStartup;
     }
     
     /// <summary>
@@ -824,7 +824,7 @@ public class UserinfoManager : Singleton<UserinfoManager>
     /// </summary>
     public bool IsSessionTimeOver()
     {
-        var elaspedtime = (DateTime.UtcNow - sessionTimeStamp);
+        var elaspedtime = TimeSpan.FromSeconds(Time.realtimeSinceStartup - sessionTimeStamp);
         Debug.Log(elaspedtime);
         if (elaspedtime.TotalMinutes > 300.0f)
         {
