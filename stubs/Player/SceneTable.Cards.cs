@@ -8,8 +8,6 @@ namespace Player
 	{
 		static partial void AddCardScenes()
 		{
-			Action lobby = builders[2];
-			builders[2] = () => { lobby(); BottomMenuButton("DeckButton", Define.SceneIndex.DECK_SELECT_SCENE); };
 			builders[5] = BuildDeckSelect;
 			builders[6] = BuildDeckEdit;
 			builders[7] = BuildCardBuildUp;
@@ -24,20 +22,6 @@ namespace Player
 			builders[16] = BuildMaterialList;
 			builders[17] = BuildEvolutionResult;
 			EquipInfoDialog();
-		}
-
-		/// <summary>A button of the bottom menu that moves to a scene, kept with the menu across scenes.</summary>
-		static void BottomMenuButton(string name, Define.SceneIndex scene)
-		{
-			CommonTopBottomWidgetController widget = UnityEngine.Object.FindObjectOfType<CommonTopBottomWidgetController>();
-			CommonBottomSceneMoveItem[] list = widget.SceneButtonList ?? new CommonBottomSceneMoveItem[0];
-			if (Array.Exists(list, b => b && b.Sceneindex == scene)) return;
-			GameObject menu = widget.transform.FindChild("CommonBottomMainMenu").gameObject;
-			CommonBottomSceneMoveItem button = Child(menu, name, typeof(CommonBottomSceneMoveItem)).GetComponent<CommonBottomSceneMoveItem>();
-			button.Sceneindex = scene;
-			Array.Resize(ref list, list.Length + 1);
-			list[list.Length - 1] = button;
-			widget.SceneButtonList = list;
 		}
 
 		/// <summary>The menu of card scenes; each button leaves through the panel's hide, under a lock below its unlock level.</summary>

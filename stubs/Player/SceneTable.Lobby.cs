@@ -1,6 +1,5 @@
 // Stand-in for the game's scene files, which are not written: the lobby's remaining objects and the Etc scene.
 using System;
-using System.Linq;
 using UnityEngine;
 
 namespace Player
@@ -15,8 +14,6 @@ namespace Player
 				lobby();
 				// The tutorial lights the quest button by its NGUI button.
 				GameObject.Find("QuestButton").AddComponent<UIButton>();
-				BottomMenuItem("HomeButton", Define.SceneIndex.MAIN_LOBBY_SCENE);
-				BottomMenuItem("EtcButton", Define.SceneIndex.ETC_SCENE);
 			};
 			builders[18] = BuildEtc;
 		}
@@ -37,20 +34,6 @@ namespace Player
 			foreach (TweenAnimatorBasePanel sub in new TweenAnimatorBasePanel[] { panel, main.etcOptionPanel, main.dataContinuePanel })
 				sub.gameObject.SetActive(false);
 			CommonWidget();
-			BottomMenuItem("HomeButton", Define.SceneIndex.MAIN_LOBBY_SCENE);
-			BottomMenuItem("EtcButton", Define.SceneIndex.ETC_SCENE);
-		}
-
-		/// <summary>A button of the bottom menu that loads a scene, added once to the kept menu.</summary>
-		static void BottomMenuItem(string name, Define.SceneIndex scene)
-		{
-			CommonTopBottomWidgetController widget = Singleton<CommonTopBottomWidgetController>.Instance;
-			Transform menu = widget.transform.FindChild("CommonBottomMainMenu");
-			for (int i = 0; i < menu.childCount; i++)
-				if (menu.GetChild(i).name == name) return;
-			CommonBottomSceneMoveItem item = Child(menu.gameObject, name, typeof(CommonBottomSceneMoveItem)).GetComponent<CommonBottomSceneMoveItem>();
-			item.Sceneindex = scene;
-			widget.SceneButtonList = (widget.SceneButtonList ?? new CommonBottomSceneMoveItem[0]).Concat(new[] { item }).ToArray();
 		}
 	}
 }

@@ -39,6 +39,7 @@ namespace Player
 					Root("QuestSubStagePanel", typeof(QuestSubStagePanel)).SetActive(false);
 					Root("SupporterSelectPanel", typeof(SupporterSelectPanel)).SetActive(false);
 					BattleReady();
+					CommonWidget();
 				} },
 			{ 13, () => Root("BattleLoadingMainPanel", typeof(BattleLoadingMainPanel)) },
 			{ 4, BuildBattle },
@@ -146,13 +147,26 @@ namespace Player
 			ready.SetActive(false);
 		}
 
-		/// <summary>The top bar and bottom menu, kept across scenes once made; a scene that shows them adds them if they are not there.</summary>
+		/// <summary>The top bar and bottom menu with its scene buttons, kept across scenes once made; a scene that shows them adds them if they are not there.</summary>
 		static void CommonWidget()
 		{
 			if (Singleton<CommonTopBottomWidgetController>.IsExist()) return;
 			GameObject widget = Root("CommonTopBottomWidgetController", typeof(CommonTopBottomWidgetController));
 			Engine.CreateSceneObject("CommonTopUserInfo", widget.transform, typeof(CommonTopUserInfo), typeof(TweenPosition));
-			Engine.CreateSceneObject("CommonBottomMainMenu", widget.transform, typeof(CommonBottomMainMenu));
+			GameObject menu = Engine.CreateSceneObject("CommonBottomMainMenu", widget.transform, typeof(CommonBottomMainMenu));
+			widget.GetComponent<CommonTopBottomWidgetController>().SceneButtonList = new[]
+			{
+				BottomMenuItem(menu, "HomeButton", Define.SceneIndex.MAIN_LOBBY_SCENE),
+				BottomMenuItem(menu, "DeckButton", Define.SceneIndex.DECK_SELECT_SCENE),
+				BottomMenuItem(menu, "EtcButton", Define.SceneIndex.ETC_SCENE),
+			};
+		}
+
+		static CommonBottomSceneMoveItem BottomMenuItem(GameObject menu, string name, Define.SceneIndex scene)
+		{
+			CommonBottomSceneMoveItem item = Child(menu, name, typeof(CommonBottomSceneMoveItem)).GetComponent<CommonBottomSceneMoveItem>();
+			item.Sceneindex = scene;
+			return item;
 		}
 
 		static GameObject Root(string name, params Type[] components)
