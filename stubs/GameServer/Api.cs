@@ -425,18 +425,7 @@ namespace GameServer
 				u.BestRank.TryGetValue(key, out best);
 				u.BestRank[key] = Math.Max(best, req.Int("QuestResultRank"));
 
-				int oldLevel = u.Level;
-				u.Exp += stage.Int("GetUserExp");
-				int level = Data.LevelForExp(u.Exp);
-				for (int l = oldLevel + 1; l <= level; l++)
-					foreach (Row r in Data.LevelRewards)
-						if (r.Int("UserLevel") == l) levelRewards.AddRange(Grant(u, r.Int("ItemCategory"), r.Int("ItemId"), r.Int("Num")));
-				if (level > oldLevel)
-				{
-					u.Level = level;
-					u.Sunstone = Math.Max(u.Sunstone, Data.MaxSunstone(level));
-					u.SunstoneTime = DateTime.Now;
-				}
+				levelRewards = AddUserExp(u, stage.Int("GetUserExp"));
 
 				if (stage.Int("QuestType") == STORY && Advance(u, run.MapId, run.StageLevel))
 				{
