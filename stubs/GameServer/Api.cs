@@ -273,10 +273,13 @@ namespace GameServer
 
 		Dictionary<string, object> GetUserNewInfo(Request req)
 		{
+			// What is due is delivered first, so that the counts hold it.
+			DeliverServiceGifts(req.User);
+			SettleMultiRanks(req.User);
 			Dictionary<string, object> res = Ok();
 			res["newGiftCount"] = req.User.Gifts.FindAll(x => x.isConfirmed == 0).Count;
-			res["newApproveFriendCount"] = 0;
-			res["newMissionRewardCount"] = "0|0|0";
+			res["newApproveFriendCount"] = req.User.FriendRequestsReceived.Count;
+			res["newMissionRewardCount"] = MissionsToClaim(req.User, 1) + "|" + MissionsToClaim(req.User, 2) + "|" + MissionsToClaim(req.User, 3);
 			List<Dictionary<string, object>> banners = new List<Dictionary<string, object>>();
 			DateTime now = DateTime.Now, from, to;
 			foreach (Row r in Data.Banners)
@@ -303,8 +306,9 @@ namespace GameServer
 				{
 					{ "supporterId", r.Int("supporterId") }, { "supporterNickName", r.Str("supporterNickName") }, { "supporterLevel", r.Int("supporterLevel") },
 					{ "characterId", r.Int("characterId") }, { "chaLevel", r.Int("chaLevel") }, { "chaEvolutionLevel", r.Int("chaEvolutionLevel") },
-					{ "isFriend", r.Bool("isFriend") }, { "attachedEquips", new List<object>() },
+					{ "attachedEquips", new List<object>() },
 				});
+			AddUserSupporters(req.User, list);
 			Dictionary<string, object> res = Ok();
 			res["supporterList"] = list;
 			return res;
@@ -446,6 +450,7 @@ namespace GameServer
 			res["rewardForClearMap"] = mapReward;
 			res["rewardItemList"] = items;
 			res["rewardItemsForUserLevelup"] = levelRewards;
+			AfterEndStage(req, res);
 			return res;
 		}
 

@@ -22,18 +22,9 @@ namespace GameServer
 			routes["/api/ranking/GetMultiStageTopRanking"] = GetMultiStageTopRanking;
 			routes["/api/ranking/GetMultiStageRankingRewardList"] = req => With("rewardList", MultiRewards(OpenMultiStage(), "rank"));
 			routes["/api/ranking/GetMultiStageScoreRewardList"] = req => With("rewardList", MultiRewards(OpenMultiStage(), "score"));
-
-			// endStage (Api.cs) stays as it is; after a success this adds the mission progress and, for
-			// event maps, the event progress and the first clear reward of the map.
-			Func<Request, Dictionary<string, object>> endStage = routes["/api/quest/endStage"];
-			routes["/api/quest/endStage"] = req =>
-			{
-				Dictionary<string, object> res = endStage(req);
-				if (res["result"] is int code && code == 0) AfterEndStage(req, res);
-				return res;
-			};
 		}
 
+		/// <summary>After a successful endStage: the mission progress and, for event maps, the event progress and the first clear reward of the map.</summary>
 		void AfterEndStage(Request req, Dictionary<string, object> res)
 		{
 			User u = req.User;

@@ -40,37 +40,20 @@ namespace GameServer
 			// A transfer code is entered on a device that has no account yet (J5b, J5c).
 			withoutLogin.Add("/api/user/GetUidByUniqueCode");
 			withoutLogin.Add("/api/user/ChangeUserDevice");
-
-			// GetUserNewInfo (Api.cs) gives the gift count and banners; this delivers what is due first
-			// and puts in the real friend and mission counts.
-			Func<Request, Dictionary<string, object>> supporters = routes["/api/friend/GetSupporterList"];
-			routes["/api/friend/GetSupporterList"] = req => SupporterList(req, supporters);
-			Func<Request, Dictionary<string, object>> newInfo = routes["/api/user/GetUserNewInfo"];
-			routes["/api/user/GetUserNewInfo"] = req =>
-			{
-				DeliverServiceGifts(req.User);
-				SettleMultiRanks(req.User);
-				Dictionary<string, object> res = newInfo(req);
-				res["newApproveFriendCount"] = req.User.FriendRequestsReceived.Count;
-				res["newMissionRewardCount"] = MissionsToClaim(req.User, 1) + "|" + MissionsToClaim(req.User, 2) + "|" + MissionsToClaim(req.User, 3);
-				return res;
-			};
 		}
 
 		/// <summary>How many other users, newest first, GetSupporterList offers besides the friends.</summary>
 		const int OTHER_SUPPORTERS = 5;
 
 		/// <summary>
-		/// GetSupporterList (Api.cs) lists the supporters of Supporter.csv; this marks the user's friends among them
-		/// and adds the friends who are users, then the newest other users, whom a battle's friend invite can reach.
+		/// To the supporters of Supporter.csv (GetSupporterList, Api.cs): marks the user's friends among them and adds
+		/// the friends who are users, then the newest other users, whom a battle's friend invite can reach.
 		/// </summary>
-		Dictionary<string, object> SupporterList(Request req, Func<Request, Dictionary<string, object>> supporters)
+		void AddUserSupporters(User user, List<Dictionary<string, object>> list)
 		{
-			Dictionary<string, object> res = supporters(req);
-			List<Dictionary<string, object>> list = (List<Dictionary<string, object>>)res["supporterList"];
-			HashSet<int> friends = FriendSet(req.User);
+			HashSet<int> friends = FriendSet(user);
 			foreach (Dictionary<string, object> s in list) s["isFriend"] = friends.Contains((int)s["supporterId"]);
-			IEnumerable<User> users = AllUsers().Where(u => u != req.User);
+			IEnumerable<User> users = AllUsers().Where(u => u != user);
 			foreach (User u in users.Where(u => friends.Contains(u.Uid)).Concat(users.Where(u => !friends.Contains(u.Uid)).OrderByDescending(u => u.Uid).Take(OTHER_SUPPORTERS)))
 			{
 				bool friend = friends.Contains(u.Uid);
@@ -81,7 +64,6 @@ namespace GameServer
 					{ "chaLevel", f["chaLevel"] }, { "chaEvolutionLevel", f["chaEvolutionLevel"] }, { "isFriend", friend }, { "attachedEquips", f["attachedEquips"] },
 				});
 			}
-			return res;
 		}
 
 		IEnumerable<User> AllUsers() { return byDevice.Values; }
