@@ -136,7 +136,8 @@ namespace UnityEngine
 	{
 		internal readonly HashSet<string> triggers = new HashSet<string>();
 		internal string state = "";
-		internal Dictionary<string, List<(float time, string function)>> stateEvents = new Dictionary<string, List<(float, string)>>();
+		/// <summary>Each state's events, as a clip by the state's name.</summary>
+		internal Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
 		float playSpeed = 1f;
 		public float speed
 		{
@@ -152,9 +153,7 @@ namespace UnityEngine
 		public void Play(string stateName)
 		{
 			state = stateName;
-			Engine.CancelInvokes(this);
-			if (stateEvents.TryGetValue(stateName, out List<(float time, string function)> events) && playSpeed > 0f)
-				foreach ((float time, string function) e in events) Engine.AddInvoke(this, e.function, e.time / playSpeed, -1f);
+			AnimationClip.SendEvents(this, clips, stateName, playSpeed);
 		}
 	}
 
@@ -171,6 +170,14 @@ namespace UnityEngine
 		public float length { get { return 1f; } }
 		/// <summary>The clip's animation events, which a scene sets: at each time, the function sent to the animated object.</summary>
 		internal readonly List<(float time, string function)> events = new List<(float, string)>();
+
+		/// <summary>Plays the named clip's events on the animated object from now, at that speed; what was pending stops.</summary>
+		internal static void SendEvents(Behaviour animated, Dictionary<string, AnimationClip> clips, string name, float speed)
+		{
+			Engine.CancelInvokes(animated);
+			if (speed > 0f && clips.TryGetValue(name, out AnimationClip clip))
+				foreach ((float time, string function) e in clip.events) Engine.AddInvoke(animated, e.function, e.time / speed, -1f);
+		}
 	}
 
 	public class AnimationState
@@ -197,10 +204,7 @@ namespace UnityEngine
 		public bool Play(string animation)
 		{
 			playing = animation;
-			Engine.CancelInvokes(this);
-			if (clips.TryGetValue(animation, out AnimationClip played))
-				foreach ((float time, string function) e in played.events)
-					Engine.AddInvoke(this, e.function, e.time / this[animation].speed, -1f);
+			AnimationClip.SendEvents(this, clips, animation, this[animation].speed);
 			return true;
 		}
 	}

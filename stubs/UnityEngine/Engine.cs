@@ -97,8 +97,7 @@ namespace UnityEngine
 		/// <summary>A scene's animation event: when the named clip plays, the function is sent to the animated object at that time.</summary>
 		public static void AddAnimationEvent(Animation animation, string clip, float time, string function)
 		{
-			if (!animation.clips.TryGetValue(clip, out AnimationClip c)) animation.clips[clip] = c = new AnimationClip { name = clip };
-			c.events.Add((time, function));
+			AddClipEvent(animation.clips, clip, time, function);
 		}
 
 		/// <summary>
@@ -107,8 +106,13 @@ namespace UnityEngine
 		/// </summary>
 		public static void AddAnimatorEvent(Animator animator, string state, float time, string function)
 		{
-			if (!animator.stateEvents.TryGetValue(state, out List<(float, string)> events)) animator.stateEvents[state] = events = new List<(float, string)>();
-			events.Add((time, function));
+			AddClipEvent(animator.clips, state, time, function);
+		}
+
+		static void AddClipEvent(Dictionary<string, AnimationClip> clips, string name, float time, string function)
+		{
+			if (!clips.TryGetValue(name, out AnimationClip clip)) clips[name] = clip = new AnimationClip { name = name };
+			clip.events.Add((time, function));
 		}
 
 		public static IEnumerable<string> SceneNames { get { return scenes.OrderBy(s => s.Key).Select(s => s.Key + " " + s.Value.name); } }
@@ -280,7 +284,7 @@ namespace UnityEngine
 		{
 			foreach (Component c in go.components.ToArray())
 			{
-				if (active && c is Animator animator && animator.stateEvents.ContainsKey("")) animator.Play("");
+				if (active && c is Animator animator && animator.clips.ContainsKey("")) animator.Play("");
 				if (!(c is MonoBehaviour mb) || !Object.Alive(mb)) continue;
 				if (active)
 				{
