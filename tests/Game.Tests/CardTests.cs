@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -13,9 +12,6 @@ namespace Game.Tests
 		/// <summary>A new user in the lobby, past the tutorial, whose starting set also holds these "kind,id,num" rows.</summary>
 		internal static GameSession NewUser(params string[] extra)
 		{
-			// The game's data managers live for the process, and the card list's holds the user of the run before: a new
-			// player process starts without them.
-			typeof(ZZDefinition.ZZGlobalSingletonData<ZZDP_Game>).GetField("instance_", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			GameSession game = new GameSession();
 			List<Row> start = GameSession.Server.Data.NewUser;
 			List<Row> added = extra.Select(e => e.Split(',')).Select(e => new Row(new Dictionary<string, string> { { "Kind", e[0] }, { "Id", e[1] }, { "Num", e[2] } })).ToList();

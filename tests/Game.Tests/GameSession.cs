@@ -31,6 +31,9 @@ namespace Game.Tests
 		{
 			UseServer(serverData ?? GameServer.Server.DefaultDataDir(Root));
 			Engine.Reset();
+			// The game's data managers live for the process, and the card list's holds the user of the session before:
+			// a new player process starts without them.
+			typeof(ZZDefinition.ZZGlobalSingletonData<ZZDP_Game>).GetField("instance_", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
 			Engine.Output = Lines.Add;
 			host = new PlayerHost(new PlayerOptions { NoServer = true, DataFolder = dataFolder, Scene = scene });
 			host.Start();
