@@ -98,6 +98,9 @@ namespace Player
 				case "set":
 					Set(words[1], line.Substring(line.IndexOf(words[1], 4, StringComparison.Ordinal) + words[1].Length).Trim().Trim('"'));
 					break;
+				case "press":
+					GUI.InjectPress(string.Join(" ", words.Skip(1)));
+					break;
 				case "show":
 					Show(words.Count > 1 ? words[1] : null);
 					break;

@@ -166,10 +166,23 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Immediate-mode GUI: nothing is drawn and no button is pressed.</summary>
+	/// <summary>Immediate-mode GUI: nothing is drawn; a button is pressed only when the player injects a press of its text.</summary>
 	public static class GUI
 	{
-		public static bool Button(Rect position, string text) { return false; }
+		static string pressed;
+
+		/// <summary>True for the first button of the pressed text drawn this frame: one click presses one button.</summary>
+		public static bool Button(Rect position, string text)
+		{
+			if (pressed == null || text != pressed) return false;
+			pressed = null;
+			return true;
+		}
+
+		/// <summary>Injected by the player: a click on the button of that text in the next frame's OnGUI.</summary>
+		public static void InjectPress(string text) { pressed = text; }
+
+		internal static void EndFrame() { pressed = null; }
 	}
 
 	/// <summary>The version kept per asset bundle URL.</summary>

@@ -215,6 +215,8 @@ namespace UnityEngine
 			RunCoroutines(false);
 			foreach (MonoBehaviour mb in behaviours.ToArray())
 				if (mb.started && mb.isActiveAndEnabled) Messages.CallDeclared(mb, "LateUpdate", null);
+			foreach (MonoBehaviour mb in behaviours.ToArray())
+				if (mb.started && mb.isActiveAndEnabled) Messages.CallDeclared(mb, "OnGUI", null);
 			inEndOfFrame = true;
 			RunCoroutines(true);
 			inEndOfFrame = false;
@@ -227,6 +229,7 @@ namespace UnityEngine
 			if (pendingLoad != null) pendingLoad.progress = pendingLoad.allowSceneActivation ? 1f : 0.9f;
 			ProcessPendingLoad();
 			Input.EndFrame();
+			GUI.EndFrame();
 			FrameEnded?.Invoke();
 		}
 

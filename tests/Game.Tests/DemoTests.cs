@@ -20,7 +20,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J66_TheShipAndTheEnemyTurnFireAndHitEachOtherWithPooledShots()
+		public void J66_TheShipAndTheEnemyTurnFireAndHitEachOtherWithPooledShotsAndConnectSendsItsMessage()
 		{
 			using (GameSession game = new GameSession(scene: "ShooterDemo"))
 			{
@@ -50,6 +50,9 @@ namespace Game.Tests
 				Assert.InRange(game.Find<RotateY>().transform.eulerAngles.y, 6f, 7f);
 				Assert.All(game.Find<FxGateA_Add>().particleEmitter.particles, p => Assert.Equal(Color.red, p.color));
 				Assert.Empty(Engine.Errors);
+				Assert.False(game.Saw("ConnectToPlaySertivce"));
+				game.Do("press Connect", "wait 0.1");
+				Assert.Single(game.Lines, l => l == "[error] SendMessage ConnectToPlaySertivce has no receiver!");
 			}
 		}
 
