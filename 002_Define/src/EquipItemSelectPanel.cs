@@ -505,13 +505,14 @@ public class EquipItemSelectPanel : TweenAnimatorBasePanel
 			AddEquipItemInventoryPackage(startIndex + curIndex, orderByList);
 			curIndex++;
 			
-			// The first row's item is selected automatically if it is visible, which also fills
-			// the info labels.
+			// The first row's item is shown in the info labels if it is visible, but not selected:
+			// its cell is already drawn without a mark.
 			if(curIndex == 1)
 			{
                 if(cloops.IgnoreView == false)
                 {
-                    OnSelectItem(cloops);
+                    ShowItemInfo(cloops);
+                    detailButton.isEnabled = true;
                 }
 			}
             // UserEquipIndex is a long, so the division is already integral. For example, 5 gives

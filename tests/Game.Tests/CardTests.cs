@@ -85,7 +85,8 @@ namespace Game.Tests
 			using (GameSession game = Open(NewUser(), Define.SceneIndex.CARD_BUILDUP_SCENE))
 			{
 				game.Do("call " + CardCell(105) + ".OnClick", "call CardBuildUpMainPanel.OnShowEquipItemSelectPanel", "wait 2");
-				game.Do("call " + EquipCell(2001) + ".OnClick", "call " + EquipCell(2002) + ".OnClick", "call EquipItemSelectPanel.OnConfirm", "wait 1", "show");
+				// The first row (2001) is only shown, not spent: the two tapped items are.
+				game.Do("call " + EquipCell(2002) + ".OnClick", "call " + EquipCell(2003) + ".OnClick", "call EquipItemSelectPanel.OnConfirm", "wait 1", "show");
 				// The grade 2 card at level 1 with two items: 200 + 100 + 2 x 200 gold, 2 x 50 exp, level 3.
 				game.AssertSaw("buildupGoldLabel: 700", "maxLevelLabel: Level 3/40");
 				game.Do("call CardBuildUpMainPanel.OnClickBuildUpButton").Answer("DefaultYesNo", "yes").Do("wait 8", "show");
@@ -95,8 +96,8 @@ namespace Game.Tests
 				Assert.Equal(100, card.exp);
 				Assert.Equal(4300, game.ServerUser.Gold);
 				Assert.Equal(4300, Client.Gold);
-				Assert.Equal(new[] { 2003, 2004 }, game.ServerUser.Equips.Select(e => e.equipId).OrderBy(i => i));
-				Assert.Equal(new[] { 2003, 2004 }, Client.HasEquips.Select(e => e.Equip.DpEquipIndex).OrderBy(i => i));
+				Assert.Equal(new[] { 2001, 2004 }, game.ServerUser.Equips.Select(e => e.equipId).OrderBy(i => i));
+				Assert.Equal(new[] { 2001, 2004 }, Client.HasEquips.Select(e => e.Equip.DpEquipIndex).OrderBy(i => i));
 				Assert.Equal(3, Client.HasCards.Single(c => c.Card.Cha_Index == 105).Card.Cha_Level);
 				Assert.Empty(Engine.Errors);
 			}
@@ -200,6 +201,9 @@ namespace Game.Tests
 				Assert.Equal(5200, game.ServerUser.Gold);
 				Assert.Equal(new[] { 2002, 2004 }, game.ServerUser.Equips.Select(e => e.equipId).OrderBy(i => i));
 				Assert.Equal(new[] { 2002, 2004 }, Client.HasEquips.Select(e => e.Equip.DpEquipIndex).OrderBy(i => i));
+				// A sale after the list reloads sells only what was tapped, not the first row (2002).
+				game.Do("call " + EquipCell(2004) + ".OnClick", "call EquipItemSelectPanel.OnClickSellButton").Answer("DefaultYesNo", "yes").Do("wait 2");
+				Assert.Equal(new[] { 2002 }, game.ServerUser.Equips.Select(e => e.equipId));
 			}
 		}
 
@@ -230,11 +234,12 @@ namespace Game.Tests
 			using (GameSession game = NewUser("equip,2001,1"))
 			{
 				Open(game, Define.SceneIndex.EQUIP_ITEM_COMBINE_SCENE).Do("call EquipItemCombineMainPanel.OnShowEquipItemSelectPanel", "wait 2");
-				foreach (int id in new[] { 2001, 2002, 2003, 2004 }) game.Do("call " + EquipCell(id) + ".OnClick");
+				// Four taps, none on the first row (the first 2001): too few to combine.
+				foreach (string cell in new[] { EquipCell(2002), EquipCell(2003), EquipCell(2004), EquipCell(2001, 1) }) game.Do("call " + cell + ".OnClick");
 				game.Do("call EquipItemSelectPanel.OnConfirm", "wait 1", "call EquipItemCombineMainPanel.OnCombineButtonClick");
 				Assert.False(game.Saw("/api/equipment/Combine"));
 				game.Do("call EquipItemCombineMainPanel.OnShowEquipItemSelectPanel", "wait 2");
-				game.Do("call " + EquipCell(2001, 1) + ".OnClick", "call EquipItemSelectPanel.OnConfirm", "wait 1", "show");
+				game.Do("call " + EquipCell(2001) + ".OnClick", "call EquipItemSelectPanel.OnConfirm", "wait 1", "show");
 				game.AssertSaw("needGoldLabel: 500");
 				game.Do("call EquipItemCombineMainPanel.OnCombineButtonClick", "wait 8", "show");
 				game.AssertSaw("/api/equipment/Combine -> 200", "[dialog] EquipItemInfoDlgShort", "equipNameLabel: Iron Sword (+0)");
