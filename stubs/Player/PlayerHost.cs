@@ -179,13 +179,22 @@ namespace Player
 				if (args.Count > ps.Length || args.Count < ps.Count(p => !p.IsOptional)) continue;
 				object[] values = new object[ps.Length];
 				for (int i = 0; i < ps.Length; i++)
-					values[i] = i < args.Count ? Convert(args[i], ps[i].ParameterType) : ps[i].DefaultValue;
+					values[i] = i < args.Count ? Argument(args[i], ps[i].ParameterType) : ps[i].DefaultValue;
 				object result = m.Invoke(target, values);
 				if (result is IEnumerator routine && target is MonoBehaviour mb) mb.StartCoroutine(routine);
 				else if (m.ReturnType != typeof(void)) Engine.Output("[player] = " + Format(result));
 				return;
 			}
 			throw new ArgumentException(target.GetType().Name + " has no method " + name + " taking " + args.Count + " arguments");
+		}
+
+		/// <summary>A call's argument; where the method wants a GameObject, a Transform or a component, the live, active scene object of that name or path.</summary>
+		static object Argument(string text, Type type)
+		{
+			if (text == "null" || (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type))) return Convert(text, type);
+			GameObject go = GameObject.Find(text);
+			if (go == null) throw new ArgumentException("no live, active object named " + text);
+			return type == typeof(GameObject) ? (object)go : go.GetComponent(type) ?? throw new ArgumentException(text + " has no " + type.Name);
 		}
 
 		static IEnumerable<MethodInfo> Methods(Type type, string name)

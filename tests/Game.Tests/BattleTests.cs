@@ -43,9 +43,8 @@ namespace Game.Tests
 			{
 				game.Do("call QuestMainWorldItem@world_map_1.OnClick", "wait 1", "call QuestSubStageScrollItem@sub_stage_1.OnClick", "wait 1",
 					"call SupporterScrollItem#1.OnClick", "wait 1");
-				BattleReadyPanel ready = game.Find<BattleReadyPanel>();
-				ready.grid.GetComponent<UICenterOnChild>().CenterOn(ready.grid.transform.GetChild(1));
-				game.Do("wait 0.5", "call BattleReadyPanel.OnBattleStartClick", "wait 15");
+				// The swipe ends with the grid centred on the second team.
+				game.Do("call UICenterOnChild@grid.CenterOn team2", "wait 0.5", "call BattleReadyPanel.OnBattleStartClick", "wait 15");
 				Assert.Equal(2, Singleton<UserinfoManager>.Instance.TeamDeckHelper.CurrentDeckIndex);
 				game.AssertSaw("/api/character/SetPosition", "/api/quest/startStage", "[scene] 4 ");
 			}
