@@ -144,6 +144,7 @@ namespace Player
 			GameObject page = Engine.CreatePrefab("materialPackage", typeof(MaterialInventoryPackageItem));
 			page.GetComponent<MaterialInventoryPackageItem>().itemList = Items<MaterialInventoryItem>(page, "item", 25);
 			panel.GetComponent<MaterialItemListSelectPanel>().itemPrefab = page;
+			SortButtons(panel, panel.GetComponent<MaterialItemListSelectPanel>().OnSortButtonClick, "all", "equip_buildup", "cha_evolution", "others");
 			MenuButton(panel, "BackButton", Define.SceneIndex.DECK_SELECT_SCENE);
 			Root("MaterialItemListMainPanel", typeof(MaterialItemListMainPanel)).GetComponent<MaterialItemListMainPanel>().invenPanel = panel.GetComponent<MaterialItemListSelectPanel>();
 		}
@@ -167,8 +168,19 @@ namespace Player
 			GameObject row = Engine.CreatePrefab("equipItem", typeof(EquipInventoryPackageItem));
 			row.GetComponent<EquipInventoryPackageItem>().itemList = Items<EquipInventoryItem>(row, "item", 1);
 			panel.GetComponent<EquipItemSelectPanel>().itemPrefab = row;
+			SortButtons(panel, panel.GetComponent<EquipItemSelectPanel>().OnSortButtonClick, "all", "helmet", "armor", "weapon", "acc");
 			panel.SetActive(shown);
 			return panel.GetComponent<EquipItemSelectPanel>();
+		}
+
+		/// <summary>A list's filter buttons, named as its OnSortButtonClick reads them: a click sends the button's own object, as the scene's click delegate with the button as its parameter does.</summary>
+		static void SortButtons(GameObject panel, Action<GameObject> onSort, params string[] names)
+		{
+			foreach (string name in names)
+			{
+				GameObject button = Child(panel, name, typeof(UIButton));
+				button.GetComponent<UIButton>().onClick.Add(new EventDelegate(() => onSort(button)));
+			}
 		}
 
 		/// <summary>

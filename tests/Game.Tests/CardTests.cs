@@ -251,13 +251,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J51_TheMaterialListShowsTheOwnedItemsAndTheTappedOnesInfo()
+		public void J51_TheMaterialListShowsTheOwnedItemsAndTheTappedOnesInfoAndFiltersThem()
 		{
-			using (GameSession game = Open(NewUser(), Define.SceneIndex.MATERIAL_ITEM_LIST_SCENE))
+			using (GameSession game = Open(NewUser("item,1101,2"), Define.SceneIndex.MATERIAL_ITEM_LIST_SCENE))
 			{
 				MaterialInventoryItem potion = Engine.LiveComponents(typeof(MaterialInventoryItem)).Cast<MaterialInventoryItem>().Single(i => i.GetData() != null && i.GetData().ItemId == 8003);
 				game.Do("call MaterialInventoryItem@" + potion.name + ".OnClick", "show");
 				game.AssertSaw("[scene] 16 MaterialItemListScene", potion.name + "/countLabel: 3", "/countLabel: 5", "nameLabel: Heal Potion", "descLabel: Heals in battle.");
+				// The evolution filter keeps the evolution materials and, by its rule, the other items; the enhance stone goes.
+				game.Do("call UIButton@cha_evolution.OnClick", "wait 1");
+				Assert.Equal(new[] { 1101, 8003 }, Engine.LiveComponents(typeof(MaterialInventoryItem)).Cast<MaterialInventoryItem>()
+					.Where(i => i.GetData() != null).Select(i => i.GetData().ItemId).OrderBy(i => i));
 			}
 		}
 
@@ -332,7 +336,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheCardAndEquipmentListsSortByTheOrderChosenInTheSortDialog()
+		public void TheCardAndEquipmentListsSortByTheOrderChosenInTheSortDialogAndTheEquipmentByTheTappedFilter()
 		{
 			using (GameSession game = CardTests.Open(CardTests.NewUser(), Define.SceneIndex.CARD_BUILDUP_SCENE))
 			{
@@ -349,6 +353,8 @@ namespace Game.Tests
 				Assert.Equal(new[] { 2003, 2002, 2004, 2001 }, Shown(equip));
 				game.Do("call EquipItemSelectPanel.OnClickSortItem", "call StatusSortDlg.OnClickSortButton AP_UP", "wait 1");
 				Assert.Equal(new[] { 2001, 2004, 2002, 2003 }, Shown(equip));
+				game.Do("call UIButton@weapon.OnClick", "wait 1");
+				Assert.Equal(new[] { 2001 }, Shown(equip));
 			}
 		}
 
