@@ -24,7 +24,12 @@ namespace Player
 			{ 0, () => Root("CoreScene", typeof(ZZScene_CoreScene)) },
 			{ 23, () => { Root("OpeningMainPanel", typeof(OpeningMainPanel)); Root("OpeningSpeedControlTouch", typeof(OpeningSpeedControlTouch)); } },
 			{ 1, () => Root("EntranceMainPanel", typeof(EntranceMainPanel)) },
-			{ 12, () => { Root("DataLoadingMainPanel", typeof(DataLoadingMainPanel)); Root("MiniGameQuiz", typeof(MiniGameQuiz)); Root("TipManager", typeof(TipManager)); } },
+			{ 12, () =>
+				{
+					DataLoadingMainPanel loading = Root("DataLoadingMainPanel", typeof(DataLoadingMainPanel)).GetComponent<DataLoadingMainPanel>();
+					loading.miniGame = Root("MiniGameQuiz", typeof(MiniGameQuiz));
+					loading.tip = Root("TipManager", typeof(TipManager));
+				} },
 			{ 2, () =>
 				{
 					Root("MainLobbySceneManager", typeof(MainLobbySceneManager));

@@ -112,9 +112,11 @@ namespace Game.Tests
 		{
 			using (GameSession game = new GameSession().Register())
 			{
-				game.Do("call EntranceMainPanel.OnClickStartButton", "call WebViewUI.OnClose", "wait 0.3",
-					"call MiniGameQuiz.OnQuizStart", "wait 2");
+				game.Do("call EntranceMainPanel.OnClickStartButton", "call WebViewUI.OnClose", "wait 3.4",
+					"call MiniGameQuiz.OnQuizStart", "wait 1.8");
 				MiniGameQuiz quiz = game.Find<MiniGameQuiz>();
+				// Ten or more bundles to download: the mini game runs in the tip's place.
+				Assert.Null(GameObject.Find("TipManager"));
 				Assert.True(quiz.IsQuizSelect());
 				string asked = quiz.quizLabel.text;
 				int answer = ZZDataContainer.Instance.quizListForMiniGame.First(q => q.Quiz == asked).Answer;
