@@ -368,7 +368,10 @@ namespace Game.Tests
 				game.Do("wait 0.5", "call LobbyMainPanel.OnNotifyButtonClick");
 				Assert.False(lobby.notifyNew.activeSelf);
 				game.AssertSaw("[webview] load " + Singleton<GlobalDataManager>.Instance.noticeUrl);
-				game.Do("call WebViewUI.OnClose", "wait 1", "call LobbyMainPanel.OnBackButtonClickForAndroid");
+				game.Do("call WebViewUI.OnClose", "wait 1", "call LobbyMainPanel.OnMultiQuestHyperLinkButtonClick");
+				game.AssertSaw("[dialog] DefaultOk: レベルが足りません");
+				Singleton<DialogManager>.Instance.CloseAll(false);
+				game.Do("wait 0.5", "call LobbyMainPanel.OnBackButtonClickForAndroid");
 				game.AssertSaw("[dialog] DefaultYesNo: ゲームを終了しますか？");
 				game.Answer("DefaultYesNo", "yes");
 				Assert.True(Engine.QuitRequested);
