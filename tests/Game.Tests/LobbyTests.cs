@@ -379,7 +379,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J64_ANewUsersTutorialTalksAndMasksTheLobbyThenFollowsTheFirstBattleToStepFour()
+		public void J64_J8_ANewUsersTutorialTalksAndMasksTheLobbyThenFollowsTheFirstBattleAndTheFirstUnlockToStepFour()
 		{
 			using (GameSession game = new GameSession().Register("Dave"))
 			{
@@ -418,6 +418,21 @@ namespace Game.Tests
 				game.AssertSaw("[scene] 2 MainScene");
 				Assert.Equal(3, game.Lines.Count(l => l == "[dialog] NpcMessageDlg"));
 				Assert.Equal(4, Singleton<UserinfoManager>.Instance.GetTutorialStep());
+
+				// Level 2 unlocks the card build-up: the result leads back to the lobby, which runs tutorial 5 back to step 4,
+				// and the visit after it refreshes the news and the banners again.
+				game.ServerUser.Exp = 90;
+				game.Do("call QuestButton.OnClick", "wait 2").EnterStage().Fight(q => true);
+				game.Do("wait 5");
+				game.Answer("DefaultOk", "ok").Do("wait 1").Answer("UserLevelupRewardDlg", "ok");
+				Assert.Equal(5, Singleton<UserinfoManager>.Instance.GetTutorialStep());
+				game.Do("call BattleResultMainPanel.OnClickConfirmButton", "wait 8");
+				Assert.Equal(4, game.Lines.Count(l => l == "[dialog] NpcMessageDlg"));
+				Assert.Equal(4, Singleton<UserinfoManager>.Instance.GetTutorialStep());
+				Assert.False(game.Saw("GetUserNewInfo"));
+				game.Do("call SceneManager.LoadScene MAIN_LOBBY_SCENE", "wait 2");
+				game.AssertSaw("/api/user/GetUserNewInfo -> 200");
+				Assert.Equal(3, Engine.LiveComponents(typeof(MainLobbyBannerItem)).Count);
 			}
 		}
 
