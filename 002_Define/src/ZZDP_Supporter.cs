@@ -21,6 +21,7 @@ public class ZZDP_Supporter
 	public ZZDP_Supporter (ZZData_Supporter f)
 	{
 		Data = f;
+		SupporterUserLevel = f.supporterLevel;
 		SupporterId = f.supporterId;
 		SupporterNickName = f.supporterNickName;
 		IsFriend = f.isFriend;

@@ -40,7 +40,10 @@ namespace Game.Tests
 		static void Invite(GameSession game, int uid)
 		{
 			ZZDP_Supporter supporter = Singleton<UserinfoManager>.Instance.SupporterList.Find(s => s.SupporterId == uid);
-			Singleton<DialogManager>.Instance.AddDialog("FriendInviteDlg").GetComponent<FriendInviteDlg>().InitFriendInviteDlg(supporter);
+			FriendInviteDlg dlg = Singleton<DialogManager>.Instance.AddDialog("FriendInviteDlg").GetComponent<FriendInviteDlg>();
+			dlg.InitFriendInviteDlg(supporter);
+			// The invited users here are new ones, at level 1.
+			Assert.Equal("1", dlg.userLevel.text);
 			game.Do("call FriendInviteDlg.OnClickYes", "wait 1");
 		}
 
