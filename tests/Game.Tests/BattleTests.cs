@@ -14,6 +14,7 @@ namespace Game.Tests
 			{
 				game.Do("show");
 				game.AssertSaw("[scene] 3 QuestMainScene", "world_map_1/titleLabel: Green Meadow", "world_map_2/worldNumberLabel: 入場レベル.2");
+				Assert.False(game.Saw("atlas sprite icon not found"));
 				Assert.Equal((int)ZZGameDefine.QuestMode.Single, Singleton<GlobalDataManager>.Instance.CurrentQuestCategory);
 				game.Do("call QuestMainWorldItem@world_map_1.OnClick", "wait 1", "show");
 				game.AssertSaw("sub_stage_1/stageNameLabel: Meadow Gate");
