@@ -812,11 +812,11 @@ public class UserinfoManager : Singleton<UserinfoManager>
     }
 
     #region 세션 시간 재기
-    public float sessionTimeStamp { get; private set; }
+    public DateTime sessionTimeStamp { get; private set; }
 
     public void SessionTimeStamp()
     {
-        sessionTimeStamp = Time.realtimeSinceStartup;
+        sessionTimeStamp = DateTime.UtcNow;
     }
     
     /// <summary>
@@ -824,7 +824,7 @@ public class UserinfoManager : Singleton<UserinfoManager>
     /// </summary>
     public bool IsSessionTimeOver()
     {
-        var elaspedtime = TimeSpan.FromSeconds(Time.realtimeSinceStartup - sessionTimeStamp);
+        var elaspedtime = (DateTime.UtcNow - sessionTimeStamp);
         Debug.Log(elaspedtime);
         if (elaspedtime.TotalMinutes > 300.0f)
         {

@@ -296,10 +296,11 @@ namespace Game.Tests
 		{
 			using (GameSession game = Lobby("Nora"))
 			{
-				game.Do("pause 3600");
+				// The device's clock moves on while the app is away: the last reply's stamp is moved back instead.
+				game.Do("set UserinfoManager.sessionTimeStamp " + DateTime.UtcNow.AddMinutes(-60).ToString("s"), "pause 1");
 				game.AssertSaw("[igaworks] endSession");
 				Assert.False(game.Saw("[dialog] DefaultOk: 長時間プレイしてなかったため"));
-				game.Do("pause 18001");
+				game.Do("set UserinfoManager.sessionTimeStamp " + DateTime.UtcNow.AddMinutes(-301).ToString("s"), "pause 1");
 				game.AssertSaw("[dialog] DefaultOk: 長時間プレイしてなかったため、\\nホームに戻ります。");
 				game.Answer("DefaultOk", "ok").Do("wait 2");
 				game.AssertSaw("[scene] 1 Entrance");
