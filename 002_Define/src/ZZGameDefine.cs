@@ -209,9 +209,6 @@ public class ZZGameDefine {
 		
 	} 
 	
-	/// <summary>
-	/// Same ordering rule as CharacterGrade, from C = 1 up to SS = 5.
-	/// </summary>
 	/// <summary>The equipment slots of EquipCategory, plus the materials.</summary>
 	public enum EquipItemType {
 		none			= 0,
@@ -222,6 +219,9 @@ public class ZZGameDefine {
 		Material		= 5,
 	}
 
+	/// <summary>
+	/// Same ordering rule as CharacterGrade, from C = 1 up to SS = 5.
+	/// </summary>
 	public enum EquipGrade {
 		SS 		= 5,
 		S 		= 4,
