@@ -40,7 +40,10 @@ namespace Game.Tests
 		static void Invite(GameSession game, int uid)
 		{
 			ZZDP_Supporter supporter = Singleton<UserinfoManager>.Instance.SupporterList.Find(s => s.SupporterId == uid);
-			Singleton<DialogManager>.Instance.AddDialog("FriendInviteDlg").GetComponent<FriendInviteDlg>().InitFriendInviteDlg(supporter);
+			FriendInviteDlg dlg = Singleton<DialogManager>.Instance.AddDialog("FriendInviteDlg").GetComponent<FriendInviteDlg>();
+			dlg.InitFriendInviteDlg(supporter);
+			// The invited users here are new ones, at level 1.
+			Assert.Equal("1", dlg.userLevel.text);
 			game.Do("call FriendInviteDlg.OnClickYes", "wait 1");
 		}
 
@@ -293,10 +296,11 @@ namespace Game.Tests
 		{
 			using (GameSession game = Lobby("Nora"))
 			{
-				game.Do("pause 3600");
+				// The device's clock moves on while the app is away: the last reply's stamp is moved back instead.
+				game.Do("set UserinfoManager.sessionTimeStamp " + DateTime.UtcNow.AddMinutes(-60).ToString("s"), "pause 1");
 				game.AssertSaw("[igaworks] endSession");
 				Assert.False(game.Saw("[dialog] DefaultOk: 長時間プレイしてなかったため"));
-				game.Do("pause 18001");
+				game.Do("set UserinfoManager.sessionTimeStamp " + DateTime.UtcNow.AddMinutes(-301).ToString("s"), "pause 1");
 				game.AssertSaw("[dialog] DefaultOk: 長時間プレイしてなかったため、\\nホームに戻ります。");
 				game.Answer("DefaultOk", "ok").Do("wait 2");
 				game.AssertSaw("[scene] 1 Entrance");
@@ -368,7 +372,10 @@ namespace Game.Tests
 				game.Do("wait 0.5", "call LobbyMainPanel.OnNotifyButtonClick");
 				Assert.False(lobby.notifyNew.activeSelf);
 				game.AssertSaw("[webview] load " + Singleton<GlobalDataManager>.Instance.noticeUrl);
-				game.Do("call WebViewUI.OnClose", "wait 1", "call LobbyMainPanel.OnBackButtonClickForAndroid");
+				game.Do("call WebViewUI.OnClose", "wait 1", "call LobbyMainPanel.OnMultiQuestHyperLinkButtonClick");
+				game.AssertSaw("[dialog] DefaultOk: レベルが足りません");
+				Singleton<DialogManager>.Instance.CloseAll(false);
+				game.Do("wait 0.5", "call LobbyMainPanel.OnBackButtonClickForAndroid");
 				game.AssertSaw("[dialog] DefaultYesNo: ゲームを終了しますか？");
 				game.Answer("DefaultYesNo", "yes");
 				Assert.True(Engine.QuitRequested);
@@ -376,7 +383,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J64_ANewUsersTutorialTalksAndMasksTheLobbyThenFollowsTheFirstBattleToStepFour()
+		public void J64_J8_ANewUsersTutorialTalksAndMasksTheLobbyThenFollowsTheFirstBattleAndTheFirstUnlockToStepFour()
 		{
 			using (GameSession game = new GameSession().Register("Dave"))
 			{
@@ -415,6 +422,21 @@ namespace Game.Tests
 				game.AssertSaw("[scene] 2 MainScene");
 				Assert.Equal(3, game.Lines.Count(l => l == "[dialog] NpcMessageDlg"));
 				Assert.Equal(4, Singleton<UserinfoManager>.Instance.GetTutorialStep());
+
+				// Level 2 unlocks the card build-up: the result leads back to the lobby, which runs tutorial 5 back to step 4,
+				// and the visit after it refreshes the news and the banners again.
+				game.ServerUser.Exp = 90;
+				game.Do("call QuestButton.OnClick", "wait 2").EnterStage().Fight(q => true);
+				game.Do("wait 5");
+				game.Answer("DefaultOk", "ok").Do("wait 1").Answer("UserLevelupRewardDlg", "ok");
+				Assert.Equal(5, Singleton<UserinfoManager>.Instance.GetTutorialStep());
+				game.Do("call BattleResultMainPanel.OnClickConfirmButton", "wait 8");
+				Assert.Equal(4, game.Lines.Count(l => l == "[dialog] NpcMessageDlg"));
+				Assert.Equal(4, Singleton<UserinfoManager>.Instance.GetTutorialStep());
+				Assert.False(game.Saw("GetUserNewInfo"));
+				game.Do("call SceneManager.LoadScene MAIN_LOBBY_SCENE", "wait 2");
+				game.AssertSaw("/api/user/GetUserNewInfo -> 200");
+				Assert.Equal(3, Engine.LiveComponents(typeof(MainLobbyBannerItem)).Count);
 			}
 		}
 
