@@ -430,7 +430,10 @@ namespace Game.Tests
 				game.Do("wait 5");
 				game.Answer("DefaultOk", "ok").Do("wait 1").Answer("UserLevelupRewardDlg", "ok");
 				Assert.Equal(5, Singleton<UserinfoManager>.Instance.GetTutorialStep());
-				game.Do("call BattleResultMainPanel.OnClickConfirmButton", "wait 8");
+				game.Do("call BattleResultMainPanel.OnClickConfirmButton", "wait 1");
+				// The supporter drawn may be another test's user, who is first offered a friend invite.
+				if (GameSession.OpenDialog("FriendInviteDlg")) game.Answer("FriendInviteDlg", "no");
+				game.Do("wait 8");
 				Assert.Equal(4, game.Lines.Count(l => l == "[dialog] NpcMessageDlg"));
 				Assert.Equal(4, Singleton<UserinfoManager>.Instance.GetTutorialStep());
 				Assert.False(game.Saw("GetUserNewInfo"));
