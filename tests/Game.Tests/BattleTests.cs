@@ -78,6 +78,10 @@ namespace Game.Tests
 			{
 				game.EnterStage();
 				game.AssertSaw("[dialog] StoryTalkBoxLeft");
+				// Tapping through the story shows each speaker's box in turn, then the battle starts at full speed.
+				for (int i = 0; i < 10 && Engine.LiveComponents(typeof(StoryTalkBox)).Count > 0; i++) game.Do("call NpcController.OnClick", "wait 1");
+				game.AssertSaw("[dialog] StoryTalkBoxRight", "[dialog] StoryTalkBoxSystem", "[log] talk process complete");
+				Assert.Equal(1f, Time.timeScale);
 				int gold = game.ServerUser.Gold;
 				game.Fight(q => true);
 				game.AssertSaw("[scene] 14 BattleResultScene", "/api/quest/endStage -> 200");
