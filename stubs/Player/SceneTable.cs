@@ -85,6 +85,11 @@ namespace Player
 			guide.transform.position = new Vector3(0f, -400f, 0f);
 			guide.transform.localScale = new Vector3(20f, 0.2f, 1f);
 			manager.GetComponent<GameManager>().playerGuidlineTrasform = guide.transform;
+			// The quiz panels go by their names: the O/X one and, while a boss lives, the four-choice one with its answer slots.
+			manager.GetComponent<GameManager>().quizPanel = Child(manager, "Panel - Quiz_OX", typeof(Animator)).GetComponent<Animator>();
+			GameObject quiz4 = Child(manager, "Panel - Quiz_4of1", typeof(Animator));
+			manager.GetComponent<GameManager>().quizPanelForBossNormal = quiz4.GetComponent<Animator>();
+			for (int i = 1; i <= 4; i++) Child(Child(quiz4, "quiz_" + i), "Text", typeof(UILabel), typeof(CustomFloatingNguiLabel));
 			GameObject player = Root("PlayerController", typeof(PlayerController));
 			ZZVRP_CharacterPortrait[] portraits = Items<ZZVRP_CharacterPortrait>(player, "Portrait", 5);
 			foreach (ZZVRP_CharacterPortrait portrait in portraits) portrait.gameObject.AddComponent<TweenPosition>();

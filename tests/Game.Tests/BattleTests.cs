@@ -105,6 +105,15 @@ namespace Game.Tests
 				GameManager manager = Singleton<GameManager>.Instance;
 				game.Fight(q => true, 200f, () => manager.enemiesManager.GetCurrentBoss() != null);
 				Assert.NotNull(manager.enemiesManager.GetCurrentBoss());
+				// While the boss lives the quizzes are four-choice, answered by their slot.
+				ZZScene_Stage stage = game.Find<ZZScene_Stage>();
+				game.Fight(q => null, 30f, () => stage.IsShowQuizING() && manager.bottomUIManager.IsQuizTextAnimationComplete());
+				ZZData_QuizBoss quiz = Assert.IsType<ZZData_QuizBoss>(GameSession.CurrentQuiz(stage));
+				int right = quiz.convertAnswerFor4in1, misses = (int)Singleton<BattleDataController>.Instance.InCorrectCount;
+				game.Do("show");
+				game.AssertSaw("Panel - Quiz_4of1/quiz_" + right + "/Text: " + quiz.GetWordList()[quiz.Answer - 1], "Panel - Quiz_4of1/quiz_4/Text: ");
+				game.Do("call ZZScene_Stage.OnClickAnswer" + (right % 4 + 1), "wait 1");
+				Assert.Equal(misses + 1, (int)Singleton<BattleDataController>.Instance.InCorrectCount);
 				// Wrong answers give the boss its turns, and one before its second skill it asks its word quiz.
 				game.Fight(q => false, 200f, () => manager.bossQuizController.IsBossQuizING());
 				Assert.True(manager.bossQuizController.IsBossQuizING());
