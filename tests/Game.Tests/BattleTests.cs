@@ -97,7 +97,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J29_TheBossAsksAWordQuizAndItsDeathClearsTheStage()
+		public void J29_J30_TheBossAsksFourChoiceThenWordQuizzesAndItsDeathDropsAChestAndClearsTheStage()
 		{
 			using (GameSession game = new GameSession().ToQuestMain())
 			{
@@ -120,6 +120,8 @@ namespace Game.Tests
 				Assert.IsType<ZZData_QuizBoss>(GameSession.CurrentQuiz(game.Find<ZZScene_Stage>()));
 				game.Fight(q => true);
 				game.AssertSaw("[log] boss die", "[scene] 14 BattleResultScene");
+				// The boss drops the stage's reward item as a chest, which falls to the guide line and is counted.
+				Assert.True(Singleton<BattleDataController>.Instance.Treasure > 0);
 			}
 		}
 
