@@ -82,9 +82,17 @@ namespace UnityEngine
 		internal const float PlaceholderSize = 200f;
 		internal Vector3 center = Vector3.zero, size = Vector3.one;
 		public bool enabled { get; set; } = true;
+		/// <summary>The world-aligned box around the collider's box as its transform moves, scales and turns it.</summary>
 		public Bounds bounds
 		{
-			get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(transform.lossyScale, size)); }
+			get
+			{
+				Vector3 s = Vector3.Scale(transform.lossyScale, size);
+				Quaternion r = transform.rotation;
+				Vector3 x = r * new Vector3(s.x, 0f, 0f), y = r * new Vector3(0f, s.y, 0f), z = r * new Vector3(0f, 0f, s.z);
+				return new Bounds(transform.TransformPoint(center), new Vector3(Mathf.Abs(x.x) + Mathf.Abs(y.x) + Mathf.Abs(z.x),
+					Mathf.Abs(x.y) + Mathf.Abs(y.y) + Mathf.Abs(z.y), Mathf.Abs(x.z) + Mathf.Abs(y.z) + Mathf.Abs(z.z)));
+			}
 		}
 		public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
 	}
@@ -120,11 +128,23 @@ namespace UnityEngine
 					if (a.transform.root == b.transform.root || !a.bounds.Intersects(b.bounds)) continue;
 					now.Add((a, b));
 					if (touching.Contains((a, b))) continue;
-					if (Object.Alive(a) && Object.Alive(b) && a.enabled && b.enabled) Messages.Send(a.gameObject, "OnTriggerEnter", b);
-					if (Object.Alive(a) && Object.Alive(b) && a.enabled && b.enabled) Messages.Send(b.gameObject, "OnTriggerEnter", a);
+					Trigger(a, b);
+					Trigger(b, a);
 				}
 			touching.Clear();
 			touching.UnionWith(now);
+		}
+
+		/// <summary>To the collider's object and, for a collider on a rigidbody's child, to the rigidbody's object too, as Unity does.</summary>
+		static void Trigger(Collider a, Collider b)
+		{
+			if (Object.Alive(a) && Object.Alive(b) && a.enabled && b.enabled) Messages.Send(a.gameObject, "OnTriggerEnter", b);
+			for (Transform t = a.transform; t != null; t = t.parent)
+				if (t.gameObject.components.Any(c => c is Rigidbody))
+				{
+					if (t != a.transform && Object.Alive(a) && Object.Alive(b) && a.enabled && b.enabled) Messages.Send(t.gameObject, "OnTriggerEnter", b);
+					break;
+				}
 		}
 	}
 

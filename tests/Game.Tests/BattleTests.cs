@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -126,13 +127,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J30_AReadyActiveSkillFiresAndCoinsArePickedUp()
+		public void J30_AReadyActiveSkillFiresALaserBurnsAnEnemyAndCoinsArePickedUp()
 		{
 			using (GameSession game = new GameSession().ToQuestMain())
 			{
 				game.EnterStage();
 				BattleDataController battle = Singleton<BattleDataController>.Instance;
-				game.Fight(q => true, 200f, () => battle.EquipCharacters.Any(c => c.IsUseActiveSkill()) && Singleton<GameManager>.Instance.enemiesManager.IsExistEnemy());
+				// The first character's laser, once charged, burns the enemy in its line.
+				game.Fight(q => true, 100f, () => Singleton<GameManager>.Instance.enemiesManager.IsExistEnemy());
+				battle.EquipCharacters[0].Cha_CurrentActSkillReq = battle.EquipCharacters[0].Cha_ActSkillReq;
+				Dictionary<Enemy, int> hp = Singleton<GameManager>.Instance.enemiesManager.EnemyList.ToDictionary(e => e, e => (int)e.GetEnemyData().CurrentMonHp);
+				game.Do("call ZZVRP_CharacterPortrait@Portrait1.OnActiveSkillButtonClick", "wait 3");
+				Assert.Contains(hp, e => e.Key.GetEnemyData().CurrentMonHp < e.Value);
+				// Once the laser's cut-in lets skills be used again, the next charged one fires.
+				game.Fight(q => true, 200f, () => battle.EquipCharacters.Any(c => c.IsUseActiveSkill()) && Singleton<GameManager>.Instance.enemiesManager.IsExistEnemy()
+					&& Singleton<PlayerController>.Instance.cutinController.IsActiveSkillEnable());
 				int index = battle.EquipCharacters.FindIndex(c => c.IsUseActiveSkill());
 				Assert.True(index >= 0);
 				game.Do("call ZZVRP_CharacterPortrait@Portrait" + (index + 1) + ".OnActiveSkillButtonClick", "wait 3");
