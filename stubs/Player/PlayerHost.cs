@@ -92,6 +92,9 @@ namespace Player
 				case "pause":
 					Engine.Pause(float.Parse(words[1], CultureInfo.InvariantCulture));
 					break;
+				case "touch":
+					Hold(words.Skip(1).Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray());
+					break;
 				case "call":
 					Call(words[1], words.Skip(2).ToList());
 					break;
@@ -119,6 +122,17 @@ namespace Player
 				Engine.Output("[player] " + ex.GetType().Name + ": " + ex.Message);
 			}
 			ReportNewDialogs();
+		}
+
+		/// <summary>X Y SECONDS: a finger held at that screen point (pixels, from the bottom left) for that much game time.</summary>
+		static void Hold(float[] args)
+		{
+			int frames = Math.Max(1, (int)Math.Round(args[2] / Engine.FrameTime));
+			for (int i = 0; i < frames && !Engine.QuitRequested; i++)
+			{
+				Input.InjectTouch(new Vector2(args[0], args[1]), i == 0 ? TouchPhase.Began : i == frames - 1 ? TouchPhase.Ended : TouchPhase.Stationary);
+				Engine.Step();
+			}
 		}
 
 		static List<string> Split(string line)

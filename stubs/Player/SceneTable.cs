@@ -21,7 +21,8 @@ namespace Player
 		/// <summary>Each scene's root objects: a name and the components it carries.</summary>
 		static readonly Dictionary<int, Action> builders = new Dictionary<int, Action>
 		{
-			{ 0, () => Root("CoreScene", typeof(ZZScene_CoreScene)) },
+			// The touch effect is kept across scenes from the first one, with its camera and effect.
+			{ 0, () => { Root("CoreScene", typeof(ZZScene_CoreScene)); Root("ScreenTouchEffect", typeof(ScreenTouchEffect)); } },
 			{ 23, () => { Root("OpeningMainPanel", typeof(OpeningMainPanel)); Root("OpeningSpeedControlTouch", typeof(OpeningSpeedControlTouch)); } },
 			{ 1, () => Root("EntranceMainPanel", typeof(EntranceMainPanel)) },
 			{ 12, () => { Root("DataLoadingMainPanel", typeof(DataLoadingMainPanel)); Root("MiniGameQuiz", typeof(MiniGameQuiz)); Root("TipManager", typeof(TipManager)); } },
@@ -114,6 +115,8 @@ namespace Player
 			for (int i = 0; i < 9; i++) Child(gauge, "gauge" + i);
 			comboPanel.GetComponent<QuizComboPanel>().gaugeRoot = gauge.transform;
 			Root("ControlTargetPoint", typeof(ControlTargetPoint));
+			// The touch area that, while pressed, lets the finger move the aim marker.
+			Root("ControlTargetCheckBoxCollider", typeof(ControlTargetCheckBoxCollider));
 
 			GameObject bg = Root("ZZVRP_BG", typeof(ZZVRP_BG));
 			for (int i = 0; i < 3; i++) Child(bg, "Sprite - BG-" + i, typeof(tk2dSprite));

@@ -127,7 +127,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J30_AReadyActiveSkillFiresALaserBurnsAnEnemyAndCoinsArePickedUp()
+		public void J30_AReadyActiveSkillFiresALaserBurnsAnEnemyTheFingerAimsAndCoinsArePickedUp()
 		{
 			using (GameSession game = new GameSession().ToQuestMain())
 			{
@@ -146,6 +146,9 @@ namespace Game.Tests
 				Assert.True(index >= 0);
 				game.Do("call ZZVRP_CharacterPortrait@Portrait" + (index + 1) + ".OnActiveSkillButtonClick", "wait 3");
 				Assert.Equal(0, battle.EquipCharacters[index].Cha_CurrentActSkillReq);
+				// A finger held at the right edge while the touch area is pressed moves the aim marker there.
+				game.Do("call ControlTargetCheckBoxCollider.OnPress true", "touch 620 500 1", "call ControlTargetCheckBoxCollider.OnPress false");
+				Assert.True(game.Find<ControlTargetPoint>().pointTrm.localPosition.x > 250f);
 				// Enemies killed drop coins, which fall to the guide line and are counted.
 				game.Fight(q => true, 100f, () => battle.Coin > 0);
 				Assert.True(battle.Coin > 0);
