@@ -83,6 +83,12 @@ namespace Game.Tests
 				for (int i = 0; i < 10 && Engine.LiveComponents(typeof(StoryTalkBox)).Count > 0; i++) game.Do("call NpcController.OnClick", "wait 1");
 				game.AssertSaw("[dialog] StoryTalkBoxRight", "[dialog] StoryTalkBoxSystem", "[log] talk process complete");
 				Assert.Equal(1f, Time.timeScale);
+				// As the README's walkthrough: the left pick, and the answer once the quiz has been typed out.
+				game.Do("wait 5", "call ZZScene_Stage.OnClickQuizSelect 0", "wait 6", "show");
+				ZZData_Quiz quiz = GameSession.CurrentQuiz(game.Find<ZZScene_Stage>());
+				game.AssertSaw("ZZVRP_BottomUI/quizText: " + quiz.Quiz);
+				game.Do(quiz.Answer == 1 ? "call ZZScene_Stage.OnClickCorrect" : "call ZZScene_Stage.OnClickIncorrect", "wait 3");
+				Assert.Equal(1, (int)Singleton<BattleDataController>.Instance.CorrectCount);
 				int gold = game.ServerUser.Gold;
 				game.Fight(q => true);
 				game.AssertSaw("[scene] 14 BattleResultScene", "/api/quest/endStage -> 200");
