@@ -21,7 +21,8 @@ namespace Player
 		/// <summary>Each scene's root objects: a name and the components it carries.</summary>
 		static readonly Dictionary<int, Action> builders = new Dictionary<int, Action>
 		{
-			{ 0, () => Root("CoreScene", typeof(ZZScene_CoreScene)) },
+			// The touch effect is kept across scenes from the first one, with its camera and effect.
+			{ 0, () => { Root("CoreScene", typeof(ZZScene_CoreScene)); Root("ScreenTouchEffect", typeof(ScreenTouchEffect)); } },
 			{ 23, () => { Root("OpeningMainPanel", typeof(OpeningMainPanel)); Root("OpeningSpeedControlTouch", typeof(OpeningSpeedControlTouch)); } },
 			{ 1, () => Root("EntranceMainPanel", typeof(EntranceMainPanel)) },
 			{ 12, () =>
@@ -90,6 +91,11 @@ namespace Player
 			guide.transform.position = new Vector3(0f, -400f, 0f);
 			guide.transform.localScale = new Vector3(20f, 0.2f, 1f);
 			manager.GetComponent<GameManager>().playerGuidlineTrasform = guide.transform;
+			// The quiz panels go by their names: the O/X one and, while a boss lives, the four-choice one with its answer slots.
+			manager.GetComponent<GameManager>().quizPanel = Child(manager, "Panel - Quiz_OX", typeof(Animator)).GetComponent<Animator>();
+			GameObject quiz4 = Child(manager, "Panel - Quiz_4of1", typeof(Animator));
+			manager.GetComponent<GameManager>().quizPanelForBossNormal = quiz4.GetComponent<Animator>();
+			for (int i = 1; i <= 4; i++) Child(Child(quiz4, "quiz_" + i), "Text", typeof(UILabel), typeof(CustomFloatingNguiLabel));
 			GameObject player = Root("PlayerController", typeof(PlayerController));
 			ZZVRP_CharacterPortrait[] portraits = Items<ZZVRP_CharacterPortrait>(player, "Portrait", 5);
 			foreach (ZZVRP_CharacterPortrait portrait in portraits) portrait.gameObject.AddComponent<TweenPosition>();
@@ -114,6 +120,8 @@ namespace Player
 			for (int i = 0; i < 9; i++) Child(gauge, "gauge" + i);
 			comboPanel.GetComponent<QuizComboPanel>().gaugeRoot = gauge.transform;
 			Root("ControlTargetPoint", typeof(ControlTargetPoint));
+			// The touch area that, while pressed, lets the finger move the aim marker.
+			Root("ControlTargetCheckBoxCollider", typeof(ControlTargetCheckBoxCollider));
 
 			GameObject bg = Root("ZZVRP_BG", typeof(ZZVRP_BG));
 			for (int i = 0; i < 3; i++) Child(bg, "Sprite - BG-" + i, typeof(tk2dSprite));

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -78,6 +79,16 @@ namespace Game.Tests
 			{
 				game.EnterStage();
 				game.AssertSaw("[dialog] StoryTalkBoxLeft");
+				// Tapping through the story shows each speaker's box in turn, then the battle starts at full speed.
+				for (int i = 0; i < 10 && Engine.LiveComponents(typeof(StoryTalkBox)).Count > 0; i++) game.Do("call NpcController.OnClick", "wait 1");
+				game.AssertSaw("[dialog] StoryTalkBoxRight", "[dialog] StoryTalkBoxSystem", "[log] talk process complete");
+				Assert.Equal(1f, Time.timeScale);
+				// As the README's walkthrough: the left pick, and the answer once the quiz has been typed out.
+				game.Do("wait 5", "call ZZScene_Stage.OnClickQuizSelect 0", "wait 6", "show");
+				ZZData_Quiz quiz = GameSession.CurrentQuiz(game.Find<ZZScene_Stage>());
+				game.AssertSaw("ZZVRP_BottomUI/quizText: " + quiz.Quiz);
+				game.Do(quiz.Answer == 1 ? "call ZZScene_Stage.OnClickCorrect" : "call ZZScene_Stage.OnClickIncorrect", "wait 3");
+				Assert.Equal(1, (int)Singleton<BattleDataController>.Instance.CorrectCount);
 				int gold = game.ServerUser.Gold;
 				game.Fight(q => true);
 				game.AssertSaw("[scene] 14 BattleResultScene", "/api/quest/endStage -> 200");
@@ -93,7 +104,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J29_TheBossAsksAWordQuizAndItsDeathClearsTheStage()
+		public void J29_J30_TheBossAsksFourChoiceThenWordQuizzesAndItsDeathDropsAChestAndClearsTheStage()
 		{
 			using (GameSession game = new GameSession().ToQuestMain())
 			{
@@ -101,27 +112,49 @@ namespace Game.Tests
 				GameManager manager = Singleton<GameManager>.Instance;
 				game.Fight(q => true, 200f, () => manager.enemiesManager.GetCurrentBoss() != null);
 				Assert.NotNull(manager.enemiesManager.GetCurrentBoss());
+				// While the boss lives the quizzes are four-choice, answered by their slot.
+				ZZScene_Stage stage = game.Find<ZZScene_Stage>();
+				game.Fight(q => null, 30f, () => stage.IsShowQuizING() && manager.bottomUIManager.IsQuizTextAnimationComplete());
+				ZZData_QuizBoss quiz = Assert.IsType<ZZData_QuizBoss>(GameSession.CurrentQuiz(stage));
+				int right = quiz.convertAnswerFor4in1, misses = (int)Singleton<BattleDataController>.Instance.InCorrectCount;
+				game.Do("show");
+				game.AssertSaw("Panel - Quiz_4of1/quiz_" + right + "/Text: " + quiz.GetWordList()[quiz.Answer - 1], "Panel - Quiz_4of1/quiz_4/Text: ");
+				game.Do("call ZZScene_Stage.OnClickAnswer" + (right % 4 + 1), "wait 1");
+				Assert.Equal(misses + 1, (int)Singleton<BattleDataController>.Instance.InCorrectCount);
 				// Wrong answers give the boss its turns, and one before its second skill it asks its word quiz.
 				game.Fight(q => false, 200f, () => manager.bossQuizController.IsBossQuizING());
 				Assert.True(manager.bossQuizController.IsBossQuizING());
 				Assert.IsType<ZZData_QuizBoss>(GameSession.CurrentQuiz(game.Find<ZZScene_Stage>()));
 				game.Fight(q => true);
 				game.AssertSaw("[log] boss die", "[scene] 14 BattleResultScene");
+				// The boss drops the stage's reward item as a chest, which falls to the guide line and is counted.
+				Assert.True(Singleton<BattleDataController>.Instance.Treasure > 0);
 			}
 		}
 
 		[Fact]
-		public void J30_AReadyActiveSkillFiresAndCoinsArePickedUp()
+		public void J30_AReadyActiveSkillFiresALaserBurnsAnEnemyTheFingerAimsAndCoinsArePickedUp()
 		{
 			using (GameSession game = new GameSession().ToQuestMain())
 			{
 				game.EnterStage();
 				BattleDataController battle = Singleton<BattleDataController>.Instance;
-				game.Fight(q => true, 200f, () => battle.EquipCharacters.Any(c => c.IsUseActiveSkill()) && Singleton<GameManager>.Instance.enemiesManager.IsExistEnemy());
+				// The first character's laser, once charged, burns the enemy in its line.
+				game.Fight(q => true, 100f, () => Singleton<GameManager>.Instance.enemiesManager.IsExistEnemy());
+				battle.EquipCharacters[0].Cha_CurrentActSkillReq = battle.EquipCharacters[0].Cha_ActSkillReq;
+				Dictionary<Enemy, int> hp = Singleton<GameManager>.Instance.enemiesManager.EnemyList.ToDictionary(e => e, e => (int)e.GetEnemyData().CurrentMonHp);
+				game.Do("call ZZVRP_CharacterPortrait@Portrait1.OnActiveSkillButtonClick", "wait 3");
+				Assert.Contains(hp, e => e.Key.GetEnemyData().CurrentMonHp < e.Value);
+				// Once the laser's cut-in lets skills be used again, the next charged one fires.
+				game.Fight(q => true, 200f, () => battle.EquipCharacters.Any(c => c.IsUseActiveSkill()) && Singleton<GameManager>.Instance.enemiesManager.IsExistEnemy()
+					&& Singleton<PlayerController>.Instance.cutinController.IsActiveSkillEnable());
 				int index = battle.EquipCharacters.FindIndex(c => c.IsUseActiveSkill());
 				Assert.True(index >= 0);
 				game.Do("call ZZVRP_CharacterPortrait@Portrait" + (index + 1) + ".OnActiveSkillButtonClick", "wait 3");
 				Assert.Equal(0, battle.EquipCharacters[index].Cha_CurrentActSkillReq);
+				// A finger held at the right edge while the touch area is pressed moves the aim marker there.
+				game.Do("call ControlTargetCheckBoxCollider.OnPress true", "touch 620 500 1", "call ControlTargetCheckBoxCollider.OnPress false");
+				Assert.True(game.Find<ControlTargetPoint>().pointTrm.localPosition.x > 250f);
 				// Enemies killed drop coins, which fall to the guide line and are counted.
 				game.Fight(q => true, 100f, () => battle.Coin > 0);
 				Assert.True(battle.Coin > 0);
