@@ -75,7 +75,7 @@ namespace Player
 			server?.Stop();
 		}
 
-		/// <summary>One typed command: wait, pause, call, set, show, scene or quit. Blank lines and # comments do nothing.</summary>
+		/// <summary>One typed command: wait, pause, touch, call, set, press, show, scene or quit. Blank lines and # comments do nothing.</summary>
 		public void Execute(string line)
 		{
 			line = line.Trim();
