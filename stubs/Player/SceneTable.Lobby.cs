@@ -14,8 +14,6 @@ namespace Player
 				lobby();
 				// The tutorial lights the quest button by its NGUI button.
 				GameObject.Find("QuestButton").AddComponent<UIButton>();
-				// The multi quest link sends its click on to the lobby's multi quest button.
-				GameObject.Find("LobbyMainPanel").GetComponent<LobbyMainPanel>().multiQuestButton = GameObject.Find("MultiQuestButton").transform;
 			};
 			builders[18] = BuildEtc;
 		}
