@@ -130,12 +130,8 @@ namespace Player
 		/// <summary>X Y SECONDS: a finger held at that screen point (pixels, from the bottom left) for that much game time.</summary>
 		static void Hold(float[] args)
 		{
-			int frames = Math.Max(1, (int)Math.Round(args[2] / Engine.FrameTime));
-			for (int i = 0; i < frames && !Engine.QuitRequested; i++)
-			{
-				Input.InjectTouch(new Vector2(args[0], args[1]), i == 0 ? TouchPhase.Began : i == frames - 1 ? TouchPhase.Ended : TouchPhase.Stationary);
-				Engine.Step();
-			}
+			Engine.Run(args[2], (i, frames) => Input.InjectTouch(new Vector2(args[0], args[1]),
+				i == 0 ? TouchPhase.Began : i == frames - 1 ? TouchPhase.Ended : TouchPhase.Stationary));
 		}
 
 		static List<string> Split(string line)

@@ -168,11 +168,18 @@ namespace UnityEngine
 
 		// ---- frames ----------------------------------------------------------------------------
 
-		/// <summary>Runs frames until that much unscaled game time has passed, or the game quits.</summary>
-		public static void Run(float seconds)
+		/// <summary>
+		/// Runs frames until that much unscaled game time has passed, or the game quits; beforeFrame, given the frame's
+		/// number and their count, injects the input of each frame.
+		/// </summary>
+		public static void Run(float seconds, Action<int, int> beforeFrame = null)
 		{
 			int frames = Math.Max(1, (int)Math.Round(seconds / FrameTime));
-			for (int i = 0; i < frames && !QuitRequested; i++) Step();
+			for (int i = 0; i < frames && !QuitRequested; i++)
+			{
+				beforeFrame?.Invoke(i, frames);
+				Step();
+			}
 		}
 
 		/// <summary>
