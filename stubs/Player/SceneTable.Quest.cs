@@ -14,7 +14,8 @@ namespace Player
 				lobby();
 				GameObject panel = GameObject.Find("LobbyMainPanel");
 				Child(panel, "EventQuestButton", typeof(EventQuestButton)).GetComponent<EventQuestButton>().nextScene = Define.SceneIndex.QUEST_MAIN_SCENE;
-				GameObject multi = Child(panel, "MultiQuestButton", typeof(MultiQuestButton), typeof(UISprite));
+				// The tutorial lights the multi quest button by its NGUI button.
+				GameObject multi = Child(panel, "MultiQuestButton", typeof(MultiQuestButton), typeof(UISprite), typeof(UIButton));
 				multi.GetComponent<MultiQuestButton>().nextScene = Define.SceneIndex.MULTI_QUEST_SCENE;
 				// The multi quest link sends its click on to this button.
 				panel.GetComponent<LobbyMainPanel>().multiQuestButton = multi.transform;

@@ -382,8 +382,18 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>Waits for the tutorial's message dialog, sees its line and lets it talk to its end.</summary>
+		static void Talks(GameSession game, string line)
+		{
+			while (!GameSession.OpenDialog("NpcMessageDlg")) game.Do("wait 0.25");
+			Dialog<NpcMessageDlg>().npc.SkipTalk();
+			game.Do("show");
+			game.AssertSaw(line);
+			while (GameSession.OpenDialog("NpcMessageDlg")) game.Do("wait 0.25");
+		}
+
 		[Fact]
-		public void J64_J8_ANewUsersTutorialTalksAndMasksTheLobbyThenFollowsTheFirstBattleAndTheFirstUnlockToStepFour()
+		public void J64_J8_ANewUsersTutorialTalksAndMasksTheLobbyThenFollowsTheFirstBattleTheGachaTicketAndTheUnlocksToStepFour()
 		{
 			using (GameSession game = new GameSession().Register("Dave"))
 			{
@@ -440,6 +450,48 @@ namespace Game.Tests
 				game.Do("call SceneManager.LoadScene MAIN_LOBBY_SCENE", "wait 2");
 				game.AssertSaw("/api/user/GetUserNewInfo -> 200");
 				Assert.Equal(3, Engine.LiveComponents(typeof(MainLobbyBannerItem)).Count);
+
+				// A ticket of the tutorial gacha, as the login bonus gives it, runs tutorial 8 at the gacha.
+				game.ServerUser.Tickets[9001] = 1;
+				game.Do("call CommonBottomSceneMoveItem@GachaButton.OnClick", "wait 3");
+				Assert.True(Singleton<TutorialManager>.Instance.IsTutorialMode());
+				Talks(game, "Use your ticket here to draw new equipment.");
+				Assert.False(Singleton<TutorialManager>.Instance.IsTutorialMode());
+				Assert.Equal(4, Singleton<UserinfoManager>.Instance.GetTutorialStep());
+
+				// The battle that reaches level 6 opens multi quests: the lobby lights the multi quest button.
+				game.ServerUser.Level = 5;
+				game.ServerUser.Exp = 1140;
+				game.Do("call UserinfoManager.UpdateUserLevel 5 1140", "call SceneManager.LoadScene MAIN_LOBBY_SCENE", "wait 2", "call QuestButton.OnClick", "wait 2")
+					.EnterStage().Fight(q => true);
+				game.Do("wait 5");
+				while (GameSession.OpenDialog("DefaultOk")) game.Answer("DefaultOk", "ok").Do("wait 1");
+				if (GameSession.OpenDialog("UserLevelupRewardDlg")) game.Answer("UserLevelupRewardDlg", "ok");
+				Assert.Equal(10, Singleton<UserinfoManager>.Instance.GetTutorialStep());
+				game.Do("call BattleResultMainPanel.OnClickConfirmButton", "wait 1");
+				if (GameSession.OpenDialog("FriendInviteDlg")) game.Answer("FriendInviteDlg", "no");
+				Talks(game, "Multi quests are open! Tap here to team up with others.");
+				game.Do("wait 1");
+				game.AssertSaw("[scene] 2 MainScene");
+				Assert.True(GameObject.Find("MultiQuestButton").GetComponent<UIButton>().collider2D.enabled);
+				Assert.False(GameObject.Find("QuestButton").GetComponent<UIButton>().collider2D.enabled);
+				Assert.NotNull(GameObject.Find("tutorial_arrow"));
+
+				// Tapping it enters the hub even with a full equipment inventory, and the battle start ends the tutorial.
+				game.Do("call UserinfoManager.UpdateMaxInventoryCount 1", "call UIButton@MultiQuestButton.OnClick", "call MultiQuestButton.OnClick", "wait 2");
+				game.AssertSaw("[scene] 20 MultiQuestScene");
+				Assert.Equal(10, Singleton<UserinfoManager>.Instance.GetTutorialStep());
+				Talks(game, "Enter the open stage, pick a supporter and start the battle.");
+				game.Do("call MultiQuestScrollItem.OnClickMultiEntryButton", "wait 1", "call MultiQuestSupporterSelectPanel.OnClickNpc1", "wait 1",
+					"call BattleReadyPanel.OnBattleStartClick", "wait 15");
+				game.AssertSaw("/api/quest/StartMultiStage -> 200", "[scene] 4 IngameScene");
+				Assert.False(game.Saw("InventoryUpgradeTipDlg"));
+				Assert.False(Singleton<TutorialManager>.Instance.IsTutorialMode());
+				Assert.Equal(4, Singleton<UserinfoManager>.Instance.GetTutorialStep());
+
+				int messages = game.Lines.Count(l => l == "[dialog] NpcMessageDlg");
+				game.Do("call SceneManager.LoadScene MAIN_LOBBY_SCENE", "wait 3");
+				Assert.Equal(messages, game.Lines.Count(l => l == "[dialog] NpcMessageDlg"));
 			}
 		}
 

@@ -147,18 +147,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J55_ATicketDrawSpendsTheTicket()
+		public void J55_ATicketDrawSpendsTheTicketAndTheTutorialTicketDrawsWithoutThePicker()
 		{
 			using (GameSession game = new GameSession().ToLobby())
 			{
-				game.ServerUser.Tickets[9001] = 1;
+				game.ServerUser.Tickets[9002] = 1;
 				game.Do("call UserinfoManager.SetTutorialStep 4", "call CommonBottomSceneMoveItem@GachaButton.OnClick", "wait 3");
 				Assert.Equal("1", game.Find<GachaMainPanel>().gachaTicketCountLabel.text);
 				game.Do("call GachaMainPanel.OnDefaultGachaTicketClick", "wait 0.5", "call GachaTicketUseDlgItem.OnClick", "wait 0.5")
 					.Answer("DefaultYesNo", "yes").Do("wait 2");
 				game.AssertSaw("[dialog] GachaTicketUseDlg", "/api/gacha/ExecuteGacha -> 200", "[scene] 21 GachaResultScene");
-				Assert.Equal(0, game.ServerUser.Tickets[9001]);
+				Assert.Equal(0, game.ServerUser.Tickets[9002]);
 				Assert.Equal(5000, game.ServerUser.Gold);
+
+				// The tutorial gacha's ticket shows as free and draws at once, with no picker.
+				game.ServerUser.Tickets[9001] = 1;
+				game.Do("call SceneManager.LoadScene GACHA_SHOP_SCENE", "wait 3");
+				Assert.Equal("Free", game.Find<GachaMainPanel>().gachaTicketCountLabel.text);
+				game.Do("call GachaMainPanel.OnDefaultGachaTicketClick", "wait 2");
+				Assert.Equal(2, game.Lines.Count(l => l == "[scene] 21 GachaResultScene"));
+				Assert.Equal(1, game.Lines.Count(l => l == "[dialog] GachaTicketUseDlg"));
+				Assert.Equal(0, game.ServerUser.Tickets[9001]);
 			}
 		}
 
