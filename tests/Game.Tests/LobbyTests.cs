@@ -464,9 +464,8 @@ namespace Game.Tests
 				game.ServerUser.Exp = 1140;
 				game.Do("call UserinfoManager.UpdateUserLevel 5 1140", "call SceneManager.LoadScene MAIN_LOBBY_SCENE", "wait 2", "call QuestButton.OnClick", "wait 2")
 					.EnterStage().Fight(q => true);
-				game.Do("wait 5");
-				while (GameSession.OpenDialog("DefaultOk")) game.Answer("DefaultOk", "ok").Do("wait 1");
-				if (GameSession.OpenDialog("UserLevelupRewardDlg")) game.Answer("UserLevelupRewardDlg", "ok");
+				// Level 6 has no level reward: the level-up message is the only dialog.
+				game.Do("wait 5").Answer("DefaultOk", "ok");
 				Assert.Equal(10, Singleton<UserinfoManager>.Instance.GetTutorialStep());
 				game.Do("call BattleResultMainPanel.OnClickConfirmButton", "wait 1");
 				if (GameSession.OpenDialog("FriendInviteDlg")) game.Answer("FriendInviteDlg", "no");
@@ -482,8 +481,7 @@ namespace Game.Tests
 				game.AssertSaw("[scene] 20 MultiQuestScene");
 				Assert.Equal(10, Singleton<UserinfoManager>.Instance.GetTutorialStep());
 				Talks(game, "Enter the open stage, pick a supporter and start the battle.");
-				game.Do("call MultiQuestScrollItem.OnClickMultiEntryButton", "wait 1", "call MultiQuestSupporterSelectPanel.OnClickNpc1", "wait 1",
-					"call BattleReadyPanel.OnBattleStartClick", "wait 15");
+				QuestEventMultiTests.EnterMulti(game);
 				game.AssertSaw("/api/quest/StartMultiStage -> 200", "[scene] 4 IngameScene");
 				Assert.False(game.Saw("InventoryUpgradeTipDlg"));
 				Assert.False(Singleton<TutorialManager>.Instance.IsTutorialMode());

@@ -20,7 +20,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>Enters the open multi stage with the first NPC supporter and the current team.</summary>
-		static GameSession EnterMulti(GameSession game)
+		internal static GameSession EnterMulti(GameSession game)
 		{
 			return game.Do("call MultiQuestScrollItem.OnClickMultiEntryButton", "wait 1", "call MultiQuestSupporterSelectPanel.OnClickNpc1", "wait 1",
 				"call BattleReadyPanel.OnBattleStartClick", "wait 15");
