@@ -19,6 +19,8 @@ public class Ammo : MonoBehaviour{
 
 	public bool IN_USE = false;
 
+	private int launch_id = 0;
+
 	//component initialization
 	public void Start() {
 		// Detaches from the firing object so the shot does not turn or move with it after launch.
@@ -41,6 +43,7 @@ public class Ammo : MonoBehaviour{
 	//event handling 
 	public IEnumerator Go(Vector2 where , float rotation) {
 		
+		int my_launch = ++launch_id;
 		speed = initial_speed;
 		
 		Vector3 position = this.transform.position;
@@ -68,7 +71,7 @@ public class Ammo : MonoBehaviour{
 
 		yield return new WaitForSeconds(time_to_live);
 		// Skips Stop if a hit already parked the shot, which avoids playing the hit effect twice.
-		if (IN_USE == true) {
+		if (IN_USE == true && my_launch == launch_id) {
 			Stop ();
 		}
 		

@@ -68,7 +68,7 @@ namespace Game.Tests
 				ship.FIRING = ship.MOVE = false;
 				ship.rigidbody.velocity = Vector3.zero;
 				ship.transform.position = new Vector3(20f, 0f, 0f);
-				game.Do("wait 2");
+				game.Do("wait 3");
 				Assert.False(enemy.FIRING);
 				Assert.True(enemy.TURN);
 				HitCounter shipHits = ship.gameObject.AddComponent<HitCounter>();
