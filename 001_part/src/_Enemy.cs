@@ -73,9 +73,10 @@ public class _Enemy : MonoBehaviour{
 
 		// Fires every ammo object 0.1 seconds apart, so a volley of 3 takes 0.15 + 0.3 seconds; a
 		// shot still in flight is restarted from the fire point.
-		for (AmmoIndex = 0; AmmoIndex < ammo.Length; AmmoIndex++)
+		for (int i = 0; i < ammo.Length; i++)
 		{
-			StartCoroutine (ammo[AmmoIndex].Go (new Vector2 (fire_point.position.x , fire_point.position.y) , this.transform.rotation.eulerAngles.z));
+			AmmoIndex = i;
+			StartCoroutine (ammo[i].Go (new Vector2 (fire_point.position.x , fire_point.position.y) , this.transform.rotation.eulerAngles.z));
 			_FXM.Instance.Play_Effect_Where(firing_fx_name, new Vector2 (fire_point.position.x , fire_point.position.y));
 			yield return new WaitForSeconds (0.1f);
 		}
