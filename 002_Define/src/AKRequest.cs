@@ -22,7 +22,7 @@ public class AKRequest
 	}
 
 	/// <summary>
-	/// The JSON is built by hand: strings are quoted but not escaped, and other values use
+	/// The JSON is built by hand: strings are quoted and escaped, and other values use
 	/// ToString().
 	/// </summary>
 	public static AKConnection Create(string command, System.Collections.Generic.Dictionary<string, object> param)
@@ -36,9 +36,9 @@ public class AKRequest
 			} else {
 				first = false;
 			}
-			json.Append("\"").Append(key).Append("\"").Append(":");
+			json.Append("\"").Append(EscapeJson(key)).Append("\"").Append(":");
 			if(param[key] is string) {
-				json.Append("\"").Append(param[key]).Append("\"");
+				json.Append("\"").Append(EscapeJson((string)param[key])).Append("\"");
 			} else {
 				json.Append(param[key]);
 			}
@@ -46,8 +46,30 @@ public class AKRequest
 		json.Append("}");
 
 		// This resolves to the (url, command, string) overload, with the command string as the url
-		// and the JSON as the command.
-		return Create(command, json.ToString());
+		// and an empty command.
+		return Create(command, "", json.ToString());
+	}
+
+	private static string EscapeJson(string s)
+	{
+		var sb = new StringBuilder();
+		foreach (var c in s) {
+			switch (c) {
+			case '"': sb.Append("\\\""); break;
+			case '\\': sb.Append("\\\\"); break;
+			case '\n': sb.Append("\\n"); break;
+			case '\r': sb.Append("\\r"); break;
+			case '\t': sb.Append("\\t"); break;
+			default:
+				if (c < ' ') {
+					sb.Append("\\u").Append(((int)c).ToString("x4"));
+				} else {
+					sb.Append(c);
+				}
+				break;
+			}
+		}
+		return sb.ToString();
 	}
 	
 	/// <summary>
