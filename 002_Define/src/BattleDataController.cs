@@ -233,9 +233,8 @@ public class BattleDataController : Singleton<BattleDataController>
 		{
 			int baseScore = GetMultiWaveScore( wave );
 			int remainHpScore = (int)( baseScore * Singleton<BattleDataController>.Instance.CurrentHPRatio );
-			// If no quiz was answered this wave, this is 0/0 and gives NaN. The int cast of NaN is
-			// then undefined.
-			float correctPer = (float)currentWaveCorrectCount / (float)(currentWaveCorrectCount + currentWaveInCorrectCount);
+			// If no quiz was answered this wave, the answer share is 0.
+			float correctPer = ((int)currentWaveCorrectCount + (int)currentWaveInCorrectCount) > 0 ? (float)currentWaveCorrectCount / (float)(currentWaveCorrectCount + currentWaveInCorrectCount) : 0.0f;
 			int answerScore = (int)(baseScore * correctPer);
 			// ClearTime minus the time stored at the last wave clear is this wave's time. The time
 			// share reaches 0 at 180 seconds or more.
@@ -393,6 +392,7 @@ public class BattleDataController : Singleton<BattleDataController>
 		CurrentHP = MaxHP;
 		CurrentStageTurn = 0;
 		Coin = 0;
+		CurrentMonsterKillCount = 0;
 		CorrectCount = 0;
 		InCorrectCount = 0;
         currentWaveCorrectCount = 0;

@@ -100,6 +100,10 @@ namespace Game.Tests
 				game.Do("call BattleResultMainPanel.OnClickConfirmButton", "wait 2");
 				game.AssertSaw("[scene] 3 QuestMainScene");
 				Assert.Empty(Engine.Errors);
+				// The next battle counts its kills from none.
+				Assert.True(Singleton<BattleDataController>.Instance.CurrentMonsterKillCount > 0);
+				game.EnterStage();
+				Assert.Equal(0, Singleton<BattleDataController>.Instance.CurrentMonsterKillCount);
 			}
 		}
 
