@@ -62,6 +62,7 @@ public class BattleReadyPanel : TweenAnimatorBasePanel {
 
             if (stagedata != null && stagedata.UserElementType != 0)
             {
+                elementGrid.transform.parent.gameObject.SetActive(true);
                 GameObject ob = NGUITools.AddChild(elementGrid.gameObject, elementPrefab);
                 ob.GetComponent<UISprite>().spriteName = ProjectCUtil.GetElementSpriteName(stagedata.UserElementType);
                 elementGrid.repositionNow = true;
