@@ -114,6 +114,7 @@ public class Bullet : MonoBehaviour
 	{
 		destroyByBullet = false;
 		criticalRate = 0;
+		lastBullet = false;
 	}
 	
 	private void Update()
