@@ -32,6 +32,9 @@ public class CardIcon : MonoBehaviour
 	/// </summary>
 	public void SetCardIcon(MultiRanking data)
 	{
+		deckItem = null;
+		characterItem = null;
+
 		ZZData_CharacterSkill skillData = ZZDataContainer.Instance.CharacterSkillList.Find(x => x.CharacterId == data.characterId && x.EvolutionCount == data.evolutionCnt);
 
 		ZZDP_Character card = new ZZDP_Character(new List<ZZDP_Equip>(), data.characterId, 1, data.evolutionCnt);
@@ -50,12 +53,14 @@ public class CardIcon : MonoBehaviour
 		cardFrame.spriteName = ProjectCUtil.GetCharacterFrameNameByElement(card.Cha_ElementType);
 		cardFrame.MakePixelPerfect();
 
+		cardElement.gameObject.SetActive(true);
 		cardElement.spriteName = card.Cha_Type_Img;
 		cardElement.width = 28;
 		cardElement.height = 28;
 
 		if (backgroundBg != null)
 		{
+			backgroundBg.gameObject.SetActive(true);
 			backgroundBg.spriteName = ProjectCUtil.GetElementBgSmallSpriteName(card.Cha_ElementType);
 		}
 
@@ -67,6 +72,7 @@ public class CardIcon : MonoBehaviour
 
 	public void SetCardIcon(ZZDP_Character card)
 	{
+		deckItem = null;
 		characterItem = card;
 		SetItem(card);
 	}
@@ -95,6 +101,7 @@ public class CardIcon : MonoBehaviour
 
 		if (backgroundBg != null)
 		{
+			backgroundBg.gameObject.SetActive(true);
 			backgroundBg.spriteName = ProjectCUtil.GetElementBgSmallSpriteName(card.Cha_ElementType);
 		}
 
