@@ -83,12 +83,15 @@ public class CardIconDetail : MonoBehaviour
 
 		if (output.ContainsKey("battle_" + deckItem.Card.Cha_Img))
 		{
+			iconTexture.gameObject.SetActive(true);
 			iconTexture.mainTexture = output["battle_" + deckItem.Card.Cha_Img] as Texture;
 		}
 	}
 
 	public void SetCardIcon(ZZDP_Character card)
 	{
+		deckItem = null;
+		characterItem = card;
 		SetItem(card);
 	}
 
