@@ -87,6 +87,7 @@ public class CardInventoryScrollView : MonoBehaviour {
 		{
 			Destroy(inventoryGrid.transform.GetChild(i).gameObject);
 		}
+		cacheInventoryItems.Clear();
 
 		int count = 0;
 		int index = 0;
