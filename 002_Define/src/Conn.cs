@@ -115,7 +115,10 @@ public class Conn : MonoBehaviour
         www = new WWW(url, null, header);
 
         StartCoroutine(WaitForRequest(www));
-        while (!www.isDone) ;
+        float startTime = Time.realtimeSinceStartup;
+        while (!www.isDone && Time.realtimeSinceStartup - startTime < timeout) ;
+        if (!www.isDone)
+            return string.Empty;
         return www.text;
     }
 	
@@ -132,7 +135,10 @@ public class Conn : MonoBehaviour
 
         StartCoroutine(WaitForRequest(www));
 
-        while (!www.isDone) ;
+        float startTime = Time.realtimeSinceStartup;
+        while (!www.isDone && Time.realtimeSinceStartup - startTime < timeout) ;
+        if (!www.isDone)
+            return string.Empty;
         return www.text;
     }
 
