@@ -113,7 +113,8 @@ public class ControlTargetPoint : MonoBehaviour {
 
             Vector3 dest = pointTrm.localPosition;
             dest.x = xPos;
-            pointTrm.localPosition = Vector3.Lerp(pointTrm.localPosition, dest, Time.deltaTime * USER_COTNROL_SPEED) + Vector3.back;
+            dest.z = Vector3.back.z;
+            pointTrm.localPosition = Vector3.Lerp(pointTrm.localPosition, dest, Time.deltaTime * USER_COTNROL_SPEED);
 
             if (currentTargetEnemy != null)
             {
