@@ -307,9 +307,11 @@ public class DataLoadingMainPanel : MonoBehaviour
 
         if( wwwTableData.isDone == false || !string.IsNullOrEmpty( wwwTableData.error ) )
         {
-            // On failure the dialog sends the player back to the entrance scene; the caller's
-            // coroutine still continues afterwards because this method does not stop it.
+            // On failure the dialog sends the player back to the entrance scene, and the caller's
+            // coroutines are stopped so the quiz install is not marked complete.
             QuizDownLoadError();
+            StopAllCoroutines();
+            yield break;
         }
         else
         {
@@ -373,6 +375,7 @@ public class DataLoadingMainPanel : MonoBehaviour
         // クイズカテゴリマスター
         WWW www = new WWW(url + "QuizCategory.csv?time=" + DateTime.Now.Ticks);
         yield return www;
+        if (!string.IsNullOrEmpty(www.error)) { QuizDownLoadError(); yield break; }
         // The raw category CSV is kept in the master store, but masterCds is saved only after all
         // quiz tables install, so an interrupted run does not persist it.
         masterCds.AddData<string>("QuizCategory.csv", www.text);
@@ -486,6 +489,7 @@ public class DataLoadingMainPanel : MonoBehaviour
 
         WWW wwwCharID = new WWW(url + "CharacterMaster.csv?time=" + DateTime.Now.Ticks);
         yield return wwwCharID;
+        if (!string.IsNullOrEmpty(wwwCharID.error)) { QuizDownLoadError(); yield break; }
 
         // The CSV is always downloaded; the checksum only decides whether to parse it or reuse the
         // stored JSON. Matching checksums skip CSV parsing, not network traffic.
@@ -523,6 +527,7 @@ public class DataLoadingMainPanel : MonoBehaviour
 
         WWW wwwMonsterID = new WWW(url + "MonsterMaster.csv?time=" + DateTime.Now.Ticks);
         yield return wwwMonsterID;
+        if (!string.IsNullOrEmpty(wwwMonsterID.error)) { QuizDownLoadError(); yield break; }
 
         if (masterCds.ExistData("MonsterMaster_Checksum"))
         {
@@ -564,6 +569,7 @@ public class DataLoadingMainPanel : MonoBehaviour
         {
             WWW wwwCharSkill = new WWW(url + "CharacterSkillMaster.csv?time=" + DateTime.Now.Ticks);
             yield return wwwCharSkill;
+            if (!string.IsNullOrEmpty(wwwCharSkill.error)) { QuizDownLoadError(); yield break; }
             dc.CharacterSkillList = ProjectCUtil.GetCSVToData<ZZData_CharacterSkill>(wwwCharSkill.text, true);
             writer.Write(JsonFx.Json.JsonWriter.Serialize(dc.CharacterSkillList), "CharacterSkillMaster.csv");
             // The sub master step is split into 23 increments, one per table; the step weight is
@@ -575,6 +581,7 @@ public class DataLoadingMainPanel : MonoBehaviour
 
             WWW wwwCommonvalue = new WWW(url + "CommonValueMaster.csv?time=" + DateTime.Now.Ticks);
             yield return wwwCommonvalue;
+            if (!string.IsNullOrEmpty(wwwCommonvalue.error)) { QuizDownLoadError(); yield break; }
 
             dc.commonValueList = ProjectCUtil.GetCSVToData<ZZData_CommonValue>(wwwCommonvalue.text, true);
             writer.Write(JsonFx.Json.JsonWriter.Serialize(dc.commonValueList), "CommonValueMaster.csv");
@@ -584,6 +591,7 @@ public class DataLoadingMainPanel : MonoBehaviour
 
             WWW wwwCharLvUp = new WWW(url + "CharacterLevelMaster.csv?time=" + DateTime.Now.Ticks);
             yield return wwwCharLvUp;
+            if (!string.IsNullOrEmpty(wwwCharLvUp.error)) { QuizDownLoadError(); yield break; }
 
             dc.CharacterBuildUpList = ProjectCUtil.GetCSVToData<ZZData_CharacterBuildUp>(wwwCharLvUp.text, true);
             writer.Write(JsonFx.Json.JsonWriter.Serialize(dc.CharacterBuildUpList), "CharacterLevelMaster.csv");
@@ -594,6 +602,7 @@ public class DataLoadingMainPanel : MonoBehaviour
 
             WWW wwwCharEv = new WWW(url + "CharacterEvolutionMaster.csv?time=" + DateTime.Now.Ticks);
             yield return wwwCharEv;
+            if (!string.IsNullOrEmpty(wwwCharEv.error)) { QuizDownLoadError(); yield break; }
 
             dc.CharacterEvolutionList = ProjectCUtil.GetCSVToData<ZZData_CharacterEvolution>(wwwCharEv.text, true);
             writer.Write(JsonFx.Json.JsonWriter.Serialize(dc.CharacterEvolutionList), "CharacterEvolutionMaster.csv");
@@ -603,6 +612,7 @@ public class DataLoadingMainPanel : MonoBehaviour
 
             WWW CharacterSkillTypeMaster = new WWW(url + "CharacterSkillTypeMaster.csv?time=" + DateTime.Now.Ticks);
             yield return CharacterSkillTypeMaster;
+            if (!string.IsNullOrEmpty(CharacterSkillTypeMaster.error)) { QuizDownLoadError(); yield break; }
 
             dc.characterSkillTypeMaster = ProjectCUtil.GetCSVToData<ZZData_CharacterSkillType>(CharacterSkillTypeMaster.text, true);
             writer.Write(JsonFx.Json.JsonWriter.Serialize(dc.characterSkillTypeMaster), "CharacterSkillTypeMaster.csv");
@@ -612,6 +622,7 @@ public class DataLoadingMainPanel : MonoBehaviour
 
             WWW wwwMonFormation = new WWW(url + "MonsterFormationMaster.csv?time=" + DateTime.Now.Ticks);
             yield return wwwMonFormation;
+            if (!string.IsNullOrEmpty(wwwMonFormation.error)) { QuizDownLoadError(); yield break; }
 
             dc.monsterFormationList = ProjectCUtil.GetCSVToData<ZZData_MonsterFormation>(wwwMonFormation.text, true);
             writer.Write(JsonFx.Json.JsonWriter.Serialize(dc.monsterFormationList), "MonsterFormationMaster.csv");
@@ -621,6 +632,7 @@ public class DataLoadingMainPanel : MonoBehaviour
 
             WWW wwwMonSummon = new WWW(url + "MonsterSummonMaster.csv?time=" + DateTime.Now.Ticks);
             yield return wwwMonSummon;
+            if (!string.IsNullOrEmpty(wwwMonSummon.error)) { QuizDownLoadError(); yield break; }
 
             dc.monsterSummonList = ProjectCUtil.GetCSVToData<ZZData_MonsterSummon>(wwwMonSummon.text, true);
             writer.Write(JsonFx.Json.JsonWriter.Serialize(dc.monsterSummonList), "MonsterSummonMaster.csv");
@@ -630,6 +642,7 @@ public class DataLoadingMainPanel : MonoBehaviour
 
             WWW wwwMapStage = new WWW(url + "MapMaster.csv?time=" + DateTime.Now.Ticks);
             yield return wwwMapStage;
+            if (!string.IsNullOrEmpty(wwwMapStage.error)) { QuizDownLoadError(); yield break; }
 
             dc.questMapList = ProjectCUtil.GetCSVToData<ZZData_QuestMap>(wwwMapStage.text, true);
             writer.Write(JsonFx.Json.JsonWriter.Serialize(dc.questMapList), "MapMaster.csv");
@@ -639,6 +652,7 @@ public class DataLoadingMainPanel : MonoBehaviour
 
             WWW wwwStage = new WWW(url + "StageMaster.csv?time=" + DateTime.Now.Ticks);
             yield return wwwStage;
+            if (!string.IsNullOrEmpty(wwwStage.error)) { QuizDownLoadError(); yield break; }
 
             dc.questStageList = ProjectCUtil.GetCSVToData<ZZData_QuestStage>(wwwStage.text, true);
             writer.Write(JsonFx.Json.JsonWriter.Serialize(dc.questStageList), "StageMaster.csv");
@@ -647,12 +661,14 @@ public class DataLoadingMainPanel : MonoBehaviour
 
             WWW wwwStageEvent = new WWW(url + "StageMonsterMaster.csv?time=" + DateTime.Now.Ticks);
             yield return wwwStageEvent;
+            if (!string.IsNullOrEmpty(wwwStageEvent.error)) { QuizDownLoadError(); yield break; }
             dc.stageEvent = ProjectCUtil.GetCSVToData<ZZData_StageEvent>(wwwStageEvent.text, true);
             writer.Write(JsonFx.Json.JsonWriter.Serialize(dc.stageEvent), "StageMonsterMaster.csv");
             AddProgressStep(stepProgressMaster[(int)step_] / 23.0f);
             //----------------------------------------------------------------------------
             WWW wwwMultiStageEvent = new WWW(url + "MultiStageMonsterMaster.csv?time=" + DateTime.Now.Ticks);
             yield return wwwMultiStageEvent;
+            if (!string.IsNullOrEmpty(wwwMultiStageEvent.error)) { QuizDownLoadError(); yield break; }
             dc.multiStageEvent = ProjectCUtil.GetCSVToData<ZZData_MultiStageEvent>(wwwMultiStageEvent.text, true);
             writer.Write(JsonFx.Json.JsonWriter.Serialize(dc.multiStageEvent), "MultiStageMonsterMaster.csv");
             AddProgressStep(stepProgressMaster[(int)step_] / 23.0f);
@@ -660,6 +676,7 @@ public class DataLoadingMainPanel : MonoBehaviour
             //----------------------------------------------------------------------------
             WWW wwwItemMaster = new WWW(url + "ItemMaster.csv?time=" + DateTime.Now.Ticks);
             yield return wwwItemMaster;
+            if (!string.IsNullOrEmpty(wwwItemMaster.error)) { QuizDownLoadError(); yield break; }
             dc.itemList = ProjectCUtil.GetCSVToData<ZZData_Item>(wwwItemMaster.text, true);
             writer.Write(JsonFx.Json.JsonWriter.Serialize(dc.itemList), "ItemMaster.csv");
             AddProgressStep(stepProgressMaster[(int)step_] / 23.0f);
@@ -667,6 +684,7 @@ public class DataLoadingMainPanel : MonoBehaviour
             //----------------------------------------------------------------------------
             WWW wwwMissionMaster = new WWW(url + "MissionMaster.csv?time=" + DateTime.Now.Ticks);
             yield return wwwMissionMaster;
+            if (!string.IsNullOrEmpty(wwwMissionMaster.error)) { QuizDownLoadError(); yield break; }
             dc.missionList = ProjectCUtil.GetCSVToData<ZZData_Mission>(wwwMissionMaster.text, true);
             writer.Write(JsonFx.Json.JsonWriter.Serialize(dc.missionList), "MissionMaster.csv");
             AddProgressStep(stepProgressMaster[(int)step_] / 23.0f);
@@ -674,6 +692,7 @@ public class DataLoadingMainPanel : MonoBehaviour
             //----------------------------------------------------------------------------
             WWW wwwMissionRewardMaster = new WWW(url + "MissionRewardMaster.csv?time=" + DateTime.Now.Ticks);
             yield return wwwMissionRewardMaster;
+            if (!string.IsNullOrEmpty(wwwMissionRewardMaster.error)) { QuizDownLoadError(); yield break; }
             dc.missionRewardList = ProjectCUtil.GetCSVToData<ZZData_MissionReward>(wwwMissionRewardMaster.text, true);
             writer.Write(JsonFx.Json.JsonWriter.Serialize(dc.missionRewardList), "MissionRewardMaster.csv");
             AddProgressStep(stepProgressMaster[(int)step_] / 23.0f);
@@ -681,6 +700,7 @@ public class DataLoadingMainPanel : MonoBehaviour
             //----------------------------------------------------------------------------
             WWW wwwEquipMaster = new WWW(url + "EquipmentMaster.csv?time=" + DateTime.Now.Ticks);
             yield return wwwEquipMaster;
+            if (!string.IsNullOrEmpty(wwwEquipMaster.error)) { QuizDownLoadError(); yield break; }
             dc.equipList = ProjectCUtil.GetCSVToData<ZZData_Equip>(wwwEquipMaster.text, true);
             writer.Write(JsonFx.Json.JsonWriter.Serialize(dc.equipList), "EquipmentMaster.csv");
             AddProgressStep(stepProgressMaster[(int)step_] / 23.0f);
@@ -688,6 +708,7 @@ public class DataLoadingMainPanel : MonoBehaviour
             //----------------------------------------------------------------------------
             WWW wwwEquipBuildUpMaster = new WWW(url + "EquipmentEnhanceMaster.csv?time=" + DateTime.Now.Ticks);
             yield return wwwEquipBuildUpMaster;
+            if (!string.IsNullOrEmpty(wwwEquipBuildUpMaster.error)) { QuizDownLoadError(); yield break; }
             dc.equipBuildUpList = ProjectCUtil.GetCSVToData<ZZData_EquipBuildUp>(wwwEquipBuildUpMaster.text, true);
             writer.Write(JsonFx.Json.JsonWriter.Serialize(dc.equipBuildUpList), "EquipmentEnhanceMaster.csv");
             AddProgressStep(stepProgressMaster[(int)step_] / 23.0f);
@@ -695,6 +716,7 @@ public class DataLoadingMainPanel : MonoBehaviour
             //----------------------------------------------------------------------------
             WWW wwwEquipSkillMaster = new WWW(url + "EquipPassiveSkillMaster.csv?time=" + DateTime.Now.Ticks);
             yield return wwwEquipSkillMaster;
+            if (!string.IsNullOrEmpty(wwwEquipSkillMaster.error)) { QuizDownLoadError(); yield break; }
             dc.equipSkillList = ProjectCUtil.GetCSVToData<ZZData_EquipSkill>(wwwEquipSkillMaster.text, true);
             writer.Write(JsonFx.Json.JsonWriter.Serialize(dc.equipSkillList), "EquipPassiveSkillMaster.csv");
             AddProgressStep(stepProgressMaster[(int)step_] / 23.0f);
@@ -702,6 +724,7 @@ public class DataLoadingMainPanel : MonoBehaviour
             //----------------------------------------------------------------------------
             WWW wwwNeedGold = new WWW(url + "NeedGoldMaster.csv?time=" + DateTime.Now.Ticks);
             yield return wwwNeedGold;
+            if (!string.IsNullOrEmpty(wwwNeedGold.error)) { QuizDownLoadError(); yield break; }
             dc.GoldList = ProjectCUtil.GetCSVToData<ZZData_Gold>(wwwNeedGold.text, true);
             writer.Write(JsonFx.Json.JsonWriter.Serialize(dc.GoldList), "NeedGoldMaster.csv");
             AddProgressStep(stepProgressMaster[(int)step_] / 23.0f);
@@ -709,6 +732,7 @@ public class DataLoadingMainPanel : MonoBehaviour
             //----------------------------------------------------------------------------
             WWW wwwUserLevelMaster = new WWW(url + "UserLevelMaster.csv?time=" + DateTime.Now.Ticks);
             yield return wwwUserLevelMaster;
+            if (!string.IsNullOrEmpty(wwwUserLevelMaster.error)) { QuizDownLoadError(); yield break; }
             dc.userLevelList = ProjectCUtil.GetCSVToData<ZZData_UserLevel>(wwwUserLevelMaster.text, true);
             writer.Write(JsonFx.Json.JsonWriter.Serialize(dc.userLevelList), "UserLevelMaster.csv");
             AddProgressStep(stepProgressMaster[(int)step_] / 23.0f);
@@ -716,6 +740,7 @@ public class DataLoadingMainPanel : MonoBehaviour
             //----------------------------------------------------------------------------
             WWW wwwStoryTalkMaster = new WWW(url + "StoryTalkMaster.csv?time=" + DateTime.Now.Ticks);
             yield return wwwStoryTalkMaster;
+            if (!string.IsNullOrEmpty(wwwStoryTalkMaster.error)) { QuizDownLoadError(); yield break; }
             dc.storyTalkList = ProjectCUtil.GetCSVToData<ZZData_StoryTalk>(wwwStoryTalkMaster.text, true);
             writer.Write(JsonFx.Json.JsonWriter.Serialize(dc.storyTalkList), "StoryTalkMaster.csv");
             AddProgressStep(stepProgressMaster[(int)step_] / 23.0f);
@@ -723,6 +748,7 @@ public class DataLoadingMainPanel : MonoBehaviour
             //----------------------------------------------------------------------------
             WWW wwwCharacterEventMaster = new WWW(url + "CharacterEventMaster.csv?time=" + DateTime.Now.Ticks);
             yield return wwwCharacterEventMaster;
+            if (!string.IsNullOrEmpty(wwwCharacterEventMaster.error)) { QuizDownLoadError(); yield break; }
             dc.characterEventList = ProjectCUtil.GetCSVToData<ZZData_CharacterEvent>(wwwCharacterEventMaster.text, true);
             writer.Write(JsonFx.Json.JsonWriter.Serialize(dc.characterEventList), "CharacterEventMaster.csv");
             AddProgressStep(stepProgressMaster[(int)step_] / 23.0f);
@@ -730,6 +756,7 @@ public class DataLoadingMainPanel : MonoBehaviour
             //----------------------------------------------------------------------------
             WWW wwwBulletSkillMaster = new WWW(url + "BulletSkillMaster.csv?time=" + DateTime.Now.Ticks);
             yield return wwwBulletSkillMaster;
+            if (!string.IsNullOrEmpty(wwwBulletSkillMaster.error)) { QuizDownLoadError(); yield break; }
             dc.bulletSkillList = ProjectCUtil.GetCSVToData<ZZData_BulletSkill>(wwwBulletSkillMaster.text, true);
             writer.Write(JsonFx.Json.JsonWriter.Serialize(dc.bulletSkillList), "BulletSkillMaster.csv");
             AddProgressStep(stepProgressMaster[(int)step_] / 23.0f);
@@ -737,6 +764,7 @@ public class DataLoadingMainPanel : MonoBehaviour
             //----------------------------------------------------------------------------
             WWW wwwBuffSkillMaster = new WWW(url + "CharacterActiveBuffSkillMaster.csv?time=" + DateTime.Now.Ticks);
             yield return wwwBuffSkillMaster;
+            if (!string.IsNullOrEmpty(wwwBuffSkillMaster.error)) { QuizDownLoadError(); yield break; }
             dc.buffSkillList = ProjectCUtil.GetCSVToData<ZZData_BuffSkill>(wwwBuffSkillMaster.text, true);
             writer.Write(JsonFx.Json.JsonWriter.Serialize(dc.buffSkillList), "CharacterActiveBuffSkillMaster.csv");
             AddProgressStep(stepProgressMaster[(int)step_] / 23.0f);
@@ -768,8 +796,8 @@ public class DataLoadingMainPanel : MonoBehaviour
             // deserializations.
             yield return null;
             AddProgressStep(stepProgressMaster[(int)step_] / 23.0f);
-            // This increment has no table read before it; the CommonValueMaster table is not read
-            // back from the local copy, so commonValueList keeps whatever value it already had.
+            // The CommonValueMaster table is read back from the local copy.
+            container.commonValueList = new List<ZZData_CommonValue>(JsonFx.Json.JsonReader.Deserialize<ZZData_CommonValue[]>(reader.Read<string>("CommonValueMaster.csv")));
             yield return null;
             AddProgressStep(stepProgressMaster[(int)step_] / 23.0f);
             container.CharacterBuildUpList = new List<ZZData_CharacterBuildUp>(JsonFx.Json.JsonReader.Deserialize<ZZData_CharacterBuildUp[]>(reader.Read<string>("CharacterLevelMaster.csv")));

@@ -304,6 +304,11 @@ namespace Game.Tests
 				game.AssertSaw("[dialog] DefaultOk: 長時間プレイしてなかったため、\\nホームに戻ります。");
 				game.Answer("DefaultOk", "ok").Do("wait 2");
 				game.AssertSaw("[scene] 1 Entrance");
+				// Starting again reads the unchanged tables back from the device, where a new process holds none yet.
+				ZZDataContainer.Instance.commonValueList.Clear();
+				game.Do("call EntranceMainPanel.OnClickStartButton", "wait 0.5", "call WebViewUI.OnClose", "wait 10");
+				game.AssertSaw("[scene] 2 MainScene");
+				Assert.Equal(9001, ZZDataContainer.Instance.GetCommonValueInt(ZZGameDefine.ZZDATA_COMMON_VALUE_KEY.TUTORIAL_GACHA_ID));
 			}
 		}
 
