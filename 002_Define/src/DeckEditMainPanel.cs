@@ -391,6 +391,9 @@ public class DeckEditMainPanel : TweenAnimatorBasePanel
 
 	void OnCallbackSort( ZZGameDefine.ViewOrderBy sort )
 	{
+		foreach( DeckEditinventroyPackageItem item in inventoryPackageList )
+			Destroy( item.gameObject );
+
 		StartCoroutine( LoadInventoryScrollView( sort ) );
 	}
 

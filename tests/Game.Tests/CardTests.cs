@@ -67,6 +67,9 @@ namespace Game.Tests
 		{
 			using (GameSession game = Open(NewUser(), Define.SceneIndex.DECK_EDIT_SCENE))
 			{
+				// A new sort order replaces the list's pages, so each card still shows once.
+				game.Do("call DeckEditMainPanel.OnClickCharacterInventorySort", "call StatusSortDlg.OnClickSortButton HP_UP", "wait 1");
+				Assert.Equal(5, Engine.LiveComponents(typeof(DeckEditInventoryCardItem)).Cast<DeckEditInventoryCardItem>().Count(c => c.GetData() != null));
 				DeckEditInventoryCardItem elle = Engine.LiveComponents(typeof(DeckEditInventoryCardItem)).Cast<DeckEditInventoryCardItem>().First(c => c.GetData() != null && c.GetData().Card.Cha_Index == 105);
 				game.Do("call DeckEditInventoryCardItem@" + elle.name + ".OnClick", "call DeckEditTeamDeckItemCard@TeamDeckItem1_1.OnClick", "call DeckEditClickToNextScene@LobbyButton.OnClick", "wait 2");
 				game.AssertSaw("/api/character/SetPosition -> 200", "[scene] 2 MainScene");
