@@ -14,6 +14,7 @@ public class DialogManager : Singleton<DialogManager>
 	private static int increaseDepth_ = 0;
 	private Transform cameraTransform_;
 	private GameObject tk2dUimanager_;
+	private readonly List<GameObject> closingDialogs_ = new List<GameObject>();
 
 	void Awake()
 	{
@@ -168,18 +169,32 @@ public class DialogManager : Singleton<DialogManager>
 	}
 
 	/// <summary>
-	/// Called for a closing dialog. It re-enables the tk2d UI when no child is left, or when the
-	/// only child left is the closing one.
+	/// Called for a closing dialog. It re-enables the tk2d UI when no child is left, or when every
+	/// child left is already closing.
 	/// </summary>
 	public void OnNotifyCloseDialog(GameObject ob)
 	{
+		closingDialogs_.RemoveAll(g => g == null);
+		if (!closingDialogs_.Contains(ob))
+		{
+			closingDialogs_.Add(ob);
+		}
+		int openCount = 0;
+		for (int i = 0; i < cameraTransform_.childCount; i++)
+		{
+			if (!closingDialogs_.Contains(cameraTransform_.GetChild(i).gameObject))
+			{
+				openCount++;
+			}
+		}
+
 		if (cameraTransform_.childCount == 0)
 		{
 			if (tk2dUimanager_ != null)
 			{
 				tk2dUimanager_.SetActive(true);
 			}
-		}else if (cameraTransform_.childCount == 1 && cameraTransform_.GetChild(0).gameObject == ob)
+		}else if (openCount == 0)
 		{
 			{
 				if (tk2dUimanager_ != null)
