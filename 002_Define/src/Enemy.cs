@@ -287,6 +287,7 @@ public class Enemy : MonoBehaviour {
         CheckSpecialObject();
 
         if (enemyType == ZZGameDefine.EnemyType.NORMAL) {
+            traceGaugeBar = null;
             hpGaugeBar = Singleton<IngameResourceManager>.Instance.Spawn("EnemyGaugeBarSmall").GetComponent<CustomGaugeBarByTk2d>();
             hpGaugeBar.transform.parent = transform;
             hpGaugeBar.transform.localPosition = new Vector3(0f, this.collider.bounds.size.y, -10);
@@ -1065,12 +1066,13 @@ public class Enemy : MonoBehaviour {
         if (curSummonTurn >= enemyData.summonSkillDelayList[currentSummonIndex]) {
             curSummonTurn = 0;
 
-            // summonSkillList may be shorter than the delay list, so the index wraps to 0 before
+            // summonSkillList may be shorter than the delay list, so the lookup index wraps before
             // lookup to stay in range.
-            if (currentSummonIndex >= enemyData.summonSkillList.Count) {
-                currentSummonIndex = 0;
+            int summonListIndex = currentSummonIndex;
+            if (summonListIndex >= enemyData.summonSkillList.Count) {
+                summonListIndex = currentSummonIndex % enemyData.summonSkillList.Count;
             }
-            var sommonType = ZZDataContainer.Instance.dicMonsterSummonList[enemyData.summonSkillList[currentSummonIndex]];
+            var sommonType = ZZDataContainer.Instance.dicMonsterSummonList[enemyData.summonSkillList[summonListIndex]];
             ZZDP_StageEvent stageData = Singleton<StageEventManager>.Instance.GetCurrentWaveStageEvent();
             
             Singleton<GameManager>.Instance.enemiesManager.SummonEnemiesByParentEnemy(sommonType, stageData.CommonLevel, stageData.CommonLeaveTurn);
