@@ -136,7 +136,7 @@ public class ExperienceProgressBar : MonoBehaviour
             return;
         }
 
-        if(maxLevel_ != 0 && level >= maxLevel_)
+        if((maxLevel_ != 0 && level >= maxLevel_) || level >= expTable_.Count)
         {
 			CLog.Log("ExperienceProgressBar - Max Level", CLog.LEVEL.NORMAL);
 
@@ -176,9 +176,9 @@ public class ExperienceProgressBar : MonoBehaviour
                 break;
             }
 
-            if(maxLevel_ != 0 && level > maxLevel_)
+            if(maxLevel_ != 0 && level >= maxLevel_)
             {
-                nowExp_ = expTable_[maxLevel_];
+                nowExp_ = expTable_[maxLevel_ - 1];
                 break;
             }
 
