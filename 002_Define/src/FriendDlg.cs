@@ -112,10 +112,14 @@ public class FriendDlg : DialogBase
 
     public void OnFriendItemClick(ZZDP_Friend friend)
     {
+        if (bServerConnect)
+        {
+            return;
+        }
         Singleton<SoundManager>.Instance.PlayEffect("UI/btn_click");
         // Only one friend is remembered as selected, and the confirm and response callbacks all
-        // read it. A new selection made while a request is in flight changes which row gets
-        // removed.
+        // read it. Taps are ignored while a request is in flight, so the selection stays put
+        // until its response arrives.
         currentSelectFriend = friend;
         switch (currentType)
         {
