@@ -454,14 +454,14 @@ public class GachaMainPanel: TweenAnimatorBasePanel
         }
         else if(res.result == 601) ///< 돈이 부족해! 
         {
-            if (this.currentSelectGachaData.currencyType == ZZGameDefine.GACHA_CURRENCY_TYPE.GOLD)
+            if (this.currentSelectGachaData != null && this.currentSelectGachaData.currencyType == ZZGameDefine.GACHA_CURRENCY_TYPE.GOLD)
             {
                 Singleton<DialogManager>.Instance.AddDialog("DefaultOk",
                                                             "ゴールドが足りません",
                                                             null,
                                                             Dialog.Option.NONE);
             }
-            else if (this.currentSelectGachaData.currencyType == ZZGameDefine.GACHA_CURRENCY_TYPE.MOONSTONE)
+            else if (this.currentSelectGachaData != null && this.currentSelectGachaData.currencyType == ZZGameDefine.GACHA_CURRENCY_TYPE.MOONSTONE)
             {
                 Singleton<DialogManager>.Instance.AddDialog("DefaultYesNo", "ムーンストーンが足りません\nムーントーンを購入しますか？",
                                                             OnDlgMoonstoneShop,
