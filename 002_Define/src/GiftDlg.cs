@@ -38,8 +38,8 @@ public class GiftDlg : DialogBase {
     void OnResponsGiftList(WWW response) {
         APIGiftListRes res = NetworkProcesser.RecvProcess<APIGiftListRes>(response, null, true, true);
 
-        // On a failed call, or a null list, giftItemLIst stays null and OnClickAllReciveButton
-        // would then dereference it.
+        // On a failed call, or a null list, giftItemLIst stays null; OnClickAllReciveButton
+        // checks for that.
         if (res.result == 0 && res.giftList != null) {
             giftItemLIst = new List<ZZData_Gift>(res.giftList);
             InitGiftScrollView();
@@ -53,7 +53,7 @@ public class GiftDlg : DialogBase {
     public void OnClickAllReciveButton() {
         // Both checks are needed, because gifts with itemCnt 0 are in the list but have no row in
         // the grid.
-        if ((giftItemLIst.Count <= 0) || (grid.transform.childCount == 0)) {
+        if ((giftItemLIst == null) || (giftItemLIst.Count <= 0) || (grid.transform.childCount == 0)) {
             return;
         }
 

@@ -123,7 +123,9 @@ namespace Game.Tests
 				GameServer.User user = game.ServerUser;
 				int gold = user.Gold, moonstones = user.Moonstone;
 				Singleton<DialogManager>.Instance.CloseAll(false);
-				game.Do("call LobbyMainPanel.OnGfitButtonClick", "wait 1", "call GiftDlgItem#1.OnClickReward", "wait 1");
+				// Receive-all tapped before the list has come in takes nothing.
+				game.Do("call LobbyMainPanel.OnGfitButtonClick", "call GiftDlg.OnClickAllReciveButton", "wait 1", "call GiftDlgItem#1.OnClickReward", "wait 1");
+				Assert.False(game.Saw("[player] NullReferenceException"));
 				Assert.False(game.Find<LobbyMainPanel>().giftNew.activeSelf);
 				game.AssertSaw("/api/gift/GetGiftList -> 200", "[dialog] DefaultOk: [ゴールド] 1000を受け取りました");
 				Assert.Equal(gold + 1000, user.Gold);
