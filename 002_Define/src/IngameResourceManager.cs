@@ -136,9 +136,10 @@ public class IngameResourceManager : Singleton<IngameResourceManager> {
 	public void StartLoadIngameResourceAll( System.Action onCompleteCallback = null ) {
 
 		// The callback is stored before Clear, and Clear does not reset it, so it survives into
-		// this load. bLoadComplete is not reset anywhere shown, so after the first load IsComplete
-		// stays true.
+		// this load. bLoadComplete is reset here, so IsComplete reports false until this load
+		// finishes.
 		completeCallback = onCompleteCallback;
+		bLoadComplete = false;
 		// Clear destroys every pool and empties all lists before they are rebuilt. The font
 		// reference is also cleared here, so the font is always reloaded.
 		Clear();
@@ -240,9 +241,10 @@ public class IngameResourceManager : Singleton<IngameResourceManager> {
 					
 					if( !ZZDataContainer.Instance.dicMonsterSummonList.ContainsKey( stageSummonData.SummonId) ) {
 						Debug.LogError("StageEvent.SummonId not found. SummonId id:" + stageSummonData.SummonId);
+						continue;
 					}
-					// This lookup runs even after the missing key has been logged, so an unknown
-					// SummonId still throws KeyNotFoundException.
+					// An unknown SummonId is skipped once it has been logged, so this lookup only
+					// runs for known ids.
 					ZZDP_MonsterSummon summonData = ZZDataContainer.Instance.dicMonsterSummonList[ stageSummonData.SummonId  ];
 			
 					foreach( int monIndex in summonData.MonsterIdList ) {
@@ -272,6 +274,7 @@ public class IngameResourceManager : Singleton<IngameResourceManager> {
 							foreach( int summonSkillIndex in ZzdpEnemy.summonSkillList ) {
 								if( !ZZDataContainer.Instance.dicMonsterSummonList.ContainsKey( summonSkillIndex) ) {
 									Debug.LogError("summonSkill not found. summonSkill id:" + summonSkillIndex);
+									continue;
 								}
 								ZZDP_MonsterSummon summonSkillData = ZZDataContainer.Instance.dicMonsterSummonList[ summonSkillIndex  ];
 								foreach( int summonMonIndex in summonSkillData.MonsterIdList ) {
@@ -380,11 +383,10 @@ public class IngameResourceManager : Singleton<IngameResourceManager> {
 
 	void OnSingleAssetbundleLoadComplete(Dictionary<string,Object> output, string error ) {
 
-		// On an error the multi asset stage is never started, so the chain stops here and
-		// bLoadComplete stays false.
+		// On an error the prefabs that did load are kept and the multi asset stage still starts,
+		// so the chain goes on.
 		if( !string.IsNullOrEmpty(error) ) {
 			Debug.Log(  error );
-			return;
 		}
 
 		Debug.Log("ingame ResourceManager single LoadAssetbundle compelte");
@@ -494,14 +496,13 @@ public class IngameResourceManager : Singleton<IngameResourceManager> {
 	}
 
 	/// <summary>
-	/// When the queue is empty this callback starts the pool preload. On an error it returns early,
-	/// so the remaining bundles are never requested and loading never reports completion.
+	/// When the queue is empty this callback starts the pool preload. On an error it keeps the
+	/// objects that did load and goes on with the remaining bundles or the pool preload.
 	/// </summary>
 	void OnMultiAssetbundleLoadComplete( Dictionary<string,List<Object>> output, string error ) {
 
 		if( !string.IsNullOrEmpty(error) ) {
 			Debug.Log(  error );
-			return;
 		}
 
 		
