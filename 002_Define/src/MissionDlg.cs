@@ -103,7 +103,7 @@ public class MissionDlg : DialogBase
 		if( res.result == (int)ResponseCode.SUCCESS )
 		{
 			int itemCount = res.userMissionInfoList.Length;
-			// An empty result skips the rebuild, so the previous tab's rows stay on screen.
+			// An empty result still rebuilds, so the previous tab's rows are cleared.
 			if( itemCount >= 1 )
 			{
 				userMissionInfoList = new List<ZZDP_Mission>();
@@ -111,6 +111,11 @@ public class MissionDlg : DialogBase
 				{
 					userMissionInfoList.Add( new ZZDP_Mission(cont.missionId,cont.userValue,cont.userStatus));
 				}
+				InitScrollView(currentType);
+			}
+			else
+			{
+				userMissionInfoList = new List<ZZDP_Mission>();
 				InitScrollView(currentType);
 			}
 		}
