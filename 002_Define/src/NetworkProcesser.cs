@@ -22,8 +22,7 @@ public class NetworkProcesser
 
 	/// <summary>
 	/// Keyed by the request type name minus its last three characters, so only one pending send per
-	/// request type is kept; a second send of the same type before a reply does not replace the
-	/// first.
+	/// request type is kept; a later send of the same type replaces the earlier entry.
 	/// </summary>
 	private static Dictionary< string , SendInfo > sendInfoList_ = new Dictionary< string , SendInfo >();
 	private static string retryKey_ = string.Empty;
@@ -63,7 +62,6 @@ public class NetworkProcesser
         // with "Res" stripped in RecvProcess. A type name shorter than three characters throws
         // here.
         tName = tName.Substring(0, tName.Length - 3);
-        if (!sendInfoList_.ContainsKey(tName))
         {
             SendInfo tSendInfo = new SendInfo();
             tSendInfo.url_ = url;
@@ -71,7 +69,7 @@ public class NetworkProcesser
             tSendInfo.param_ = param;
             tSendInfo.responsCallback_ = ResponsCallback;
             tSendInfo.bShowLoading_ = bShowLoading;
-            sendInfoList_.Add(tName, tSendInfo);
+            sendInfoList_[tName] = tSendInfo;
         }
         //----------------送信情報保持ー
 
