@@ -67,6 +67,9 @@ public class SoundManager : Singleton<SoundManager> {
 	private bool bBgmMute_;
 	private bool bEffectMute_;
 
+	// Volume to restore after a BGM fade; negative when no fade is running.
+	private float bgmFadeVolume_ = -1f;
+
 	#endregion
 
 	
@@ -119,6 +122,8 @@ public class SoundManager : Singleton<SoundManager> {
 	/// </summary>
 	void PlayBGM(string bgmId)
 	{
+		CancelBgmFade();
+
 		if ( bgmAudioSource_.isPlaying && bgmAudioSource_.clip != null && bgmAudioSource_.clip.name == bgmId )
 			return;
 
@@ -164,6 +169,7 @@ public class SoundManager : Singleton<SoundManager> {
 				
 				if (audioClip != null) 
 				{
+					CancelBgmFade();
 					bgmAudioSource_.clip = audioClip;
 					bgmAudioSource_.Play();
                     playBgmId_ = bgmId;
@@ -202,7 +208,7 @@ public class SoundManager : Singleton<SoundManager> {
 		// Only the first asset in the bundle is used as the clip.
 		AudioClip audioClip = (AudioClip)output[outputKeys[0]];
 
-		assetbundleBgmList_.Add(requestLoadAbBgmId_,audioClip);
+		assetbundleBgmList_[requestLoadAbBgmId_] = audioClip;
 
 		PlayAssetbundleBGM(requestLoadAbBgmId_);
 	}
@@ -217,8 +223,10 @@ public class SoundManager : Singleton<SoundManager> {
 
 	IEnumerator FadeOutBGM()
 	{
-		// Remembers the starting volume so the source is restored for the next track after fading.
-		float volume = bgmAudioSource_.volume;
+		// Remembers the volume from before any interrupted fade so the source is restored for the next track after fading.
+		if (bgmFadeVolume_ < 0f)
+			bgmFadeVolume_ = bgmAudioSource_.volume;
+		float volume = bgmFadeVolume_;
 
 		while(bgmAudioSource_.volume > 0)
 		{
@@ -229,8 +237,19 @@ public class SoundManager : Singleton<SoundManager> {
 		
 		bgmAudioSource_.Stop();
 		bgmAudioSource_.volume = volume;
+		bgmFadeVolume_ = -1f;
 
 		yield break;
+	}
+
+	private void CancelBgmFade()
+	{
+		if (bgmFadeVolume_ < 0f)
+			return;
+
+		StopAllCoroutines();
+		bgmAudioSource_.volume = bgmFadeVolume_;
+		bgmFadeVolume_ = -1f;
 	}
 
 	/// <summary>
@@ -419,7 +438,7 @@ public class SoundManager : Singleton<SoundManager> {
 		bool bFind = false;
 		for (int i = 0; i < EFFECT_POOL_SIZE; i++)
 		{
-			if(effectAudioSourcePool_[i].clip != null && effectAudioSourcePool_[i].clip.name == dicAudioClip[name].name)
+			if(effectAudioSourcePool_[i].isPlaying && effectAudioSourcePool_[i].clip != null && effectAudioSourcePool_[i].clip.name == dicAudioClip[name].name)
 			{
 				effectAudioSourcePool_[i].Stop();
 				bFind = true;
@@ -431,7 +450,7 @@ public class SoundManager : Singleton<SoundManager> {
 		{
 			for (int i = 0; i < OVERLAP_POOL_SIZE; i++)
 			{
-				if(overlapAudioSourcePool_[i].clip != null && overlapAudioSourcePool_[i].clip.name == dicAudioClip[name].name)
+				if(overlapAudioSourcePool_[i].isPlaying && overlapAudioSourcePool_[i].clip != null && overlapAudioSourcePool_[i].clip.name == dicAudioClip[name].name)
 				{
 					overlapAudioSourcePool_[i].Stop();
 					break;
