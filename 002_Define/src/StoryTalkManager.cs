@@ -16,28 +16,35 @@ public class StoryTalkManager : Singleton<StoryTalkManager> {
         // Slows time to 0.3 under the "story_talk" key; every exit path restores the same key.
         TimeScaleController.AddTimeScale("story_talk", 0.3f);
         onComplete = callback;
+        currentStoryIndex = 0;
 
         currentStoryList = ZZDataContainer.Instance.storyTalkList.FindAll(x => x.MapId == mapid && x.StageId == stageid);
 
-        // With no lines the slowdown stays in place and the callback is never called.
+        // With no lines the slowdown is removed and the callback is called at once.
         if(!CheckExistStoryList(currentStoryList))
         {
             Debug.LogError("story is null");
+            TimeScaleController.RestoreTimeScale("story_talk");
+            if (onComplete != null)
+                onComplete();
             return;
         }
         TalkProcess();
     }
 
     /// <summary>
-    /// Does not close the open dialog box or reset the index.
+    /// Does not close the open dialog box; its later close finds no lines left and no callback to call.
     /// </summary>
     public void Skip()
     {
             Debug.Log("Story Skip");
 
+        currentStoryIndex = currentStoryList.Count;
+        System.Action callback = onComplete;
+        onComplete = null;
         TimeScaleController.RestoreTimeScale("story_talk");
-            if (onComplete != null)
-                onComplete();
+            if (callback != null)
+                callback();
     }
 
     /// <summary>
