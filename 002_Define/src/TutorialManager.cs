@@ -597,6 +597,7 @@ public class TutorialManager: Singleton<TutorialManager> {
 		// that a single click advances only one step.
 		foreach(UIButton temp in currentActiveButtonList) {
 			temp.onClick.Remove(cacheEventDelegate);
+			EnableScrollView(temp.transform, true);
 		}
 		currentActiveButtonList.Clear();
 		
