@@ -607,6 +607,8 @@ public class UserinfoManager : Singleton<UserinfoManager>
             cds.AddData<int>("tutorial_step", 1);
             cds.AddData<string>("language", initLang);
             cds.Save();
+
+            LANGUAGE = initLang;
         }
 
         Singleton<SoundManager>.Instance.BgmMute(BGM_MUTE);
