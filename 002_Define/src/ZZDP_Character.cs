@@ -565,8 +565,8 @@ public class ZZDP_Character
     /// <summary>
     /// Adds getExp to the total exp for the current level and steps up while the next level's total
     /// is reached; currentExp is the leftover above the reached level. Example: totals 100 at Lv2,
-    /// 250 at Lv3, at Lv2 gaining 200 gives 300, so Lv3 with 50 left. The loop has no level cap, so
-    /// it relies on the next level's total eventually exceeding the exp.
+    /// 250 at Lv3, at Lv2 gaining 200 gives 300, so Lv3 with 50 left. The loop stops at the last
+    /// level in the build-up table.
     /// </summary>
     public int GetNextLvByBuildup(int getExp, out int currentExp)
     {
@@ -576,6 +576,10 @@ public class ZZDP_Character
 
         while (true)
         {
+            if (!ZZDataContainer.Instance.CharacterBuildUpList.Any(x => x.Level > tempLv))
+            {
+                break;
+            }
             tempTotalExp = GetTotalExpByLv(tempLv + 1);
 
             if (needTotalExp < tempTotalExp)
