@@ -110,7 +110,9 @@ public class ZZDP_Enemy
         // Current HP starts full and is not capped against later changes to the level HP.
         currentMonHp = currentLvHp;
         currentRageRate = 0;
-        // A skill index of 0 means no skill, so that field keeps whatever it held before.
+        // A skill index of 0 means no skill, so that field is left empty.
+        activeSkill = null;
+        penaltySkill = null;
         if (dataMonster.SkillIndex1 != 0)
         {
             activeSkill = new ZZDP_Skill();
