@@ -117,18 +117,18 @@ public class ZZDP_QuizCategory
     public ZZData_Quiz GetQuizAnswer_O_ForTutorial()
     {
         // Loops until it hits a quiz whose Answer is not 0; if the level-1 pool contains only 0
-        // answers, this never ends.
+        // answers, null is returned so the caller can try its other category.
         List<ZZData_Quiz> list = currentQuizList[0];
 
         int index = 0;
         if (list.Count > 0)
         {
-            while (list[index].Answer == 0)
+            while (list[index].Answer == 0 && list.Exists(q => q.Answer != 0))
             {
                 index = UnityEngine.Random.Range(0, list.Count);
             }
 
-            return GetQuizByIndexAndRemove(list, index);
+            return list[index].Answer == 0 ? null : GetQuizByIndexAndRemove(list, index);
         }
         else
         {
@@ -140,12 +140,12 @@ public class ZZDP_QuizCategory
             }   
             else
             {
-                while (list[index].Answer == 0)
+                while (list[index].Answer == 0 && list.Exists(q => q.Answer != 0))
                 {
                     index = UnityEngine.Random.Range(0, list.Count);
                 }
 
-                return GetQuizByIndexAndRemove(list, index);
+                return list[index].Answer == 0 ? null : GetQuizByIndexAndRemove(list, index);
             }
         }
     }

@@ -1297,11 +1297,16 @@ public class ZZScene_Stage : ZZScene
 				//튜토리얼용 답이O인 문제 보장
 				if (Singleton<TutorialManager>.IsExist() && Singleton<TutorialManager>.Instance.IsTutorialMode())
 				{
-					currentQuiz = Singleton<QuizDataManager>.Instance.GetQuizAnswer_O_ForTutorial(currentSelectQuizCategory.Key);
+					ZZData_Quiz tutorialQuiz = Singleton<QuizDataManager>.Instance.GetQuizAnswer_O_ForTutorial(currentSelectQuizCategory.Key);
 					
-					if (currentQuiz == null)
+					if (tutorialQuiz == null)
 					{
-						currentQuiz = Singleton<QuizDataManager>.Instance.GetQuizAnswer_O_ForTutorial(currentSelectQuizCategory.Value);
+						tutorialQuiz = Singleton<QuizDataManager>.Instance.GetQuizAnswer_O_ForTutorial(currentSelectQuizCategory.Value);
+					}
+					// With no such quiz left in either category, the quiz drawn above stays.
+					if (tutorialQuiz != null)
+					{
+						currentQuiz = tutorialQuiz;
 					}
 				}
 				//////////////////////////////////////////////////////////////////////////
