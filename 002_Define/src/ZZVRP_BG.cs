@@ -34,6 +34,7 @@ public class ZZVRP_BG : ZZViewPanel
 
 	private float currentTargetSpeed = 0.0f;
 	private IEnumerator MovingSpeed;
+	private IEnumerator fadeProcess;
 	
 	private List<tk2dSprite> cacheTextureList = new List<tk2dSprite>();
 	private float targetFadeOut = 0.5f;
@@ -71,10 +72,14 @@ public class ZZVRP_BG : ZZViewPanel
 			fadeRequestList.Add(key);
 		}
 		
-		// Stops every coroutine on this component, including the speed easing started by
-		// BG_MovingSpeed.
-		StopAllCoroutines();
-		StartCoroutine(FadeOutProcess(time, targetAlpha));
+		// Stops only the running fade, leaving the speed easing started by
+		// BG_MovingSpeed running.
+		if (fadeProcess != null)
+		{
+			StopCoroutine(fadeProcess);
+		}
+		fadeProcess = FadeOutProcess(time, targetAlpha);
+		StartCoroutine(fadeProcess);
 	}
 	
 	public void FadeIn(string key, float time)
@@ -86,8 +91,12 @@ public class ZZVRP_BG : ZZViewPanel
 		
 		if (fadeRequestList.Count == 0)
 		{
-			StopAllCoroutines();
-			StartCoroutine(FadeInProcess(time));
+			if (fadeProcess != null)
+			{
+				StopCoroutine(fadeProcess);
+			}
+			fadeProcess = FadeInProcess(time);
+			StartCoroutine(fadeProcess);
 		}
 	}
 
@@ -195,7 +204,12 @@ public class ZZVRP_BG : ZZViewPanel
 		{
 			// Eases a fraction of the gap each frame, rounded to 3 places, until within 0.01 of
 			// the target.
-			animation["Move_BG"].speed = (float)System.Math.Round(Mathf.Lerp(animation["Move_BG"].speed, targetSpeed, Time.deltaTime * 2.0f), 3);
+			float nextSpeed = (float)System.Math.Round(Mathf.Lerp(animation["Move_BG"].speed, targetSpeed, Time.deltaTime * 2.0f), 3);
+			if (nextSpeed == animation["Move_BG"].speed && Time.deltaTime > 0f)
+			{
+				nextSpeed = targetSpeed;
+			}
+			animation["Move_BG"].speed = nextSpeed;
 			yield return null;
 		}
 	}
