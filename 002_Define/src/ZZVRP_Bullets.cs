@@ -19,6 +19,7 @@ public class ZZVRP_Bullets : ZZViewPanel
 
 	public Transform bulletRootTrm;
 	private IEnumerator ie_StartShootCharacter;
+	private List<IEnumerator> ie_StartShootCharacterList = new List<IEnumerator>();
 
 	private Dictionary<int, GameObject> currentFieldEnemyBulletList = new Dictionary<int, GameObject>();
 	private Dictionary<int, GameObject> currentFieldPlayerBulletList = new Dictionary<int, GameObject>();
@@ -63,6 +64,12 @@ public class ZZVRP_Bullets : ZZViewPanel
 	{
         if (ZZViewPanel.QuizCategoryEnable)
         {
+            foreach (IEnumerator ie in ie_StartShootCharacterList)
+            {
+                this.StopCoroutine(ie);
+            }
+            ie_StartShootCharacterList.Clear();
+
             if (null != ie_StartShootCharacter)
             {
                 this.StopCoroutine(ie_StartShootCharacter);
@@ -81,6 +88,12 @@ public class ZZVRP_Bullets : ZZViewPanel
 	// 하던 short skill을 멈춤
 	public void StopBullets(Hashtable _parameter)
 	{
+		foreach (IEnumerator ie in ie_StartShootCharacterList)
+		{
+			this.StopCoroutine(ie);
+		}
+		ie_StartShootCharacterList.Clear();
+
 		if (null != ie_StartShootCharacter)
 		{
 			this.StopCoroutine(ie_StartShootCharacter);
@@ -147,9 +160,10 @@ public class ZZVRP_Bullets : ZZViewPanel
 		// 캐릭터의 선택된 스킬을 실행
 		for (int i = 0; i < skillList.Count; ++i)
 		{
-			// Only the last started skill coroutine is kept in this field, so StopBullets can stop
-			// only that one.
+			// Every started skill coroutine is also kept in a list, so StopBullets can stop
+			// all of them.
 			ie_StartShootCharacter = StartShootCharacter2(_parameter, i, skillBulletPanel);
+			ie_StartShootCharacterList.Add(ie_StartShootCharacter);
 			StartCoroutine(ie_StartShootCharacter);
 		}
 
