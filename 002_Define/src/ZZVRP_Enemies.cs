@@ -374,6 +374,7 @@ public class ZZVRP_Enemies : ZZViewPanel
         if (enemy.EnemyType == ZZGameDefine.EnemyType.BOSS)
         {
 			currentBossList.Remove(enemy);
+			enemyList.Remove(enemy);
 			enemy.DestroyEnemy (true);
         }
         else
@@ -410,7 +411,7 @@ public class ZZVRP_Enemies : ZZViewPanel
 			}
 			item.DestroyEnemy(true);
 		}
-		enemyList.Clear ();
+		enemyList.RemoveAll (item => item.EnemyType != ZZGameDefine.EnemyType.BOSS);
 	}
 
 	public void DamageEnemy(Hashtable _parameter)
