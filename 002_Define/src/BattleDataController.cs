@@ -444,6 +444,9 @@ public class BattleDataController : Singleton<BattleDataController>
 			// randomDropCoinListByWave has entries (MaxStageValue).
 			foreach (List<StageEventSummonData> eventList in CurrentDpStage.StageEvents[waveCountIndex].SummonDataListByWave) {
 				foreach (StageEventSummonData summonData in eventList ) {
+					// An unknown SummonId is skipped, as the resource load skips it.
+					if( !ZZDataContainer.Instance.dicMonsterSummonList.ContainsKey( summonData.SummonId ) )
+						continue;
 					ZZDP_MonsterSummon summon = ZZDataContainer.Instance.dicMonsterSummonList[ summonData.SummonId ];
 					if( summon.EnemyType == EnemyType.BOSS )
 						isBossWave = true;

@@ -1072,6 +1072,11 @@ public class Enemy : MonoBehaviour {
             if (summonListIndex >= enemyData.summonSkillList.Count) {
                 summonListIndex = currentSummonIndex % enemyData.summonSkillList.Count;
             }
+            // An unknown summon skill id is passed over, as the resource load skips it.
+            if (!ZZDataContainer.Instance.dicMonsterSummonList.ContainsKey(enemyData.summonSkillList[summonListIndex])) {
+                currentSummonIndex++;
+                return;
+            }
             var sommonType = ZZDataContainer.Instance.dicMonsterSummonList[enemyData.summonSkillList[summonListIndex]];
             ZZDP_StageEvent stageData = Singleton<StageEventManager>.Instance.GetCurrentWaveStageEvent();
             

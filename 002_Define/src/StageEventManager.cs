@@ -76,7 +76,9 @@ public class StageEventManager : Singleton<StageEventManager>
         List<StageEventSummonData> cluster = Singleton<BattleDataController>.Instance.CurrentDpStage.StageEvents[currentWave].SummonDataListByWave[currentStageEventIndex];
         foreach (StageEventSummonData data in cluster)
         {
-            // Throws if a SummonId is missing from dicMonsterSummonList.
+            // A SummonId missing from dicMonsterSummonList is skipped, as the resource load skips it.
+            if (!ZZDataContainer.Instance.dicMonsterSummonList.ContainsKey(data.SummonId))
+                continue;
             ZZDP_MonsterSummon monsterSummonData = ZZDataContainer.Instance.dicMonsterSummonList[data.SummonId];
             if (monsterSummonData.EnemyType == ZZGameDefine.EnemyType.BOSS )
                 return true;
@@ -113,6 +115,8 @@ public class StageEventManager : Singleton<StageEventManager>
 
         foreach (StageEventSummonData data in cluster)
         {
+            if (!ZZDataContainer.Instance.dicMonsterSummonList.ContainsKey(data.SummonId))
+                continue;
             ZZDP_MonsterSummon monsterSummonData = ZZDataContainer.Instance.dicMonsterSummonList[data.SummonId];
 
             if (monsterSummonData.EnemyType == ZZGameDefine.EnemyType.BOSS)
