@@ -234,7 +234,7 @@ public class BattleDataController : Singleton<BattleDataController>
 			int baseScore = GetMultiWaveScore( wave );
 			int remainHpScore = (int)( baseScore * Singleton<BattleDataController>.Instance.CurrentHPRatio );
 			// If no quiz was answered this wave, the answer share is 0.
-			float correctPer = ((int)currentWaveCorrectCount + (int)currentWaveInCorrectCount) > 0 ? (float)currentWaveCorrectCount / (float)(currentWaveCorrectCount + currentWaveInCorrectCount) : 0.0f;
+			float correctPer = (currentWaveCorrectCount + currentWaveInCorrectCount) > 0 ? (float)currentWaveCorrectCount / (float)(currentWaveCorrectCount + currentWaveInCorrectCount) : 0.0f;
 			int answerScore = (int)(baseScore * correctPer);
 			// ClearTime minus the time stored at the last wave clear is this wave's time. The time
 			// share reaches 0 at 180 seconds or more.

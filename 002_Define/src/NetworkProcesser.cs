@@ -62,15 +62,13 @@ public class NetworkProcesser
         // with "Res" stripped in RecvProcess. A type name shorter than three characters throws
         // here.
         tName = tName.Substring(0, tName.Length - 3);
-        {
-            SendInfo tSendInfo = new SendInfo();
-            tSendInfo.url_ = url;
-            tSendInfo.apiCommand_ = apiCommand;
-            tSendInfo.param_ = param;
-            tSendInfo.responsCallback_ = ResponsCallback;
-            tSendInfo.bShowLoading_ = bShowLoading;
-            sendInfoList_[tName] = tSendInfo;
-        }
+        SendInfo tSendInfo = new SendInfo();
+        tSendInfo.url_ = url;
+        tSendInfo.apiCommand_ = apiCommand;
+        tSendInfo.param_ = param;
+        tSendInfo.responsCallback_ = ResponsCallback;
+        tSendInfo.bShowLoading_ = bShowLoading;
+        sendInfoList_[tName] = tSendInfo;
         //----------------送信情報保持ー
 
 		AKConnection connection = AKRequest.Create( url , apiCommand , param );
