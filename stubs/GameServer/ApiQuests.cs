@@ -52,7 +52,7 @@ namespace GameServer
 				res["isClearMap"] = true;
 				res["rewardForClearMap"] = reward;
 			}
-			// For an event stage the client files userLastStageInfo under the event's map (ZZScene_Stage.2.cs).
+			// For an event stage the client files userLastStageInfo under the event's map (ZZScene_Stage.cs).
 			res["userLastStageInfo"] = EventStageInfo(u, map);
 		}
 
