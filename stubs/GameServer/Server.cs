@@ -190,14 +190,14 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The port of the client's Network setting (002_Define/Resources/Setting/Network.json,
+		/// The port of the client's Network setting (Resources/Setting/Network.json,
 		/// fields.production_.maintenanceUrl_), so the client and the server agree; DefaultPort when
 		/// the file or the value is missing.
 		/// </summary>
 		public static int NetworkPort(string repoRoot = null)
 		{
 			string root = repoRoot ?? FindRepositoryRoot();
-			string file = root == null ? null : Path.Combine(root, "002_Define", "Resources", "Setting", "Network.json");
+			string file = root == null ? null : Path.Combine(root, "Resources", "Setting", "Network.json");
 			if (file == null || !File.Exists(file)) return DefaultPort;
 			try
 			{

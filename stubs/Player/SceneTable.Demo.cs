@@ -1,4 +1,4 @@
-// Stand-in for the scene files of 001_part's space-shooter demo and of the API test screen, which no scene of the game loads.
+// Stand-in for the scene files of the space-shooter demo and of the API test screen, which no scene of the game loads.
 using UnityEngine;
 
 namespace Player

@@ -90,7 +90,7 @@ namespace UnityEngine
 			while (ex is TargetInvocationException && ex.InnerException != null) ex = ex.InnerException;
 			Engine.Errors.Add(ex);
 			string[] frames = (ex.StackTrace ?? "").Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0).ToArray();
-			string where = frames.FirstOrDefault(l => l.Contains("/002_Define/") || l.Contains("/001_part/"))
+			string where = frames.FirstOrDefault(l => l.Contains("/src/"))
 				?? frames.FirstOrDefault(l => l.Contains(" in ")) ?? frames.FirstOrDefault() ?? "";
 			Engine.Output("[exception] " + ex.GetType().Name + ": " + ex.Message + " " + where);
 		}

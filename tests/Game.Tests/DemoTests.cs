@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>J66-J69: 001_part's demo scene, the API test screen, PlayerData and the legacy Conn client.</summary>
+	/// <summary>J66-J69: the space-shooter demo scene, the API test screen, PlayerData and the legacy Conn client.</summary>
 	public class DemoTests
 	{
 		/// <summary>Counts the Is_Hit messages its object gets, beside the object's own receiver.</summary>

@@ -2,7 +2,7 @@
 using System;
 using UnityEngine;
 
-/// <summary>The buttons of a native dialog, as the plug-in family's IOSDialogResult (002_Define/src/IOSEnums.cs) names them.</summary>
+/// <summary>The buttons of a native dialog, as the plug-in family's IOSDialogResult (src/IOSEnums.cs) names them.</summary>
 public enum AndroidDialogResult
 {
 	YES = 0,
