@@ -1068,10 +1068,7 @@ public class Enemy : MonoBehaviour {
 
             // summonSkillList may be shorter than the delay list, so the lookup index wraps before
             // lookup to stay in range.
-            int summonListIndex = currentSummonIndex;
-            if (summonListIndex >= enemyData.summonSkillList.Count) {
-                summonListIndex = currentSummonIndex % enemyData.summonSkillList.Count;
-            }
+            int summonListIndex = currentSummonIndex % enemyData.summonSkillList.Count;
             // An unknown summon skill id is passed over, as the resource load skips it.
             if (!ZZDataContainer.Instance.dicMonsterSummonList.ContainsKey(enemyData.summonSkillList[summonListIndex])) {
                 currentSummonIndex++;

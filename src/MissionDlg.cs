@@ -102,22 +102,13 @@ public class MissionDlg : DialogBase
 		
 		if( res.result == (int)ResponseCode.SUCCESS )
 		{
-			int itemCount = res.userMissionInfoList.Length;
 			// An empty result still rebuilds, so the previous tab's rows are cleared.
-			if( itemCount >= 1 )
+			userMissionInfoList = new List<ZZDP_Mission>();
+			foreach( ZZData_UserMissionInfo cont in res.userMissionInfoList )
 			{
-				userMissionInfoList = new List<ZZDP_Mission>();
-				foreach( ZZData_UserMissionInfo cont in res.userMissionInfoList )
-				{
-					userMissionInfoList.Add( new ZZDP_Mission(cont.missionId,cont.userValue,cont.userStatus));
-				}
-				InitScrollView(currentType);
+				userMissionInfoList.Add( new ZZDP_Mission(cont.missionId,cont.userValue,cont.userStatus));
 			}
-			else
-			{
-				userMissionInfoList = new List<ZZDP_Mission>();
-				InitScrollView(currentType);
-			}
+			InitScrollView(currentType);
 		}
 		bServerConnect = false;
 	}
