@@ -72,14 +72,7 @@ public class ZZVRP_BG : ZZViewPanel
 			fadeRequestList.Add(key);
 		}
 		
-		// Stops only the running fade, leaving the speed easing started by
-		// BG_MovingSpeed running.
-		if (fadeProcess != null)
-		{
-			StopCoroutine(fadeProcess);
-		}
-		fadeProcess = FadeOutProcess(time, targetAlpha);
-		StartCoroutine(fadeProcess);
+		StartFade(FadeOutProcess(time, targetAlpha));
 	}
 	
 	public void FadeIn(string key, float time)
@@ -91,13 +84,22 @@ public class ZZVRP_BG : ZZViewPanel
 		
 		if (fadeRequestList.Count == 0)
 		{
-			if (fadeProcess != null)
-			{
-				StopCoroutine(fadeProcess);
-			}
-			fadeProcess = FadeInProcess(time);
-			StartCoroutine(fadeProcess);
+			StartFade(FadeInProcess(time));
 		}
+	}
+
+	/// <summary>
+	/// Stops only the running fade, leaving the speed easing started by BG_MovingSpeed running,
+	/// and starts the given one.
+	/// </summary>
+	private void StartFade(IEnumerator process)
+	{
+		if (fadeProcess != null)
+		{
+			StopCoroutine(fadeProcess);
+		}
+		fadeProcess = process;
+		StartCoroutine(fadeProcess);
 	}
 
 	private IEnumerator FadeInProcess(float targetTime)
