@@ -64,21 +64,7 @@ public class ZZVRP_Bullets : ZZViewPanel
 	{
         if (ZZViewPanel.QuizCategoryEnable)
         {
-            foreach (IEnumerator ie in ie_StartShootCharacterList)
-            {
-                this.StopCoroutine(ie);
-            }
-            ie_StartShootCharacterList.Clear();
-
-            if (null != ie_StartShootCharacter)
-            {
-                this.StopCoroutine(ie_StartShootCharacter);
-            }
-
-            if (null != IE_StartShootCharacter)
-            {
-                this.StopCoroutine(IE_StartShootCharacter);
-            }
+            StopBullets(null);
         }
 
 	}
