@@ -14,9 +14,14 @@ public class DeckEditClickToNextScene : MonoBehaviour
 			return;
 
 		// Leaves the scene only after the team save finishes; bClicked blocks repeated saves from
-		// repeated taps.
-		Singleton< DeckEditMainSceneManager >.Instance.mainPanel.TeamSave( OnCallback );
+		// repeated taps until a save fails.
 		bClicked = true;
+		Singleton< DeckEditMainSceneManager >.Instance.mainPanel.TeamSave( OnCallback, OnFail );
+	}
+
+	void OnFail()
+	{
+		bClicked = false;
 	}
 
 	void OnCallback()

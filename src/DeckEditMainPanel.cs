@@ -30,6 +30,7 @@ public class DeckEditMainPanel : TweenAnimatorBasePanel
 	private DeckEditTeamDeckItem					currentCenterTeamDeckItemCache;
 
 	private System.Action							saveTeamCallback;
+	private System.Action							saveTeamFailCallback;
 
 	public UILabel									deckCount;
 	public UILabel									sortLabel;
@@ -143,7 +144,17 @@ public class DeckEditMainPanel : TweenAnimatorBasePanel
 
 	public void TeamSave( System.Action callback = null )
 	{
+		TeamSave( callback, null );
+	}
+
+	/// <summary>
+	/// failCallback runs instead of callback when the team is not saved, so the caller can let the
+	/// player try again.
+	/// </summary>
+	public void TeamSave( System.Action callback, System.Action failCallback )
+	{
 		saveTeamCallback = callback;
+		saveTeamFailCallback = failCallback;
 
 		foreach( var val in teamDeckItemList )
 			val.SaveTeamDeck();
@@ -182,10 +193,12 @@ public class DeckEditMainPanel : TweenAnimatorBasePanel
 	void SendUpdateTeam()
 	{
 		// The server request needs exactly four characters; otherwise nothing is sent and the
-		// callback never runs.
+		// fail callback runs.
 		if ( Singleton< UserinfoManager >.Instance.TeamDeckHelper.GetCurrentTeamDeck().Count != 4 )
 		{
 			Debug.LogError( "teamdeck is invalid" );
+			if ( saveTeamFailCallback != null )
+				saveTeamFailCallback();
 			return ;
 		}
 
@@ -206,12 +219,14 @@ public class DeckEditMainPanel : TweenAnimatorBasePanel
 		Debug.Log( "@@@@@result : " + apiRes.result );
 
 		// The callback, such as the scene move, only runs on result 0; any other result keeps the
-		// player here.
+		// player here and runs the fail callback.
 		if ( apiRes.result == 0 )
 		{
 			if ( saveTeamCallback != null )
 				saveTeamCallback();
 		}
+		else if ( saveTeamFailCallback != null )
+			saveTeamFailCallback();
 	}
 
 	IEnumerator LoadTeamDeckScrollView( )

@@ -71,9 +71,16 @@ namespace Game.Tests
 				game.Do("call DeckEditMainPanel.OnClickCharacterInventorySort", "call StatusSortDlg.OnClickSortButton HP_UP", "wait 1");
 				Assert.Equal(5, Engine.LiveComponents(typeof(DeckEditInventoryCardItem)).Cast<DeckEditInventoryCardItem>().Count(c => c.GetData() != null));
 				DeckEditInventoryCardItem elle = Engine.LiveComponents(typeof(DeckEditInventoryCardItem)).Cast<DeckEditInventoryCardItem>().First(c => c.GetData() != null && c.GetData().Card.Cha_Index == 105);
-				game.Do("call DeckEditInventoryCardItem@" + elle.name + ".OnClick", "call DeckEditTeamDeckItemCard@TeamDeckItem1_1.OnClick", "call DeckEditClickToNextScene@LobbyButton.OnClick", "wait 2");
-				game.AssertSaw("/api/character/SetPosition -> 200", "[scene] 2 MainScene");
 				long elleIndex = elle.GetData().UserDeckIndex;
+				// A save the server refuses keeps the player here, and the button saves again.
+				UserDeck card = game.ServerUser.Cards.Single(c => c.userDeckIndex == elleIndex);
+				game.ServerUser.Cards.Remove(card);
+				game.Do("call DeckEditInventoryCardItem@" + elle.name + ".OnClick", "call DeckEditTeamDeckItemCard@TeamDeckItem1_1.OnClick", "call DeckEditClickToNextScene@LobbyButton.OnClick", "wait 2");
+				game.Do("call NetworkErrorDlg.OnCancel", "wait 0.5");
+				game.ServerUser.Cards.Add(card);
+				game.Do("call DeckEditClickToNextScene@LobbyButton.OnClick", "wait 2");
+				game.AssertSaw("/api/character/SetPosition -> 200", "[scene] 2 MainScene");
+				Assert.Equal((int)Define.SceneIndex.MAIN_LOBBY_SCENE, Application.loadedLevel);
 				Assert.Equal(1, game.ServerUser.Cards.Single(c => c.userDeckIndex == elleIndex).position);
 				Assert.Equal(0, game.ServerUser.Cards.Single(c => c.characterId == 101).position);
 				UserTeamDeckHelper stored = new UserTeamDeckHelper();
