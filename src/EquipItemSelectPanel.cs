@@ -64,6 +64,10 @@ public class EquipItemSelectPanel : TweenAnimatorBasePanel
 	/// never refers to destroyed rows.
 	/// </summary>
 	List<EquipInventoryPackageItem> cacheInventoryPackageItemList = new List<EquipInventoryPackageItem>();
+	/// <summary>
+	/// Counts the loads started; a load stops adding rows once a newer one has cleared the grid.
+	/// </summary>
+	int loadCount = 0;
 
     #endregion
 
@@ -372,6 +376,7 @@ public class EquipItemSelectPanel : TweenAnimatorBasePanel
     // 선택된 아이템 타입에 따른 아이템리스트 출력
     IEnumerator LoadEquipItemInventory(ZZGameDefine.EquipCategory category = ZZGameDefine.EquipCategory.All, ZZGameDefine.ViewOrderBy statusSort = ZZGameDefine.ViewOrderBy.GRADE_UP)
     {
+        int load = ++loadCount;
         if (grid.transform.childCount > 0)
         {
             ClearChildItem();
@@ -527,6 +532,10 @@ public class EquipItemSelectPanel : TweenAnimatorBasePanel
             grid.repositionNow = true;
             // One row is created per frame, and the grid is repositioned after each one.
             yield return new WaitForEndOfFrame();
+            if (load != loadCount)
+            {
+                yield break;
+            }
         }
 
         // An empty result resets the selection, the info labels and the detail button.

@@ -363,7 +363,8 @@ namespace Game.Tests
 				Assert.Equal(new[] { 2003, 2002, 2004, 2001 }, Shown(equip));
 				game.Do("call EquipItemSelectPanel.OnClickSortItem", "call StatusSortDlg.OnClickSortButton AP_UP", "wait 1");
 				Assert.Equal(new[] { 2001, 2004, 2002, 2003 }, Shown(equip));
-				game.Do("call UIButton@weapon.OnClick", "wait 1");
+				// A filter tapped while the sorted list is still adding its rows shows only its own.
+				game.Do("call EquipItemSelectPanel.OnClickSortItem", "call StatusSortDlg.OnClickSortButton HP_UP", "call UIButton@weapon.OnClick", "wait 1");
 				Assert.Equal(new[] { 2001 }, Shown(equip));
 			}
 		}
