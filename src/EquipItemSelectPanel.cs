@@ -395,11 +395,18 @@ public class EquipItemSelectPanel : TweenAnimatorBasePanel
 			loadOrderByList.Find(x => x.UserEquipIndex == checkableItemIndex).HaveSkill = false;
         }
 		
+        // Each load starts with every item visible and checkable, whatever an earlier session's
+        // reference item left on the shared items.
+        foreach (ZZDP_UserEquip invenItem in loadOrderByList)
+        {
+            invenItem.IgnoreView = invenItem.IgnoreCheck = false;
+        }
+
 		// 장비마다 체크 처리함.
         if (checkableItemIndex != 0)
         {
-            // When checkableItemIndex is 0 this block is skipped. IgnoreView and IgnoreCheck then
-            // keep whatever an earlier load left on the shared items.
+            // When checkableItemIndex is 0 this block is skipped and every item stays visible and
+            // checkable.
             ZZDP_UserEquip equip = loadOrderByList.Find(x => x.UserEquipIndex == checkableItemIndex);
             foreach (ZZDP_UserEquip invenItem in loadOrderByList)
             {
@@ -432,8 +439,8 @@ public class EquipItemSelectPanel : TweenAnimatorBasePanel
                         }
                     }
                 }
-                // Materials stay visible but keep their earlier flags, unless
-                // bShowEquipMaterialItem is false, in which case they are hidden.
+                // Materials stay visible and checkable, unless bShowEquipMaterialItem is false, in
+                // which case they are hidden.
                 if (invenItem.Equip.DpType == ZZGameDefine.EquipItemType.Material)
                 {
                     if(!bShowEquipMaterialItem)

@@ -194,6 +194,11 @@ namespace Game.Tests
 				Assert.Equal(9, game.ServerUser.Moonstone);
 				Assert.Equal(9, Client.MoonStone);
 				Assert.Equal(2001, game.ServerUser.Equips.Single(e => e.userEquipIndex == elle.userEquipIndex1).equipId);
+
+				// The slot's picker hides the items not below the attached 2001; the equipment list shows them again.
+				game.Do("call CardEquipPartItem@CardEquipPartItem1.OnClick", "wait 2", "call EquipItemSelectPanel.OnConfirm", "wait 1");
+				Open(game, Define.SceneIndex.EQUIP_ITEM_LIST_SCENE);
+				Assert.Equal("Flame Blade", game.Find<EquipItemSelectPanel>().nameLabel.text);
 			}
 		}
 
