@@ -50,8 +50,8 @@ public class GachaRareInfoDlg : DialogBase {
             }
         );
 
-        // An unknown equipment id stops setup here, so the equipment labels, the icon and both
-        // skill icons are left as they are in the prefab.
+        // An unknown equipment id stops setup here, so the equipment labels, the icon, its frame
+        // and grade and both skill icons are left as they are in the prefab.
         if(equip == null){
             Debug.LogError("equip item id is invaid");
             return;
@@ -91,6 +91,8 @@ public class GachaRareInfoDlg : DialogBase {
         equipIcon.MakePixelPerfect();
         equipIcon.keepAspectRatio = UIWidget.AspectRatioSource.BasedOnWidth;
         equipIcon.width = 128;
+        equipFrame.spriteName = ProjectCUtil.GetEquipItemFrameNameByRareGrade(equip.Grade);
+        equipGrade.InitGrade(equip.Grade, true, 1f);
 
         skillIconNormal.spriteName = ProjectCUtil.GetSkillTypeIconName(character.NormalSkill.SkillType);
         skillIconActive.spriteName = ProjectCUtil.GetSkillTypeIconName(character.ActiveSkill.SkillType);

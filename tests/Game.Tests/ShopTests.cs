@@ -57,6 +57,10 @@ namespace Game.Tests
 				Assert.False(game.Find<GachaMainPanel>().gachaTicketButton.isEnabled);
 				game.Do("call GachaItem#1.OnBannerClick", "wait 0.5");
 				game.AssertSaw("[dialog] GachaRareInfoDlg");
+				// The equipment of the preview (Flame Blade, grade 4) shows its grade's frame and stars.
+				GachaRareInfoDlg preview = game.Find<GachaRareInfoDlg>();
+				Assert.Equal(ProjectCUtil.GetEquipItemFrameNameByRareGrade(4), preview.equipFrame.spriteName);
+				Assert.Equal(4, preview.equipGrade.transform.Cast<Transform>().Count(t => t.name.StartsWith("star_")));
 				Assert.Empty(Engine.Errors);
 			}
 		}
